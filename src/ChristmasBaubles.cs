@@ -1,0 +1,87 @@
+using System.Collections;
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class ChristmasBaubles : MonoBehaviour
+{
+
+	public BaubleSet[] baubles;
+	public Flare ledFlare;
+	public float phaseDuration = 0.5f;
+	public float baubleSize = 0.05f;
+	public float brightness = 1f;
+
+
+	private int currentSet;
+	private int baubleCount;
+
+	[System.Serializable]
+	public class BaubleSet {
+		public string name;
+		public Transform[] points;
+		public Color color;
+	}
+
+	private void Awake()
+	{
+		baubleCount = 0;
+		// The particle array size is fixed here, so points added after Awake are not counted.
+		foreach (BaubleSet b in baubles) baubleCount += b.points.Length;
+
+	}
+
+	private void SetSeasonMessage(MessageSetSeason message)
+	{
+		// This stops only a coroutine started by name, while Lights is started with an
+		// IEnumerator, so a running Lights loop continues.
+		StopCoroutine("Start");
+		StartLights();
+	}
+
+	private void Start() {
+		StartLights();
+	}
+
+	private void StartLights()
+	{
+		if (Arena.CurrentSeason == Arena.Season.Christmas)
+		{
+			StartCoroutine(Lights());
+		}
+	}
+
+	private IEnumerator Lights() {
+		while (true) {
+			// Only moves the index forward; UpdateBaubles colours every set the same whatever
+			// currentSet is.
+			currentSet = (currentSet + 1)%baubles.Length;
+			UpdateBaubles();
+			yield return new WaitForSeconds(phaseDuration);
+		}
+	}
+
+	private void Update() {
+		// Rebuilt every frame so the lights follow moving points, in edit mode as well.
+		UpdateBaubles();
+	}
+
+	private void UpdateBaubles() {
+		Particle[] particles = new Particle[baubleCount];
+
+		int index = 0;
+		foreach (var b in baubles) {
+			foreach (var t in b.points) {
+				particles[index] = new Particle();
+				particles[index].position = t.position;
+				// Each colour is drawn at half brightness, blended halfway toward black.
+				particles[index].color = Color.Lerp (b.color, Color.black, 0.5f);
+				particles[index].energy = 1f;
+				particles[index].size = baubleSize;
+                index++;
+            }
+		}
+
+		ParticleEmitter emitter = GetComponent<ParticleEmitter>();
+		emitter.particles = particles;
+	}
+}

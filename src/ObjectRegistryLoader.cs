@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ObjectRegistryLoader : MonoBehaviour
+{
+    //Serializable
+    //-------------
+    public ObjectRegistry registry;
+}

@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class RandomActive : MonoBehaviour
+{
+	public List<GameObject> gameObjects;
+	public int minActive;
+	public int maxActive;
+
+	private void Reset()
+	{
+		gameObjects = new List<GameObject>();
+		foreach (Transform item in base.transform)
+		{
+			gameObjects.Add(item.gameObject);
+		}
+		maxActive = gameObjects.Count;
+	}
+
+	private void OnEnable()
+	{
+		Messenger.AddListener<MessageSetSeason>(HandleSeason, 0);
+		ApplyRandomActive();
+	}
+
+	private void OnDisable()
+	{
+		Messenger.RemoveListener<MessageSetSeason>(HandleSeason);
+	}
+
+	private void HandleSeason(MessageSetSeason message)
+	{
+		ApplyRandomActive();
+	}
+
+	private void ApplyRandomActive()
+	{
+		foreach (GameObject gameObject in gameObjects)
+		{
+			gameObject.SetActive(false);
+		}
+		List<GameObject> list = new List<GameObject>(gameObjects.ToArray());
+		// Shuffles a copy by using a random comparer, so the first num entries of the copy are a
+		// random subset.
+		list.Sort((GameObject x, GameObject y) => Random.Range(-1, 2));
+		// Picks a count in the inclusive range minActive..maxActive; Random.Range on ints excludes
+		// its upper bound, hence the +1. A count above the list size throws.
+		int num = Random.Range(minActive, maxActive + 1);
+		if (num == 0)
+		{
+			return;
+		}
+		for (int i = 0; i < num; i++)
+		{
+			list[i].SetActive(true);
+		}
+	}
+}
