@@ -577,7 +577,7 @@ public class Arena : MonoBehaviour
 		{
 			Debug.Log("Load level progress");
 			int doReplay = 0;
-			GameController.Instance.ShowConfirmation("LEVEL_PROGRESS", "YES", "NO", () => { doReplay = 1; }, () => { doReplay = -1; });
+			GameController.Instance.ShowConfirmation("LEVEL_PROGRESS", "YES", "NO", () => { doReplay = 1; }, () => { doReplay = -1; }, null);
 			// Waits for the player to answer the confirmation: 1 replays the saved moves, and -1
 			// discards them.
 			while (doReplay == 0)

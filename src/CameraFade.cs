@@ -49,14 +49,14 @@ public class CameraFade : MonoBehaviour {
 		fade.Block(colour);
 	}
 
-	public static Coroutine FadeCameraOut(Camera camera, Color endColour, float delay, float duration, Action callback, BBJuice.JuiceFunction fadeJuice = null)
+	public static Coroutine FadeCameraOut(Camera camera, Color endColour, float delay, float duration, Action callback = null, BBJuice.JuiceFunction fadeJuice = null)
 	{
 		CameraFade fade = GetFade(camera);
 		fade.awakeAction = CameraFadeAction.Managed;
 		return fade.FadeOut(endColour, delay, duration, callback, fadeJuice);
 	}
 
-	public static Coroutine FadeCameraIn(Camera camera, Color startColour, float delay, float duration, Action callback, BBJuice.JuiceFunction fadeJuice = null)
+	public static Coroutine FadeCameraIn(Camera camera, Color startColour, float delay, float duration, Action callback = null, BBJuice.JuiceFunction fadeJuice = null)
 	{
 		CameraFade fade = GetFade(camera);
 		fade.awakeAction = CameraFadeAction.Managed;

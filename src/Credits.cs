@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Serialization;
-using Stores;
 
 /// <summary>
 /// Rolls the credit list upward, then fades in the thanks text and finally leaves via EndCredits,

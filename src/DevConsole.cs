@@ -117,10 +117,10 @@ public class DevConsole : MonoBehaviour {
     }
     private string UnlockAllStars() {
         if (!_cheats) return "Cheats disabled: Can't unlock everything";
-        Stores.ProfileController<Profiles, Profile>.CurrentProfile.firstTimeRun = false;
+        ProfileController<Profiles, Profile>.CurrentProfile.firstTimeRun = false;
         // Sets three stars on 60 level keys written as two digits, "00" to "59".
         for (int i = 0; i < 60; i++) {
-            Stores.ProfileController<Profiles, Profile>.CurrentProfile.stars.MetricSet(i.ToString("00"), 3);
+            ProfileController<Profiles, Profile>.CurrentProfile.stars.MetricSet(i.ToString("00"), 3);
         }
         return "Everything unlocked";
     }

@@ -1,13 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SpilGames.Unity.Implementations;
 using SpilGames.Unity.Utils;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using UnityEngine.Analytics;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.Purchasing;
 using System.Text;
 using UnityEngine.Serialization;
 
@@ -1734,7 +1732,7 @@ public class GameController : BBStateMachineBehaviour
 	public class DebriefState : MenuState
 	{
 		public DebriefButtons buttons;
-		public UnityStandardAssets.ImageEffects.AdvancedSepiaTone sepia;
+		public UnitySampleAssets.ImageEffects.AdvancedSepiaTone sepia;
 		public List<GameObject> stars;
 		public GameObject rays;
 
@@ -1936,7 +1934,7 @@ public class GameController : BBStateMachineBehaviour
 	{
 		public UnlockButtons buttons;
 
-		public UnityStandardAssets.ImageEffects.AdvancedSepiaTone sepia;
+		public UnitySampleAssets.ImageEffects.AdvancedSepiaTone sepia;
 
 		public GameObject rays;
 

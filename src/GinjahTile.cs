@@ -51,7 +51,7 @@ public class GinjahTile : MonoBehaviour
                 animator.SetBool( "flip", true );
                 if( _actionable )
                 {
-                    GameController.Query( "FOUND_GINJAH", "TWEET_GINJAH", "CANCEL_GINJAH", TweetGinjah );
+                    GameController.Query( "FOUND_GINJAH", "TWEET_GINJAH", "CANCEL_GINJAH", TweetGinjah, null, null );
                 }
             }
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Arena;
 
 /// <summary>
 /// Logs a warning and sends itself as soon as it is built.

@@ -1,8 +1,6 @@
 #pragma warning disable 1591
 
 using UnityEngine;
-using UnityEngine.Factory;
-using UnityEngine.SocialPlatforms;
 
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 #pragma warning disable 1591
 
 using UnityEngine;
-using UnityEngine.Factory;
 
 
 /// <summary>
