@@ -1,0 +1,8 @@
+public enum CameraFadeAction
+{
+	None,
+	BlockOnAwake,
+	FadeInOnAwake,
+	FadeOutOnAwake,
+	Managed
+}

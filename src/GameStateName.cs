@@ -1,0 +1,11 @@
+public enum GameStateName
+{
+	None,
+	Start,
+	MainMenu,
+	Options,
+	Language,
+	Customize,
+	LevelSelect,
+	Play
+}

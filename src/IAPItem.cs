@@ -1,0 +1,7 @@
+public enum IAPItem
+{
+	Premium,
+	World02,
+	World03,
+	World04
+}

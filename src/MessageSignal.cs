@@ -1,0 +1,12 @@
+/// <summary>
+/// What a signal listener receives when Messenger.Post sends its signal.
+/// </summary>
+public class MessageSignal
+{
+	public int signal;
+
+	public MessageSignal(int signal)
+	{
+		this.signal = signal;
+	}
+}

@@ -1,0 +1,7 @@
+public enum ParticleSourceColorControlType
+{
+	Constant,
+	RandomBetweenConstants,
+	Gradient,
+	RandomBetweenGradients
+}

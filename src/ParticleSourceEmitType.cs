@@ -1,0 +1,7 @@
+public enum ParticleSourceEmitType
+{
+	Volume,
+	VolumeShell,
+	Base,
+	BaseShell
+}

@@ -1,0 +1,7 @@
+public enum ParticleSourceNumberControlType
+{
+	Constant,
+	RandomBetweenConstants,
+	Curve,
+	RandomBetweenCurves
+}

@@ -1,0 +1,7 @@
+public enum ParticleSourceShape
+{
+	Sphere,
+	Hemisphere,
+	Cone,
+	Box
+}

@@ -1,0 +1,7 @@
+public enum UnlockEvent
+{
+	InitiallyUnlocked,
+	StarCount,
+	Date,
+	IAP
+}

@@ -1,0 +1,6 @@
+public enum Unlockable
+{
+	Theme,
+	Sprite,
+	Face
+}

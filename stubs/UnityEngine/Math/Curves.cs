@@ -1,0 +1,212 @@
+// Stand-in for the Unity engine's AnimationCurve, Keyframe, Gradient and its keys (headless): evaluated as the engine does.
+using System;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Keyframe
+	{
+		public float time;
+		public float value;
+		public float inTangent;
+		public float outTangent;
+
+		public Keyframe(float time, float value)
+		{
+			this.time = time;
+			this.value = value;
+			inTangent = 0f;
+			outTangent = 0f;
+		}
+
+		public Keyframe(float time, float value, float inTangent, float outTangent)
+		{
+			this.time = time;
+			this.value = value;
+			this.inTangent = inTangent;
+			this.outTangent = outTangent;
+		}
+	}
+
+	[Serializable]
+	public class AnimationCurve
+	{
+		[SerializeField] Keyframe[] m_Keys;
+
+		public AnimationCurve(params Keyframe[] keys)
+		{
+			this.keys = keys;
+		}
+
+		public AnimationCurve()
+		{
+			m_Keys = new Keyframe[0];
+		}
+
+		// A copy, sorted by time.
+		public Keyframe[] keys
+		{
+			get { return (Keyframe[])m_Keys.Clone(); }
+			set
+			{
+				m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
+				Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
+			}
+		}
+
+		public int length { get { return m_Keys.Length; } }
+		public Keyframe this[int index] { get { return m_Keys[index]; } }
+
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			float tangent = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
+			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
+		}
+
+		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+		}
+
+		// Clamped before the first and after the last key; cubic Hermite between keys from their tangents.
+		public float Evaluate(float time)
+		{
+			Keyframe[] k = m_Keys;
+			if (k.Length == 0)
+			{
+				return 0f;
+			}
+			if (time <= k[0].time)
+			{
+				return k[0].value;
+			}
+			if (time >= k[k.Length - 1].time)
+			{
+				return k[k.Length - 1].value;
+			}
+			int i = 0;
+			while (time > k[i + 1].time)
+			{
+				i++;
+			}
+			Keyframe a = k[i], b = k[i + 1];
+			float dt = b.time - a.time;
+			if (dt <= 0f)
+			{
+				return b.value;
+			}
+			if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent))
+			{
+				return a.value;
+			}
+			float s = (time - a.time) / dt;
+			float s2 = s * s, s3 = s2 * s;
+			return (2f * s3 - 3f * s2 + 1f) * a.value
+				+ (s3 - 2f * s2 + s) * dt * a.outTangent
+				+ (-2f * s3 + 3f * s2) * b.value
+				+ (s3 - s2) * dt * b.inTangent;
+		}
+	}
+
+	[Serializable]
+	public struct GradientColorKey
+	{
+		public Color color;
+		public float time;
+
+		public GradientColorKey(Color col, float time)
+		{
+			color = col;
+			this.time = time;
+		}
+	}
+
+	[Serializable]
+	public struct GradientAlphaKey
+	{
+		public float alpha;
+		public float time;
+
+		public GradientAlphaKey(float alpha, float time)
+		{
+			this.alpha = alpha;
+			this.time = time;
+		}
+	}
+
+	[Serializable]
+	public class Gradient
+	{
+		[SerializeField] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
+		[SerializeField] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
+
+		public GradientColorKey[] colorKeys
+		{
+			get { return (GradientColorKey[])m_ColorKeys.Clone(); }
+			set
+			{
+				m_ColorKeys = (GradientColorKey[])value.Clone();
+				Array.Sort(m_ColorKeys, (a, b) => a.time.CompareTo(b.time));
+			}
+		}
+
+		public GradientAlphaKey[] alphaKeys
+		{
+			get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
+			set
+			{
+				m_AlphaKeys = (GradientAlphaKey[])value.Clone();
+				Array.Sort(m_AlphaKeys, (a, b) => a.time.CompareTo(b.time));
+			}
+		}
+
+		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
+		{
+			this.colorKeys = colorKeys;
+			this.alphaKeys = alphaKeys;
+		}
+
+		// Colour and alpha blend linearly between their keys and hold beyond the ends.
+		public Color Evaluate(float time)
+		{
+			Color c = Color.white;
+			GradientColorKey[] ck = m_ColorKeys;
+			if (ck.Length > 0)
+			{
+				int i = 0;
+				while (i < ck.Length - 1 && time > ck[i + 1].time)
+				{
+					i++;
+				}
+				if (time <= ck[0].time || i == ck.Length - 1)
+				{
+					c = time <= ck[0].time ? ck[0].color : ck[i].color;
+				}
+				else
+				{
+					c = Color.Lerp(ck[i].color, ck[i + 1].color, (time - ck[i].time) / (ck[i + 1].time - ck[i].time));
+				}
+			}
+			float alpha = 1f;
+			GradientAlphaKey[] ak = m_AlphaKeys;
+			if (ak.Length > 0)
+			{
+				int i = 0;
+				while (i < ak.Length - 1 && time > ak[i + 1].time)
+				{
+					i++;
+				}
+				if (time <= ak[0].time || i == ak.Length - 1)
+				{
+					alpha = time <= ak[0].time ? ak[0].alpha : ak[i].alpha;
+				}
+				else
+				{
+					alpha = Mathf.Lerp(ak[i].alpha, ak[i + 1].alpha, (time - ak[i].time) / (ak[i + 1].time - ak[i].time));
+				}
+			}
+			c.a = alpha;
+			return c;
+		}
+	}
+}

@@ -1,0 +1,122 @@
+// Stand-in for the Unity engine's UI graphics (headless): Graphic, MaskableGraphic, Text, Image and RawImage hold what they would draw.
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public abstract class Graphic : UIBehaviour
+	{
+		[SerializeField] Color m_Color = Color.white;
+		[SerializeField] bool m_RaycastTarget = true;
+
+		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
+
+		public RectTransform rectTransform
+		{
+			get { return transform as RectTransform; }
+		}
+
+		// The nearest canvas up the hierarchy.
+		public Canvas canvas
+		{
+			get { return GetComponentInParent<Canvas>(); }
+		}
+
+		// Nothing is drawn, so there is no mesh or material to rebuild.
+		public virtual void SetAllDirty()
+		{
+		}
+
+		// As the engine: every raycast filter from here up to the root (canvas groups included) must accept the point.
+		public virtual bool Raycast(Vector2 sp, Camera eventCamera)
+		{
+			if (!IsActive())
+				return false;
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				foreach (Component component in t.GetComponents<Component>())
+				{
+					var filter = component as ICanvasRaycastFilter;
+					if (filter == null)
+						continue;
+					var behaviour = component as Behaviour;
+					if (behaviour != null && !behaviour.enabled)
+						continue;
+					if (!filter.IsRaycastLocationValid(sp, eventCamera))
+						return false;
+				}
+			}
+			return true;
+		}
+	}
+
+	public abstract class MaskableGraphic : Graphic
+	{
+	}
+
+	public class Text : MaskableGraphic
+	{
+		[SerializeField] protected string m_Text = string.Empty;
+		[SerializeField] Font m_Font;
+		[SerializeField] int m_FontSize = 14;
+		[SerializeField] TextAnchor m_Alignment = TextAnchor.UpperLeft;
+
+		TextGenerator m_LayoutGenerator;
+
+		public virtual string text
+		{
+			get { return m_Text; }
+			set { m_Text = value ?? string.Empty; }
+		}
+
+		public Font font { get { return m_Font; } set { m_Font = value; } }
+		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
+		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
+
+		// Layout units per screen pixel: the canvas's scale factor.
+		public float pixelsPerUnit
+		{
+			get
+			{
+				Canvas localCanvas = canvas;
+				return localCanvas != null ? localCanvas.scaleFactor : 1f;
+			}
+		}
+
+		public TextGenerator cachedTextGeneratorForLayout
+		{
+			get { return m_LayoutGenerator ?? (m_LayoutGenerator = new TextGenerator()); }
+		}
+
+		public TextGenerationSettings GetGenerationSettings(Vector2 extents)
+		{
+			var settings = new TextGenerationSettings();
+			settings.generationExtents = extents;
+			settings.font = m_Font;
+			settings.fontSize = m_FontSize;
+			settings.textAnchor = m_Alignment;
+			settings.scaleFactor = pixelsPerUnit;
+			return settings;
+		}
+
+		public virtual float preferredWidth
+		{
+			get { return cachedTextGeneratorForLayout.GetPreferredWidth(m_Text, GetGenerationSettings(Vector2.zero)) / pixelsPerUnit; }
+		}
+	}
+
+	public class Image : MaskableGraphic
+	{
+		[SerializeField] Sprite m_Sprite;
+
+		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+	}
+
+	public class RawImage : MaskableGraphic
+	{
+		[SerializeField] Texture m_Texture;
+
+		public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
+	}
+}

@@ -1,0 +1,262 @@
+// Stand-in for the Unity engine's selectable UI controls (headless): Selectable, Button, Toggle, Slider, Dropdown and InputField with their values and events; clicks arrive as pointer events.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class Selectable : UIBehaviour
+	{
+		[SerializeField] bool m_Interactable = true;
+
+		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+
+		// Interactable itself and not inside an enabled canvas group that forbids interaction.
+		public virtual bool IsInteractable()
+		{
+			if (!m_Interactable)
+				return false;
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+				{
+					if (group.enabled && !group.interactable)
+						return false;
+				}
+			}
+			return true;
+		}
+	}
+
+	public class Button : Selectable, IPointerClickHandler
+	{
+		[Serializable]
+		public class ButtonClickedEvent : UnityEvent
+		{
+		}
+
+		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+				return;
+			m_OnClick.Invoke();
+		}
+	}
+
+	public class Toggle : Selectable, IPointerClickHandler
+	{
+		[Serializable]
+		public class ToggleEvent : UnityEvent<bool>
+		{
+		}
+
+		public ToggleEvent onValueChanged = new ToggleEvent();
+
+		[SerializeField] bool m_IsOn;
+
+		public bool isOn
+		{
+			get { return m_IsOn; }
+			set
+			{
+				if (m_IsOn == value)
+					return;
+				m_IsOn = value;
+				onValueChanged.Invoke(m_IsOn);
+			}
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+				return;
+			isOn = !isOn;
+		}
+	}
+
+	public class Slider : Selectable
+	{
+		[Serializable]
+		public class SliderEvent : UnityEvent<float>
+		{
+		}
+
+		[SerializeField] float m_MinValue;
+		[SerializeField] float m_MaxValue = 1f;
+		[SerializeField] bool m_WholeNumbers;
+		[SerializeField] float m_Value;
+		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
+
+		// A new limit re-clamps the value (which reports a change, as setting it does).
+		public float minValue { get { return m_MinValue; } set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value); } } }
+		public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } } }
+		public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value); } } }
+
+		public virtual float value
+		{
+			get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+			set { Set(value); }
+		}
+
+		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+		void Set(float input)
+		{
+			float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+			if (m_WholeNumbers)
+				newValue = Mathf.Round(newValue);
+			if (m_Value == newValue)
+				return;
+			m_Value = newValue;
+			m_OnValueChanged.Invoke(newValue);
+		}
+	}
+
+	public class Dropdown : Selectable
+	{
+		[Serializable]
+		public class OptionData
+		{
+			[SerializeField] string m_Text;
+
+			public OptionData()
+			{
+			}
+
+			public OptionData(string text)
+			{
+				m_Text = text;
+			}
+
+			public string text { get { return m_Text; } set { m_Text = value; } }
+		}
+
+		[Serializable]
+		public class DropdownEvent : UnityEvent<int>
+		{
+		}
+
+		[SerializeField] Text m_CaptionText;
+		[SerializeField] List<OptionData> m_Options = new List<OptionData>();
+		[SerializeField] int m_Value;
+		[SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
+
+		public Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
+		public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
+		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+		// Clamped to the options; ignored while there are none or when it does not change.
+		public int value
+		{
+			get { return m_Value; }
+			set
+			{
+				if (value == m_Value || m_Options.Count == 0)
+					return;
+				m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
+				RefreshShownValue();
+				m_OnValueChanged.Invoke(m_Value);
+			}
+		}
+
+		// The caption shows the chosen option's text.
+		public void RefreshShownValue()
+		{
+			if (m_CaptionText == null)
+				return;
+			OptionData data = m_Options.Count > 0 ? m_Options[Mathf.Clamp(m_Value, 0, m_Options.Count - 1)] : null;
+			m_CaptionText.text = data != null && data.text != null ? data.text : string.Empty;
+		}
+	}
+
+	public class InputField : Selectable, IPointerDownHandler
+	{
+		[Serializable]
+		public class SubmitEvent : UnityEvent<string>
+		{
+		}
+
+		[Serializable]
+		public class OnChangeEvent : UnityEvent<string>
+		{
+		}
+
+		// Like the event system's single selection: focusing a field ends the edit of the one focused before.
+		static InputField s_Focused;
+
+		[SerializeField] string m_Text = string.Empty;
+		[SerializeField] int m_CharacterLimit;
+		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
+		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+
+		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
+		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+		// Cut to the character limit (0: none); a change is reported.
+		public string text
+		{
+			get { return m_Text; }
+			set
+			{
+				string newText = value ?? string.Empty;
+				if (m_CharacterLimit > 0 && newText.Length > m_CharacterLimit)
+					newText = newText.Substring(0, m_CharacterLimit);
+				if (m_Text == newText)
+					return;
+				m_Text = newText;
+				m_OnValueChanged.Invoke(m_Text);
+			}
+		}
+
+		public int characterLimit
+		{
+			get { return m_CharacterLimit; }
+			set
+			{
+				m_CharacterLimit = Mathf.Max(0, value);
+				text = m_Text;
+			}
+		}
+
+		public bool isFocused
+		{
+			get { return s_Focused == this; }
+		}
+
+		public void ActivateInputField()
+		{
+			if (!IsActive() || !IsInteractable() || isFocused)
+				return;
+			if (s_Focused != null)
+				s_Focused.DeactivateInputField();
+			s_Focused = this;
+		}
+
+		// Ends the edit: the text is submitted through onEndEdit.
+		public void DeactivateInputField()
+		{
+			if (!isFocused)
+				return;
+			s_Focused = null;
+			m_OnEndEdit.Invoke(m_Text);
+		}
+
+		// A press on the field focuses it.
+		public virtual void OnPointerDown(PointerEventData eventData)
+		{
+			if (eventData.button == PointerEventData.InputButton.Left)
+				ActivateInputField();
+		}
+
+		protected override void OnDisable()
+		{
+			DeactivateInputField();
+			base.OnDisable();
+		}
+	}
+}
