@@ -27,8 +27,10 @@ public class GameState : MonoBehaviour {
 	public List<MonoBehaviour> nonMobileBehaviours;
 	public bool FirstTimeRun;
 	public Renderer flag;
-	/// <summary>
-	/// This property always returns null as written.
-	/// </summary>
-	public static GameState Instance { get { return null; }}
+	public static GameState Instance { get; private set; }
+
+	void Awake()
+	{
+		Instance = this;
+	}
 }

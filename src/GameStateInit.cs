@@ -6,11 +6,9 @@ public class GameStateInit : MonoBehaviour
 
 	void Awake()
 	{
-			// Instance always returns null, so this branch runs every time.
 			if(GameState.Instance == null)
 			{
 				Instantiate(gameStatePrefab);
-				// With Instance null, this line throws after the prefab is created.
 				GameState.Instance.name = "GameState";
 			}
 	}

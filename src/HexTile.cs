@@ -118,6 +118,7 @@ public class HexTile : MonoBehaviour
 		state = string.Empty;
 		MovedTurn = 0;
 		_holdsQueue = false;
+		BBJuice.StopAll(graphic);
 		RestGraphic();
 	}
 

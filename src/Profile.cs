@@ -299,7 +299,7 @@ public class Profile : ProfileData
 		newSpriteTrails = LoadIntData(obj, "newSpriteTrails");
 		_lastLevel = LoadInt(obj, "lastLevel");
 
-		List<string> replayStrings = LoadStringData(obj, "saves");
+		List<string> replayStrings = LoadStringData(obj, "replay");
 		replays = replayStrings.ConvertAll(r => new Replay(r));
 
 		_currentLevelPage = LoadInt(obj, "currentLevelPage");

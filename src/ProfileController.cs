@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// The scene object that owns the current profile. Its Awake loads the profile saved in slot 0
-/// (PlayerPrefs key "profile0", the profile's JSON), or makes a fresh one when none is saved; the
-/// profile then stays current, across scene loads, for the rest of the run.
+/// (PlayerPrefs key "profile0", the profile's JSON), or makes a fresh one when none is saved. The
+/// profile stays current while its controller lives (the scene keeps it across loads); another
+/// controller waking meanwhile keeps it, and one waking after it was destroyed loads again.
 /// </summary>
 public class ProfileController<TController, TProfile> : MonoBehaviour
 	where TController : ProfileController<TController, TProfile>
@@ -13,6 +14,7 @@ public class ProfileController<TController, TProfile> : MonoBehaviour
 	const string PrefsKey = "profile";
 
 	static TProfile _currentProfile;
+	static ProfileController<TController, TProfile> _owner;
 
 	/// <summary>
 	/// Null until a controller has woken.
@@ -29,8 +31,9 @@ public class ProfileController<TController, TProfile> : MonoBehaviour
 
 	protected virtual void Awake()
 	{
-		if (_currentProfile == null)
+		if (_owner == null)
 		{
+			_owner = this;
 			_currentProfile = LoadProfile(0);
 		}
 	}

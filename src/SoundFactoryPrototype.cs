@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// One sound of the project's sound table (Resources/SoundTable.json): its clips, played in turn
 /// (the cycle) when there are several, its volume, the range its pitch is picked from, its group,
-/// and how long its clips run (a clip file that is present gives its own length instead).
+/// and how long its clips run (the project has no audio files, so the length stands in for them).
 /// </summary>
 [Serializable]
 public class SoundFactoryPrototype
@@ -42,11 +42,11 @@ public class SoundFactoryPrototype
 		AudioClip clip;
 		if (!_loaded.TryGetValue(clipName, out clip) || clip == null)
 		{
-			clip = Resources.Load<AudioClip>(clipName);
-			if ((clip == null || clip.length <= 0f) && length > 0f)
-			{
-				clip = AudioClip.Create(clipName, Mathf.CeilToInt(length * SampleRate), 1, SampleRate, false);
-			}
+			// The project has no audio files: a length in the table makes a clip that long, and
+			// without one the clip comes from Resources.
+			clip = length > 0f
+				? AudioClip.Create(clipName, Mathf.CeilToInt(length * SampleRate), 1, SampleRate, false)
+				: Resources.Load<AudioClip>(clipName);
 			_loaded[clipName] = clip;
 		}
 		return clip;

@@ -33,8 +33,7 @@ public class UnlockButton : MonoBehaviour, IPointerClickHandler
 
 	void OnDisable()
 	{
-		// Disable subscribes again rather than removing.
-		Messenger.AddListener<MessageCustomizeSprite>( HandleCustomizeSprite);
+		Messenger.RemoveListener<MessageCustomizeSprite>( HandleCustomizeSprite);
 	}
 
 	void HandleCustomizeSprite( MessageCustomizeSprite message )

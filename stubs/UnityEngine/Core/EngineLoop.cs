@@ -32,7 +32,7 @@ namespace UnityEngine {
 				Debug.LogError("No scene registered: nothing to boot.");
 				return;
 			}
-			SceneManager.LoadNow(0);
+			SceneManager.LoadNow(0, false);
 		}
 
 		public static void Frame() {

@@ -54,12 +54,12 @@ namespace UnityEngine.SceneManagement {
 			if (pending >= 0) {
 				int index = pending;
 				pending = -1;
-				LoadNow(index);
+				LoadNow(index, true);
 			}
 			foreach (AsyncOperation operation in loading.ToArray()) {
 				if (operation.progress >= 0.9f && operation.allowSceneActivation) {
 					loading.Remove(operation);
-					LoadNow(operation.sceneIndex);
+					LoadNow(operation.sceneIndex, true);
 					operation.progress = 1f;
 					operation.isDone = true;
 				} else {
@@ -68,7 +68,7 @@ namespace UnityEngine.SceneManagement {
 			}
 		}
 
-		internal static void LoadNow(int index) {
+		internal static void LoadNow(int index, bool levelWasLoaded) {
 			foreach (GameObject root in Lifecycle.Roots()) {
 				if (!root.dontDestroy) Lifecycle.DestroyNow(root);
 			}
@@ -82,7 +82,7 @@ namespace UnityEngine.SceneManagement {
 			} finally {
 				Lifecycle.EndDefer();
 			}
-			Lifecycle.SendLevelLoaded(index);
+			if (levelWasLoaded) Lifecycle.SendLevelLoaded(index);
 		}
 
 		internal static void Reset() {

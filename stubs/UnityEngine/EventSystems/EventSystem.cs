@@ -9,13 +9,13 @@ namespace UnityEngine.EventSystems
 	{
 		static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
 
+		// The first enabled event system that still exists.
 		public static EventSystem current
 		{
-			get { return s_EventSystems.Count > 0 ? s_EventSystems[0] : null; }
-			set
+			get
 			{
-				s_EventSystems.Remove(value);
-				s_EventSystems.Insert(0, value);
+				s_EventSystems.RemoveAll(e => e == null);
+				return s_EventSystems.Count > 0 ? s_EventSystems[0] : null;
 			}
 		}
 
@@ -35,6 +35,7 @@ namespace UnityEngine.EventSystems
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
 		{
 			raycastResults.Clear();
+			PlaceCanvases();
 			var hits = new List<KeyValuePair<RaycastResult, List<int>>>();
 			foreach (Object found in Object.FindObjectsOfType(typeof(Graphic)))
 			{
@@ -76,6 +77,7 @@ namespace UnityEngine.EventSystems
 		{
 			if (target == null || !target.activeInHierarchy || !Reachable(target))
 				return false;
+			PlaceCanvases();
 			Vector2 position = ScreenPosition(target);
 			var data = new PointerEventData(current);
 			data.position = position;
@@ -121,6 +123,12 @@ namespace UnityEngine.EventSystems
 			return canvas.worldCamera != null ? canvas.worldCamera : Camera.main;
 		}
 
+		static void PlaceCanvases()
+		{
+			foreach (Object canvas in Object.FindObjectsOfType(typeof(Canvas)))
+				((Canvas)canvas).PlaceOnScreen();
+		}
+
 		static Vector2 ScreenPosition(GameObject target)
 		{
 			Transform transform = target.transform;
@@ -159,7 +167,7 @@ namespace UnityEngine.EventSystems
 					if (handler == null)
 						continue;
 					var behaviour = component as Behaviour;
-					if (behaviour != null && !(behaviour.enabled && behaviour.gameObject.activeInHierarchy))
+					if (behaviour != null && !behaviour.isActiveAndEnabled)
 						continue;
 					handled = true;
 					try

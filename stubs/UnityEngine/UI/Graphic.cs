@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine's UI graphics (headless): Graphic, MaskableGraphic, Text, Image and RawImage hold what they would draw.
-using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+	[RequireComponent(typeof(RectTransform))]
 	public abstract class Graphic : UIBehaviour
 	{
 		[SerializeField] Color m_Color = Color.white;
@@ -28,7 +28,7 @@ namespace UnityEngine.UI
 		{
 		}
 
-		// As the engine: every raycast filter from here up to the root (canvas groups included) must accept the point.
+		// As the engine: every raycast filter from here up to the root (enabled canvas groups included) must accept the point.
 		public virtual bool Raycast(Vector2 sp, Camera eventCamera)
 		{
 			if (!IsActive())
@@ -40,8 +40,8 @@ namespace UnityEngine.UI
 					var filter = component as ICanvasRaycastFilter;
 					if (filter == null)
 						continue;
-					var behaviour = component as Behaviour;
-					if (behaviour != null && !behaviour.enabled)
+					var group = component as CanvasGroup;
+					if (group != null && !group.enabled)
 						continue;
 					if (!filter.IsRaycastLocationValid(sp, eventCamera))
 						return false;
