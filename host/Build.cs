@@ -2,8 +2,9 @@
 // file would hold. A serialized reference that a component leaves empty gets an object of its own,
 // named after the field, holding a component of the field's type; a [Serializable] member gets an
 // instance filled the same way; lists and arrays start empty and strings empty, as the engine's
-// serializer gives them. A member named "menu" is made first and the other members go under it,
-// so a menu hides what it shows. Objects registered with Share stand for every field of their type.
+// serializer gives them; a component that its own object already holds is used first. A member named "menu" is made first and the other members go under it,
+// so a menu hides what it shows. Objects registered with Share stand for every field of their type,
+// or for every field of one name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,12 +14,12 @@ using UnityEngine.UI;
 
 public static class Build
 {
-	static readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
+	static readonly Dictionary<object, Component> shared = new Dictionary<object, Component>();
 	static int depth;
 
-	public static void Share(Component component)
+	public static void Share(Component component, string field = null)
 	{
-		shared[component.GetType()] = component;
+		shared[(object)field ?? component.GetType()] = component;
 	}
 
 	public static void ClearShared()
@@ -70,7 +71,10 @@ public static class Build
 			Type type = f.FieldType;
 			if (Missing(value))
 			{
-				value = Make(f.Name, type, under);
+				Component own = target is Component c && typeof(Component).IsAssignableFrom(type) ? c.GetComponent(type) : null;
+				Component named;
+				if (own == null && shared.TryGetValue(f.Name, out named) && type.IsInstanceOfType(named)) own = named;
+				value = own != null ? own : Make(f.Name, type, under);
 				if (value != null || type.IsClass) f.SetValue(target, value);
 			}
 			string name = f.Name;

@@ -156,7 +156,8 @@ public static class Commands
 		return null;
 	}
 
-	// Every active scene object, depth first in hierarchy order.
+	// Every active scene object, depth first in hierarchy order; what a disabled canvas holds is
+	// not drawn, so not listed.
 	public static IEnumerable<GameObject> Objects()
 	{
 		var stack = new Stack<Transform>(EngineLoop.Roots().Where(r => r.activeSelf).Select(r => r.transform).Reverse());
@@ -164,6 +165,8 @@ public static class Commands
 		{
 			Transform t = stack.Pop();
 			yield return t.gameObject;
+			Canvas canvas = t.GetComponent<Canvas>();
+			if (canvas != null && !canvas.enabled) continue;
 			for (int i = t.childCount - 1; i >= 0; i--)
 			{
 				if (t.GetChild(i).gameObject.activeSelf) stack.Push(t.GetChild(i));

@@ -1,0 +1,76 @@
+// The host's part of the prefabs: what the registries hand out, built once as assets, and the data
+// that the persistent objects' prefabs carry.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Audio;
+
+public static class Prefabs
+{
+	public static ObjectRegistry registry;
+
+	public static readonly string[] Wings = { "Leaf", "Moth", "Butterfly", "Dragonfly", "Feather", "Petal" };
+	public static readonly string[] Flares = { "Glow", "Star", "Sparkle", "Halo", "Ember", "Frost" };
+	public static readonly string[] Trails = { "Dust", "Ribbon", "Bubbles", "Leaves", "Sparks", "Mist" };
+
+	public static void Build(AudioMixer mixer)
+	{
+		registry = ScriptableObject.CreateInstance<ObjectRegistry>();
+		Add("Bubble", Prefab<Bubble>("Bubble"));
+		Add("Cursor", Prefab<MeshRenderer>("Cursor"));
+		Add("CollectableLand", Prefab<ParticleSystem>("CollectableLand"));
+		Add("StarReveal", Prefab<ParticleSystem>("StarReveal"));
+		var nag = Prefab<NagScreen>("NagScreen");
+		nag.GetComponent<NagScreen>().skin = ScriptableObject.CreateInstance<GUISkin>();
+		Add("NagScreen", nag);
+		Add("WispWing", Wings.Select(w => Prefab<MeshRenderer>("Wing" + w)).ToArray());
+		Add("WispFlare", Flares.Select(f => Flare("Flare" + f)).ToArray());
+		Add("WispTrail", Trails.Select(t => Prefab<ParticleSystem>("Trail" + t)).ToArray());
+		Tiles();
+	}
+
+	static void Add(string type, params GameObject[] variants)
+	{
+		registry.entries.Add(new ObjectRegistry.Entry { type = type, variants = variants.ToList() });
+	}
+
+	static GameObject Prefab<T>(string name) where T : Component
+	{
+		GameObject prefab = EngineLoop.CreatePrefab(name);
+		global::Build.Fill(prefab.AddComponent<T>(), prefab.transform);
+		return prefab;
+	}
+
+	static GameObject Flare(string name)
+	{
+		GameObject prefab = Prefab<AssignFlareColor>(name);
+		global::Build.Object("particles", prefab.transform, typeof(ParticleSystem));
+		prefab.GetComponent<AssignFlareColor>().systems = prefab.GetComponentsInChildren<ParticleSystem>(true);
+		return prefab;
+	}
+
+	static void Tiles()
+	{
+	}
+
+	// The music the manager mixes: one track a tile type, one a season, and the ambient one.
+	public static void Music(MusicManager music)
+	{
+		music.musicTileTracks = HexTile.tileTypes.Where(t => SoundFactory.GetPrototype("MusicTile" + t) != null).Select(t => new MusicManager.MusicTrack { type = t, soundRegister = "MusicTile" + t }).ToArray();
+		music.musicSeasonTracks = Enum.GetNames(typeof(Arena.Season)).Select(s => new MusicManager.MusicTrack { type = s, soundRegister = "MusicSeason" + s }).ToArray();
+		music.musicTracks = new[] { new MusicManager.MusicTrack { type = "Ambient", soundRegister = "MusicAmbient01" } };
+	}
+
+	// The store's products and the prices the game shows for them.
+	public static void Products(IAPController iap)
+	{
+		iap.products = new List<IAPController.ADITWProduct>
+		{
+			new IAPController.ADITWProduct { item = IAPItem.Premium, productId = "premium", Price = "$4.99", purchaseI18nId = "STORE_PREMIUM" },
+			new IAPController.ADITWProduct { item = IAPItem.World02, productId = "world02", Price = "$1.99", purchaseI18nId = "STORE_WORLD_02" },
+			new IAPController.ADITWProduct { item = IAPItem.World03, productId = "world03", Price = "$1.99", purchaseI18nId = "STORE_WORLD_03" },
+			new IAPController.ADITWProduct { item = IAPItem.World04, productId = "world04", Price = "$1.99", purchaseI18nId = "STORE_WORLD_04" },
+		};
+	}
+}
