@@ -104,6 +104,8 @@ public static partial class Scenes
 		var fields = console.GetType().GetField("_consoleInput", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 		((InputField)fields.GetValue(console)).onEndEdit.AddListener(console.ExecuteCommand);
 		((DevConsole.ConsoleOpenCallback)console.GetType().GetField("consoleOpenCallback", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(console)).AddListener(gc.OnConsoleOpen);
+		Menus(gc);
+		Decor(gc);
 	}
 
 	static Texture2D[] Seasons(string what)
