@@ -150,6 +150,8 @@ public static class Commands
 		if (slider != null) return " = " + slider.value.ToString("0.##", CultureInfo.InvariantCulture);
 		if (drop != null) return " = " + drop.value + (drop.value < drop.options.Count ? " (" + drop.options[drop.value].text + ")" : "");
 		if (field != null) return " [input] \"" + field.text + "\"";
+		Image image = o.GetComponent<Image>();
+		if (image != null && image.sprite != null) return " [image " + image.sprite.name + "]";
 		if (o.GetComponent<Button>() != null) return " [button]" + (o.GetComponent<Button>().interactable ? "" : " (off)");
 		if (text != null && text.enabled) return ": " + text.text.Replace("\n", "\\n");
 		if (mesh != null && !string.IsNullOrEmpty(mesh.text)) return ": " + mesh.text.Replace("\n", "\\n");
@@ -179,13 +181,16 @@ public static class Commands
 		return o.transform.parent == null ? o.name : Path(o.transform.parent.gameObject) + "/" + o.name;
 	}
 
-	// An active object by its whole path, or by the end of its path when only one object fits.
+	// An active object by its whole path, or by the end of its path when only one object fits;
+	// PATH#N is the N-th of several objects with that path.
 	public static GameObject Find(string path)
 	{
+		int n = 0, hash = path.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n)) path = path.Substring(0, hash);
 		List<GameObject> all = Objects().ToList();
-		GameObject exact = all.FirstOrDefault(o => Path(o) == path);
-		if (exact != null) return exact;
-		List<GameObject> ends = all.Where(o => Path(o).EndsWith("/" + path)).ToList();
-		return ends.Count == 1 ? ends[0] : null;
+		List<GameObject> exact = all.Where(o => Path(o) == path).ToList();
+		List<GameObject> ends = exact.Count > 0 ? exact : all.Where(o => Path(o).EndsWith("/" + path)).ToList();
+		if (n > 0) return n <= ends.Count ? ends[n - 1] : null;
+		return ends.Count == 1 || exact.Count > 0 ? ends[0] : null;
 	}
 }

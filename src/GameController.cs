@@ -3462,7 +3462,7 @@ public class GameController : BBStateMachineBehaviour
 
 	void OnAnalyticsOpt()
 	{
-		stateConfirmation.Show("We would like to collect some data\nto improve your experience with\n<b>A Day in the Woods</b>\n\nAll collected data is private and anonymous\nfor details visit: <i>http://privacy.pelvivio.example</i>", "You can track me", "Please don't track me", AnalyticsOptIn, AnalyticsOptOut, null);
+		stateConfirmation.Show("ANALYTICS_OPT_IN", "ANALYTICS_ACCEPT", "ANALYTICS_DECLINE", AnalyticsOptIn, AnalyticsOptOut, null);
 	}
 
 	public void OnConsoleOpen(bool open)

@@ -72,6 +72,34 @@ public class LocalizationPicker : MonoBehaviour
         UpdateLabel();
     }
 
+    /// <summary>
+    /// A press and release on an arrow steps to the previous or next language, the pressed arrow
+    /// lit meanwhile; Return accepts the language shown.
+    /// </summary>
+    void Update()
+    {
+        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+        RaycastHit hit;
+        if(Input.GetMouseButtonDown(0))
+        {
+            mouseDownL = left.Raycast(ray, out hit, float.MaxValue);
+            mouseDownR = right.Raycast(ray, out hit, float.MaxValue);
+        }
+        left.GetComponent<Renderer>().material.color = mouseDownL ? colHighlight : colDefault;
+        right.GetComponent<Renderer>().material.color = mouseDownR ? colHighlight : colDefault;
+        if(Input.GetMouseButtonUp(0))
+        {
+            if(mouseDownL && left.Raycast(ray, out hit, float.MaxValue))
+                Current = (_current + _locales.Count - 1) % _locales.Count;
+            if(mouseDownR && right.Raycast(ray, out hit, float.MaxValue))
+                Current = (_current + 1) % _locales.Count;
+            mouseDownL = mouseDownR = false;
+            UpdateLabel();
+        }
+        if(Input.GetKeyUp(KeyCode.Return))
+            Accept();
+    }
+
     void UpdateLabel()
     {
         languageLabel.text = string.Format("{0}", this.Locale.fullname);

@@ -62,7 +62,7 @@ public class UnlockButton : MonoBehaviour, IPointerClickHandler
 		unlockName.text = _unlockName;
 
 		_isUnlocked = UnlockManager.Instance.IsUnlocked( type, _unlockIndex );
-		if( type == Unlockable.Face )
+		if( type == Unlockable.Sprite )
 		{
 			newUnlock.SetActive(ProfileController<Profiles,Profile>.CurrentProfile.IsNewSprite( _unlockIndex, _unlockSubType));
 			if(!string.IsNullOrEmpty(_unlockSubType))
@@ -97,7 +97,7 @@ public class UnlockButton : MonoBehaviour, IPointerClickHandler
 		// Only turning on acts, so a toggle going off in its group does nothing.
 		if ( value )
 		{
-			if(type == Unlockable.Face)
+			if(type == Unlockable.Sprite)
 			{
 				ProfileController<Profiles,Profile>.CurrentProfile.SetSpritePart(_unlockSubType, _unlockIndex);
 				MessageCustomizeSprite.Send();
@@ -108,7 +108,7 @@ public class UnlockButton : MonoBehaviour, IPointerClickHandler
 			}
 			else
 			{
-				// Anything other than a face is applied as a season.
+				// Anything other than a sprite part is applied as a season.
 				Arena.Instance.SetSeason( _unlockIndex );
 				Analytics.CustomEvent("Customize", new Dictionary<string, object>
 				{

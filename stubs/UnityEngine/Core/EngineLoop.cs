@@ -49,6 +49,7 @@ namespace UnityEngine {
 			}
 			Lifecycle.RunPass(Lifecycle.Msg.Update);
 			Coroutines.ResumeAfterUpdate();
+			Animation.Step();
 			Lifecycle.RunPass(Lifecycle.Msg.LateUpdate);
 			Lifecycle.RunPass(Lifecycle.Msg.OnGUI, GUI.ResetGlobalState);
 			GUI.EndFrame();

@@ -163,7 +163,8 @@ namespace UnityEngine {
 				MethodInfo method = FindMessage(b.GetType(), name, value);
 				if (method == null) continue;
 				received = true;
-				Invoke(b, method, method.GetParameters().Length == 0 ? null : new[] { value });
+				// A message that returns an enumerator starts it as a coroutine, as the engine does.
+				if (Invoke(b, method, method.GetParameters().Length == 0 ? null : new[] { value }) is IEnumerator routine) b.StartCoroutine(routine);
 			}
 			return received;
 		}
@@ -274,7 +275,13 @@ namespace UnityEngine {
 			behaviours.RemoveAll(b => b.destroyed);
 		}
 
+		// As the engine quits: the live scripts are disabled, then destroyed, before everything goes.
 		internal static void Reset() {
+			List<MonoBehaviour> live = behaviours.FindAll(b => !b.destroyed && !b.destroying);
+			foreach (MonoBehaviour b in live) Shutdown(b);
+			foreach (MonoBehaviour b in live) {
+				if (b.awoken) Call(b, Msg.OnDestroy);
+			}
 			foreach (GameObject g in objects) {
 				g.destroyed = true;
 				foreach (Component c in g.components) c.destroyed = true;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Animator, AnimatorStateInfo, Animation, animator controllers, clips and StateMachineBehaviour (headless): parameters and current state kept, nothing animated.
+// Stand-in for the Unity engine's Animator, AnimatorStateInfo, Animation, animator controllers, clips, animation events and StateMachineBehaviour (headless): parameters and current state kept, nothing animated; a playing clip's events are sent.
 using System.Collections.Generic;
 using System.Text;
 
@@ -107,8 +107,10 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
+		static readonly List<Animation> s_Playing = new List<Animation>();
 		[SerializeField] AnimationClip m_Clip;
 		float m_Started = float.NegativeInfinity;
+		float m_Fired;
 
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
 
@@ -120,12 +122,45 @@ namespace UnityEngine
 				return false;
 			}
 			m_Started = Time.time;
+			m_Fired = -1f;
+			if (!s_Playing.Contains(this))
+			{
+				s_Playing.Add(this);
+			}
 			return true;
 		}
 
 		public void Stop()
 		{
 			m_Started = float.NegativeInfinity;
+			s_Playing.Remove(this);
+		}
+
+		// The animation update after the scripts' Update: each playing clip's events whose time has
+		// come are sent to the scripts of its object, as SendMessage does.
+		internal static void Step()
+		{
+			foreach (Animation a in s_Playing.ToArray())
+			{
+				if (a == null || !a.isActiveAndEnabled)
+				{
+					s_Playing.Remove(a);
+					continue;
+				}
+				float now = Time.time - a.m_Started;
+				foreach (AnimationEvent e in a.m_Clip.events)
+				{
+					if (e.time > a.m_Fired && e.time <= now)
+					{
+						a.gameObject.SendMessage(e.functionName);
+					}
+				}
+				a.m_Fired = now;
+				if (now >= a.m_Clip.length)
+				{
+					s_Playing.Remove(a);
+				}
+			}
 		}
 
 		public bool isPlaying { get { return m_Clip != null && Time.time - m_Started < m_Clip.length; } }
@@ -136,7 +171,23 @@ namespace UnityEngine
 		// A placeholder clip lasts one second.
 		[SerializeField] float m_Length = 1f;
 
+		[SerializeField] List<AnimationEvent> m_Events = new List<AnimationEvent>();
+
 		public float length { get { return m_Length; } set { m_Length = value; } }
+		public AnimationEvent[] events { get { return m_Events.ToArray(); } }
+
+		public void AddEvent(AnimationEvent evt)
+		{
+			m_Events.Add(evt);
+			m_Events.Sort((a, b) => a.time.CompareTo(b.time));
+		}
+	}
+
+	// A call by name to the scripts of the animated object at a time of the clip.
+	public sealed class AnimationEvent
+	{
+		public float time { get; set; }
+		public string functionName { get; set; }
 	}
 
 	public class RuntimeAnimatorController : Object

@@ -27,12 +27,13 @@ namespace UnityEngine
 		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 		public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = value; PlaceOnScreen(); } }
 
-		// As the engine drives a root canvas in a screen-space mode: its rect covers the screen in pixels (overlay,
-		// or a camera mode without a camera), or the camera's view at the plane distance in front of it.
+		// As the engine drives a root canvas (no canvas above it, whatever else it sits under) in a screen-space
+		// mode: its rect covers the screen in pixels (overlay, or a camera mode without a camera), or the camera's
+		// view at the plane distance in front of it.
 		internal void PlaceOnScreen()
 		{
 			var rectTransform = transform as RectTransform;
-			if (m_RenderMode == RenderMode.WorldSpace || rectTransform == null || rectTransform.parent != null)
+			if (m_RenderMode == RenderMode.WorldSpace || rectTransform == null || (rectTransform.parent != null && rectTransform.parent.GetComponentInParent<Canvas>() != null))
 				return;
 			Camera cam = m_RenderMode == RenderMode.ScreenSpaceCamera ? m_Camera : null;
 			rectTransform.pivot = new Vector2(0.5f, 0.5f);

@@ -79,7 +79,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Slider : Selectable
+	public class Slider : Selectable, IPointerDownHandler
 	{
 		[Serializable]
 		public class SliderEvent : UnityEvent<float>
@@ -105,6 +105,19 @@ namespace UnityEngine.UI
 
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
+		// A press sets the value where it lands, left to right along the slider (headless, the slider's own rect
+		// stands for its fill area).
+		public virtual void OnPointerDown(PointerEventData eventData)
+		{
+			var rect = transform as RectTransform;
+			Canvas canvas = GetComponentInParent<Canvas>();
+			Vector2 local;
+			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable() || rect == null || rect.rect.width <= 0f
+				|| !RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, eventData.position, canvas != null ? EventSystem.EventCamera(canvas) : null, out local))
+				return;
+			value = Mathf.Lerp(m_MinValue, m_MaxValue, Mathf.Clamp01((local.x - rect.rect.xMin) / rect.rect.width));
+		}
+
 		void Set(float input)
 		{
 			float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
@@ -117,7 +130,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Dropdown : Selectable
+	public class Dropdown : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class OptionData
@@ -162,6 +175,40 @@ namespace UnityEngine.UI
 				RefreshShownValue();
 				m_OnValueChanged.Invoke(m_Value);
 			}
+		}
+
+		GameObject m_List;
+
+		// A click opens the list: a toggle an option, named as the engine names its items ("Item 0: text");
+		// choosing one sets the value and closes the list.
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+				return;
+			Show();
+		}
+
+		public void Show()
+		{
+			if (m_List != null)
+				return;
+			m_List = new GameObject("Dropdown List");
+			m_List.transform.SetParent(transform, false);
+			for (int i = 0; i < m_Options.Count; i++)
+			{
+				int index = i;
+				Toggle item = new GameObject("Item " + i + ": " + m_Options[i].text).AddComponent<Toggle>();
+				item.transform.SetParent(m_List.transform, false);
+				item.isOn = i == m_Value;
+				item.onValueChanged.AddListener(on => { value = index; Hide(); });
+			}
+		}
+
+		public void Hide()
+		{
+			if (m_List != null)
+				Destroy(m_List);
+			m_List = null;
 		}
 
 		// The caption shows the chosen option's text.

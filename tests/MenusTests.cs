@@ -1,0 +1,222 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenusTests
+{
+	static Profile Profile { get { return ProfileController<Profiles, Profile>.CurrentProfile; } }
+
+	static string State(string states)
+	{
+		return "state: " + states + Environment.NewLine;
+	}
+
+	static AudioMixer Mixer()
+	{
+		return (AudioMixer)typeof(Scenes).GetField("mixer", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+	}
+
+	static float Volume(string parameter)
+	{
+		float db;
+		Assert.True(Mixer().GetFloat(parameter, out db));
+		return db;
+	}
+
+	[Fact]
+	public void OptionsClearProgressAfterAskingRestorePurchasesAndAnswerTheAnalyticsDialog()
+	{
+		Harness.ToMainMenu();
+		Harness.Run("key BackQuote", "type backstage", "type stars", "key BackQuote", "click buttonOptions", "wait 1");
+		string asked = Harness.Run("click buttonClearProgress", "wait 1", "show", "click cancelButton", "wait 1");
+		Assert.Contains("confirmationMessage: Clear all your progress? This cannot be undone.", asked);
+		Assert.Equal(180, Profile.TotalStars);
+
+		string cleared = Harness.Run("click buttonClearProgress", "wait 1", "click acceptButton", "wait 1", "show");
+		Assert.Contains("notifyMessage: Your progress has been cleared.", cleared);
+		Assert.Equal(0, Profile.TotalStars);
+		Assert.Equal(0, Arena.Instance.CurrentLevel);
+
+		string restore = Harness.Run("tap 20", "wait 1", "click buttonRestorePurchase", "show", "wait 1");
+		Assert.Contains("Store: restore: 0 purchase(s)", restore);
+		Assert.Contains("stateRestoringPurchases/menu/message: Restoring purchases...", restore);
+		Assert.Contains("notifyMessage: Your purchases could not be restored. Please try again later.", restore);
+
+		Assert.Contains(State("MainMenuState > OptionsState > ConfirmationState"), Harness.Run("tap 20", "wait 1", "click buttonAnalytics", "wait 1", "show"));
+		Assert.Contains(State("MainMenuState > OptionsState"), Harness.Run("click acceptButton", "wait 1", "show"));
+		Assert.Contains(State("MainMenuState > OptionsState"), Harness.Run("click buttonAnalytics", "wait 1", "click cancelButton", "wait 1", "show"));
+		Assert.Contains(State("MainMenuState"), Harness.Run("click buttonBack", "wait 1", "show"));
+	}
+
+	[Fact]
+	public void TheLanguageChosenRelabelsTheMainMenuAndSurvivesARestart()
+	{
+		Harness.ToMainMenu();
+		Harness.Run("click buttonLanguage", "wait 1");
+		LanguageButton[] flags = Commands.Objects().Select(o => o.GetComponent<LanguageButton>()).Where(b => b != null).ToArray();
+		Assert.Equal(new[] { "en-GB", "fr-FR" }, flags.Select(f => f.GetComponentInChildren<Image>().sprite.name));
+
+		// The flags share one name, so the second is touched directly, as the host's click would.
+		EventSystem.Click(flags[1].gameObject);
+		Assert.Contains("buttonStart/label: Jouer", Harness.Run("click buttonBack", "wait 1", "show"));
+
+		Harness.ToMainMenu(true);
+		Assert.Contains("buttonStore/label: Boutique", Harness.Run("show"));
+		string english = Harness.Run("click buttonLanguage", "wait 1", "click UICamera/Canvas/stateLanguage/menu/languages/language(Clone)", "click buttonBack", "wait 1", "show");
+		Assert.Contains("buttonStore/label: Store", english);
+		Assert.Equal("en-GB", PlayerPrefs.GetString("Language", ""));
+	}
+
+	[Fact]
+	public void TheUnpaidStoreRefusesEachPurchaseShowsPricesAndOpensAndClosesTheBasket()
+	{
+		Harness.ToMainMenu();
+		string store = Harness.Run("click buttonStore", "wait 1", "show");
+		Assert.Contains("buyWorld02/_priceText: $1.99", store);
+		Assert.Contains("buyPremium/_priceText: $4.99", store);
+		Assert.Contains("premiumInfo: Every world, every theme and no adverts", store);
+		Assert.DoesNotContain("thanks:", store);
+
+		foreach (string item in new[] { "World02", "World03", "World04", "Premium" })
+		{
+			string refused = Harness.Run("click buy" + item, "wait 1", "show", "click buttonStore", "wait 1");
+			Assert.Contains("Store: purchase " + item.ToLowerInvariant() + ": not paid", refused);
+			Assert.Contains(State("MainMenuState"), refused);
+		}
+		Assert.False(GameController.HasAnyPurchase);
+
+		Assert.Contains(State("MainMenuState > StoreState > PurchaseInteractionState"), Harness.Run("click buttonBasket", "wait 3", "show"));
+		GameObject basket = GameController.Instance.statePurchaseInteraction.scene;
+		var animator = basket.GetComponentInChildren<BasketAnimator>();
+		Assert.False(Arena.Instance.mat.gameObject.activeInHierarchy);
+		Harness.Run("click statePurchaseInteraction/menu/buttons/button", "wait 1");
+		Assert.True(animator.GetComponent<Animator>().GetBool("Open"));
+
+		// The basket's open clip ends on this event; the stand-in plays no clips, so it is sent here.
+		animator.FadeOut();
+		Assert.Contains(State("MainMenuState"), Harness.Run("wait 3", "show"));
+		Assert.False(basket.activeSelf);
+		Assert.True(Arena.Instance.mat.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void DialogsAcceptCancelAndEscapeAndNoticesCloseByTouchOrEscape()
+	{
+		Harness.ToMainMenu();
+		string quit = Harness.Run("key Escape", "wait 1", "show");
+		Assert.Contains("confirmationMessage: Do you really want to quit?", quit);
+		Assert.Contains(State("MainMenuState"), Harness.Run("click cancelButton", "wait 1", "show"));
+		Assert.Contains(State("MainMenuState"), Harness.Run("key Escape", "wait 1", "key Escape", "wait 1", "show"));
+
+		Harness.Run("click buttonOptions", "wait 1", "click buttonRestorePurchase", "wait 1");
+		Assert.Contains(State("MainMenuState > OptionsState"), Harness.Run("tap 20", "wait 1", "show"));
+		// Escape also runs the notice's continue action, which here leaves the options too.
+		Assert.Contains(State("MainMenuState"), Harness.Run("click buttonRestorePurchase", "wait 1", "key Escape", "wait 1", "show"));
+
+		Harness.Run("click buttonStart", "wait 3", "key BackQuote", "type backstage", "type ginjah", "key BackQuote", "wait 1");
+		string found = Harness.Run("tap 63", "wait 1", "show");
+		Assert.Contains("confirmationMessage: You found Ginjah! Tell your friends?", found);
+		Assert.Contains("acceptLabel: Tweet", found);
+		Assert.Contains("cancelLabel: Not now", found);
+		string tweeted = Harness.Run("click acceptButton", "wait 1", "show");
+		Assert.Contains("OpenURL: https://twitter.com/share?text=\"I%20found%20Ginjah", tweeted);
+		Assert.Contains(State("PlayState"), tweeted);
+	}
+
+	[Fact]
+	public void SettingsChangeTheScreenQualityResolutionAndBatteryStage()
+	{
+		Harness.ToMainMenu();
+		Harness.Run("click buttonOptions", "wait 1");
+		Assert.True(Screen.fullScreen);
+		Harness.Run("click widescreen", "click fullscreen");
+		Assert.Equal(1920f / 1080f, Camera.main.aspect, 3);
+		Assert.Equal(1, PlayerPrefs.GetInt("widescreen", 0));
+		Assert.False(Screen.fullScreen);
+
+		string picked = Harness.Run("click qualityPicker/leftButton", "show", "click qualityPicker/rightButton", "click qualityPicker/rightButton", "show");
+		Assert.Contains("qualityPicker/label: Beautiful", picked);
+		Assert.Contains("qualityPicker/label: Fastest", picked);
+		Assert.Equal(0, QualitySettings.GetQualityLevel());
+		ParticleSource touch = GameController.Instance.userTouchParticleSource;
+		Harness.Run("click qualityDropList", "click Item 1: Fast");
+		Assert.Equal(1, QualitySettings.GetQualityLevel());
+		Assert.False(touch.enabled);
+		Harness.Run("click quality3");
+		Assert.Equal(3, QualitySettings.GetQualityLevel());
+		Assert.True(touch.enabled);
+
+		Harness.Run("click resolutionPicker/rightButton");
+		Assert.Equal(1280, Screen.width);
+		Harness.Run("click resolutionDropList", "click Item 4: 1920x1080@60hz");
+		Assert.Equal(1080, Screen.height);
+
+		Harness.Run("click stage", "click Item 3: 3");
+		Assert.Equal(30, Application.targetFrameRate);
+		Assert.Equal(512, Screen.width);
+		Harness.Run("click stage", "click Item 0: 0");
+		Assert.Equal(0, Application.targetFrameRate);
+		Assert.Equal(1024, Screen.width);
+	}
+
+	// The saved language wins at start; a code with no file falls back to en-GB; an unknown id shows
+	// as a gap.
+	[Fact]
+	public void LanguageFallsBackToEnglishAndMarksUnknownIds()
+	{
+		Harness.ToMainMenu();
+		GameLocalization.Instance.LoadLanguage("de-DE");
+		Assert.Equal("en-GB", GameLocalization.Instance.currentLocale.languageCode);
+		Assert.Equal("en-GB", PlayerPrefs.GetString("Language", ""));
+		Assert.Equal("Play", GameLocalization.GetString("MENU_START"));
+		Assert.Equal("~_!NO_SUCH_ID!_~", GameLocalization.GetString("NO_SUCH_ID"));
+	}
+
+	// Nothing is owned until the store has a receipt; a restored world dims its buy button (a click on
+	// it does nothing) and ends the free-only offer; premium shows the premium-only objects.
+	[Fact]
+	public void PurchasesNeedAReceiptAndOwnedProductsChangeTheStore()
+	{
+		Harness.ToMainMenu();
+		Store.SetPaid("world02");
+		string restored = Harness.Run("click buttonOptions", "wait 1", "click buttonRestorePurchase", "show");
+		Assert.Contains("notifyMessage: Your purchases have been restored.", restored);
+		Assert.True(GameController.HasWorld02);
+		Assert.False(GameController.HasPremium);
+
+		string store = Harness.Run("key Escape", "wait 1", "click buttonStore", "wait 1", "show");
+		Assert.DoesNotContain("premiumInfo:", store);
+		Assert.DoesNotContain("thanks:", store);
+		CanvasGroup world02 = Commands.Find("buyWorld02").GetComponent<CanvasGroup>();
+		Assert.False(world02.interactable);
+		Assert.Equal(0.5f, world02.alpha);
+		Assert.DoesNotContain("Store: purchase", Harness.Run("click buyWorld02", "wait 1"));
+
+		Store.SetPaid("premium");
+		IAPController.Instance.RestorePurchases();
+		Assert.Contains("thanks: Thank you for buying the full game!", Harness.Run("frames 1", "click buttonBack", "wait 1", "click buttonStore", "wait 1", "show"));
+	}
+
+	// The slider and the audio manager share the key and the mixer channel: a slider value is saved
+	// linear and sent in dB (silence at the mixer's floor), and the next start sends the saved value.
+	[Fact]
+	public void VolumeSliderAndAudioManagerShareTheSavedVolume()
+	{
+		Harness.ToMainMenu();
+		Harness.Run("click buttonOptions", "wait 1", "click musicVolume");
+		Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume", 0f));
+		Assert.Equal(-6.02f, Volume("MusicVolume"), 2);
+		Commands.Find("soundVolume").GetComponent<Slider>().value = 0f;
+		Assert.Equal(-80f, Volume("SoundVolume"));
+
+		Mixer().SetFloat("MusicVolume", 0f);
+		Harness.ToMainMenu(true);
+		Assert.Equal(-6.02f, Volume("MusicVolume"), 2);
+		Assert.Equal(-80f, Volume("SoundVolume"));
+	}
+}
