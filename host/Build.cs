@@ -71,7 +71,7 @@ public static class Build
 			Type type = f.FieldType;
 			if (Missing(value))
 			{
-				Component own = target is Component c && typeof(Component).IsAssignableFrom(type) ? c.GetComponent(type) : null;
+				Component own = target is Component c && typeof(Component).IsAssignableFrom(type) && !typeof(Transform).IsAssignableFrom(type) ? c.GetComponent(type) : null;
 				Component named;
 				if (own == null && shared.TryGetValue(f.Name, out named) && type.IsInstanceOfType(named)) own = named;
 				value = own != null ? own : Make(f.Name, type, under);

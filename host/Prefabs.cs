@@ -50,8 +50,53 @@ public static class Prefabs
 		return prefab;
 	}
 
+	// A tile for every type a level names: its class, a graphic, and a trim with its renderers.
 	static void Tiles()
 	{
+		Add("Girl", Tile<HexTile>("Girl", true, false));
+		Add("Sprite", Tile<HexEmpty>("Sprite", false, false));
+		Add("Cottage", Tile<HexCottage>("Cottage", false, false));
+		Add("Flowers", Enumerable.Range(0, 3).Select(v => Tile<HexCollectable>("Flowers", true, false, v, t => t.variant = v)).ToArray());
+		Add("BerryBush", Tile<HexCollectableObstacle>("BerryBush", false, false));
+		Add("Bear", Tile<HexTile>("Bear", true, true));
+		Add("Wolf", Tile<HexTile>("Wolf", true, true));
+		Add("Rabbit", Tile<HexTile>("Rabbit", true, false));
+		Add("WoodCutter", Tile<HexTile>("WoodCutter", true, false));
+		Add("Help", Tile<HexHelp>("Help", false, false));
+		Add("Null", Tile<HexTile>("Null", false, false, 0, t => t.flags = (uint)Flags.Static));
+	}
+
+	static GameObject Tile<T>(string type, bool movable, bool hazard, int variant = 0, Action<T> set = null) where T : HexTile
+	{
+		GameObject prefab = EngineLoop.CreatePrefab(variant == 0 ? type : type + variant);
+		GameObject graphic = Rendered("graphic", prefab.transform);
+		if (type == "Sprite") graphic.transform.localPosition = Vector3.up * 0.5f;
+		GameObject trim = global::Build.Object("trim", prefab.transform);
+		TileTrim tileTrim = trim.AddComponent<TileTrim>();
+		Scenes.Set(tileTrim, "_trimRenderer", Rendered("trimRenderer", trim.transform).GetComponent<Renderer>());
+		Scenes.Set(tileTrim, "_shadowRenderer", Rendered("shadowRenderer", trim.transform).GetComponent<Renderer>());
+		global::Build.Fill(tileTrim, trim.transform);
+		T tile = prefab.AddComponent<T>();
+		tile.tileType = tile.type = type;
+		tile.isMovable = movable;
+		tile.isHazard = hazard;
+		tile.graphic = graphic;
+		tile.tileTrim = tileTrim;
+		if (set != null) set(tile);
+		global::Build.Fill(tile, prefab.transform);
+		foreach (string view in new[] { "endCamera", "cameraPosition" })
+		{
+			Transform at = prefab.transform.Find(view);
+			if (at != null) at.localPosition = new Vector3(0, 3, -4);
+		}
+		return prefab;
+	}
+
+	static GameObject Rendered(string name, Transform parent)
+	{
+		GameObject go = global::Build.Object(name, parent, typeof(MeshRenderer));
+		go.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = name };
+		return go;
 	}
 
 	// The music the manager mixes: one track a tile type, one a season, and the ambient one.

@@ -88,7 +88,7 @@ public static partial class Scenes
 		gc.stateCustomize = new GameController.CustomizeState { menuTransform = menuView };
 		gc.statePlay = new GameController.PlayState { arenaCameraPosition = orbit.transform, arenaCameraTarget = lookAt, cameraSpeed = 0.15f, isInGame = true };
 		gc.statePlay.buttons = new GameController.PlayState.PlayButtons { flowers = Many<CollectableButton>("flower", 6, null) };
-		gc.stateDebrief.stars = Enumerable.Range(0, 4).Select(i => new GameObject("star" + i)).ToList();
+		gc.stateDebrief.stars = Enumerable.Range(0, 4).Select(i => Build.Add<Image>("star" + i, null)).Select(i => { i.sprite = new Sprite { name = i.name == "star3" ? "crown" : "star" }; return i.gameObject; }).ToList();
 		gc.stateLevelSelect = new GameController.LevelSelectState { buttons = new GameController.LevelSelectButtons { buttonLevelsPosition = Enumerable.Range(0, 15).Select(i => new GameObject("slot" + i).transform).ToList() } };
 		gc.stateCustomize.buttons = new GameController.CustomizeButtons { paintButtons = Many<PaintButton>("paint", gc.colors.Length, (p, i) => p.colorIndex = i).ToArray() };
 		Build.Fill(gc, canvas.transform);
@@ -97,6 +97,10 @@ public static partial class Scenes
 		Parent(gc.stateLevelSelect.levelButtonBase, gc.stateLevelSelect.buttons.buttonLevelsPosition);
 		Parent(gc.statePlay.menu, gc.statePlay.buttons.flowers.Select(f => f.transform));
 		Parent(gc.stateCustomize.colorsAnchor.gameObject, gc.stateCustomize.buttons.paintButtons.Select(p => p.transform));
+		foreach (CollectableButton slot in gc.statePlay.buttons.flowers.Concat(new[] { gc.statePlay.buttons.berry }))
+		{
+			Build.Object("sparkles", slot.baseGraphic.transform, typeof(ParticleSystem));
+		}
 		gc.stateLevelSelect.buttons.pips.optionCount = 1;
 		gc.stateCustomize.buttons.customize.optionCount = 4;
 

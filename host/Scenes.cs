@@ -78,7 +78,7 @@ public static partial class Scenes
 	}
 
 	// A private serialized field, set as the scene file would.
-	static void Set(object target, string field, object value)
+	public static void Set(object target, string field, object value)
 	{
 		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
 	}
