@@ -136,6 +136,13 @@ public static class Commands
 			if (shown != null) Console.WriteLine(Path(o) + shown);
 		}
 		foreach (var item in EngineLoop.GuiItems) Console.WriteLine("gui " + item.kind + ": " + item.text);
+		if (Camera.main != null) Console.WriteLine("camera: " + Camera.main.transform.position);
+		if (Arena.Instance != null && Arena.Instance.Tiles != null)
+		{
+			Console.WriteLine("board: " + string.Join(", ", Arena.Instance.Tiles.Where(t => t.type != "Null").Select(t => Arena.Instance.ClosestGrid(t.transform.position) + " " + t.tileType + (t.state == "" ? "" : " " + t.state) + (t.trim == HexTile.Trim.None ? "" : " (" + t.trim + ")") + (BBJuice.Instance.juices.Any(j => j.target == (object)t.graphic && j.identifier == "nudge") ? " shaking" : ""))));
+		}
+		string[] sounds = Objects().Select(o => o.GetComponent<AudioSource>()).Where(a => a != null && a.isPlaying && a.volume > 0 && a.clip != null).Select(a => a.clip.name).Distinct().ToArray();
+		if (sounds.Length > 0) Console.WriteLine("sounds: " + string.Join(", ", sounds));
 	}
 
 	static string Describe(GameObject o)
@@ -152,7 +159,8 @@ public static class Commands
 		if (field != null) return " [input] \"" + field.text + "\"";
 		Image image = o.GetComponent<Image>();
 		if (image != null && image.sprite != null) return " [image " + image.sprite.name + "]";
-		if (o.GetComponent<Button>() != null) return " [button]" + (o.GetComponent<Button>().interactable ? "" : " (off)");
+		Button button = o.GetComponent<Button>();
+		if (button != null) return " [button]" + (button.interactable && button.enabled ? "" : " (off)");
 		if (text != null && text.enabled) return ": " + text.text.Replace("\n", "\\n");
 		if (mesh != null && !string.IsNullOrEmpty(mesh.text)) return ": " + mesh.text.Replace("\n", "\\n");
 		return null;

@@ -301,10 +301,9 @@ public class AmbientProbe : MonoBehaviour
 	
 	void OnDisable()
 	{
-		// While its own GameObject stays active, the probe stays in probes; the enabled checks in
-		// the lookups skip it.
-		if(gameObject.activeSelf){
-			//deactivating child.
+		// A probe only switched off stays in probes, where the enabled checks in the lookups skip
+		// it; one destroyed (a scene unloading) or on an inactive object leaves the list.
+		if(gameObject.activeSelf && !enabled){
 			return;
 		} 
 

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class CustomizeTests
@@ -133,20 +134,27 @@ public class CustomizeTests
 		Assert.True(Slot(2).locked.activeSelf);
 	}
 
-	// mainLevel's behaviours run 600 frames without an error and move what they drive: the title's
-	// lights strobe, the wisp's flare turns and its ghost and trail follow it, the ground takes the
-	// ambient probe's map, the tree's lights are lit, a new item's badge pulses and each season
-	// redraws the props.
+	// Every scene of the build runs 600 frames without an error; then mainLevel, loaded again, moves
+	// what its behaviours drive: the title's lights strobe, the wisp's flare turns and its ghost
+	// and trail follow it, the ground takes the ambient probe's map, the tree's lights are lit, a
+	// new item's badge pulses and each season redraws the props.
 	[Fact]
-	public void TheWorldsBehavioursChangeWhatTheyDriveEveryFrame()
+	public void EachScenesBehavioursRunAndChangeWhatTheyDriveEveryFrame()
 	{
-		Harness.ToMainMenu();
+		Harness.Start();
+		Assert.DoesNotContain("Exception", Harness.Run("frames 600"));
+		foreach (string scene in new[] { "credits", "endGameCredits", "demoEnd", "languagePicker", Scenes.SiteLockScene, "mainLevel" })
+		{
+			SceneManager.LoadScene(scene);
+			Assert.DoesNotContain("Exception", Harness.Run("frames 600"));
+		}
+		Assert.Same(GameController.Instance.stateMainMenu, GameController.Instance.state);
 		bbFlare glow = Wisp.instance.GetComponentInChildren<bbFlare>();
 		float angle = glow.blobs[0].angle;
 		Vector3 ghost = glow.transform.GetChild(0).localPosition;
 		MeshRenderer globe = Object.FindObjectOfType<Globes>().renderers[0];
 		Color lit = globe.material.color;
-		Assert.DoesNotContain("Exception", Harness.Run("frames 600"));
+		Harness.Run("frames 60");
 		Assert.NotEqual(lit, globe.material.color);
 		Assert.NotEqual(angle, glow.blobs[0].angle);
 		Assert.NotEqual(ghost, glow.transform.GetChild(0).localPosition);

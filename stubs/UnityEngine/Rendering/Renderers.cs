@@ -207,6 +207,7 @@ namespace UnityEngine
 		}
 	}
 
+	[RequireComponent(typeof(MeshRenderer))]
 	public class TextMesh : Component
 	{
 		[SerializeField] string m_Text = "Hello World";

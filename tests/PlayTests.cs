@@ -1,0 +1,134 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests
+{
+	static Profile Profile { get { return ProfileController<Profiles, Profile>.CurrentProfile; } }
+
+	static string Play()
+	{
+		Harness.ToMainMenu();
+		return Harness.Run("click stateMainMenu/menu/buttons/buttonStart", "wait 3", "show");
+	}
+
+	[Fact]
+	public void StartBuildsTheLastLevelAndSpendsALife()
+	{
+		string shown = Play();
+		Assert.Contains("levelName: 1 - First Steps", shown);
+		Assert.Contains("steps: 0", shown);
+		Assert.Contains("buttons/par: 6", shown);
+		Assert.Contains("board: 0 Rabbit, 1 Rabbit, 2 Cottage, 8 Wolf", shown);
+		Assert.Equal(4, Profile.GetPlayerLivesCount());
+	}
+
+	[Fact]
+	public void ALegalMoveCountsAndCollectsARefusedOneIsUndoneWithItsConflicts()
+	{
+		Play();
+		string refused = Harness.Run("tap 8", "show");
+		Assert.Contains("steps: 0", refused);
+		Assert.Contains("sfxMoveIllegal", refused);
+		Assert.Equal(new[] { "Girl", "Wolf" }, HexTile.conflicts.Select(t => t.tileType).OrderBy(t => t));
+		Assert.Contains("8 Wolf (Edit) shaking", refused);
+
+		string moved = Harness.Run("tap 16", "wait 1", "show");
+		Assert.Contains("steps: 1", moved);
+		Assert.Contains("17 Flowers Collected", moved);
+		Assert.Equal(1, Arena.Instance.FlowersCollectedCount);
+	}
+
+	[Fact]
+	public void UndoIsLimitedToSixAndTheNoticeShowsOnce()
+	{
+		Play();
+		for (int i = 0; i < 4; i++) Harness.Run("tap 16", "wait 0.6", "tap 17", "wait 0.6");
+		Harness.Run("click buttonUndo", "wait 0.5", "key U", "wait 0.5");
+		Assert.Equal(6, Arena.Instance.Moves);
+		for (int i = 0; i < 4; i++) Harness.Run("key U", "wait 0.5");
+		Assert.Equal(2, Arena.Instance.Moves);
+		Assert.Contains("You can undo up to 6 moves", Harness.Run("key U", "wait 0.5", "show"));
+		Assert.DoesNotContain("You can undo", Harness.Run("key Escape", "wait 1", "key U", "wait 0.5", "show"));
+		Assert.Equal(2, Arena.Instance.Moves);
+	}
+
+	[Fact]
+	public void AWonLevelGivesItsStarsUnlocksTheNextAndPresentsTheUnlock()
+	{
+		Play();
+		string won = Harness.Win(0) + Harness.Run("show");
+		Assert.Contains("state: DebriefState", won);
+		Assert.Contains("rating: Perfect!", won);
+		Assert.Equal(3, Regex(won, "stateDebrief/menu/star[0-3] \\[image star\\]"));
+		Assert.Equal(3, Profile.stars.MetricGet("00", 0));
+		Assert.Equal(4, Profile.moves.MetricGet("00", 0));
+		Assert.True(Profile.IsLevelUnlocked(1));
+
+		Assert.Contains("state: UnlockState", Harness.Run("click buttonNext", "wait 2", "show"));
+		Assert.Contains("levelName: 2 - Morning Dew", Harness.Run("click stateUnlock/menu/buttons/buttonBack", "wait 3", "show"));
+	}
+
+	[Fact]
+	public void TheGirlAtTheCottageWithFlowersLeftPlaysOn()
+	{
+		Play();
+		Harness.Win(0);
+		Harness.Run("click buttonNext", "wait 2", "click stateUnlock/menu/buttons/buttonBack", "wait 3");
+		string early = Harness.Run("tap 9", "wait 0.6", "tap 18", "wait 2", "show");
+		Assert.Contains("state: PlayState", early);
+		Assert.Contains("steps: 2", early);
+		Assert.False(Arena.Instance.GameOver);
+	}
+
+	[Fact]
+	public void SavedMovesAreOfferedAfterARestartAndReplayedOrDiscarded()
+	{
+		Play();
+		Harness.Run("tap 16", "wait 0.6", "tap 8", "wait 0.6", "quit");
+		Harness.ToMainMenu(keepPrefs: true);
+		Assert.Contains("Carry on from where you left off?", Harness.Run("click stateMainMenu/menu/buttons/buttonStart", "wait 3", "show"));
+		Assert.Contains("steps: 2", Harness.Run("click acceptButton", "wait 5", "show"));
+
+		Harness.ToMainMenu(keepPrefs: true);
+		Harness.Run("click stateMainMenu/menu/buttons/buttonStart", "wait 3", "click cancelButton", "wait 2");
+		Assert.Equal(0, Arena.Instance.Moves);
+		Assert.False(Profile.HasReplayLevel(0));
+	}
+
+	[Fact]
+	public void OutOfLivesOffersTheVideoThatNeverComesThenThePurchaseTheStoreRefuses()
+	{
+		Play();
+		for (int i = 0; i < 5; i++) Harness.Run("click resetButton", "wait 1", "click acceptButton", "wait 2");
+		string dialog = Harness.Run("show");
+		Assert.Contains("state: PlayState > WatchVideoState", dialog);
+		Assert.DoesNotContain("watchVideoButton", dialog);
+		Assert.Contains("Store: purchase premium: not paid", Harness.Run("click premiumButton", "wait 2"));
+		Assert.False(GameController.HasPremium);
+		Assert.Contains("state: MainMenuState\n", Harness.Run("show"));
+		Harness.Run("click buttonStart", "wait 3", "click cancelButton", "wait 2");
+		Assert.Contains("state: MainMenuState\n", Harness.Run("show"));
+	}
+
+	[Fact]
+	public void TheDemoEndsAfterSixteenLevelsBehindTheWorldLock()
+	{
+		Harness.Start(false, "premium");
+		Harness.Run("wait 12", "click buttonStart", "wait 3");
+		Assert.True(GameController.Demo);
+		for (int level = 0; level < 15; level++)
+		{
+			Harness.Win(level);
+			Harness.Run("click buttonNext", "wait 2", "click stateUnlock/menu/buttons/buttonBack", "wait 2", "click stateUnlock/menu/buttons/buttonBack", "wait 3");
+		}
+		Assert.Equal(15, Arena.Instance.CurrentLevel);
+		Harness.Win(15);
+		Assert.Contains("scene: demoEnd", Harness.Run("wait 5", "show"));
+	}
+
+	static int Regex(string text, string pattern)
+	{
+		return System.Text.RegularExpressions.Regex.Matches(text, pattern).Count;
+	}
+}
