@@ -79,7 +79,7 @@ public class CustomizeTests
 
 		shown = Harness.Run("click buttonNext", "wait 1", "show");
 		Assert.Contains("lockedNotice/label: World 2 is locked", shown);
-		Assert.Contains("lockedNotice/starsRequired: ", shown);
+		Assert.Contains("lockedNotice/starsAmount: 4", shown);
 		Assert.DoesNotContain("slot0/", shown);
 		shown = Harness.Run("swipe left", "wait 1", "click slot2/prototype(Clone)", "wait 1", "show");
 		Assert.Contains("slot0/prototype(Clone)/number: 1", shown);

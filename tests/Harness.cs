@@ -15,7 +15,7 @@ public static class Harness
 	// store answers unpaid but for the products the test marks paid.
 	public static void Start(bool keepPrefs = false, params string[] paid)
 	{
-		string prefs = Path.Combine(Path.GetTempPath(), "hexgame-tests.prefs");
+		string prefs = Path.Combine(Path.GetTempPath(), "hexgame-tests-" + Environment.ProcessId + ".prefs");
 		if (!keepPrefs && File.Exists(prefs)) File.Delete(prefs);
 		Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
 		EngineLoop.Reset();

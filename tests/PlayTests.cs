@@ -82,6 +82,19 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void ABerryBushLeftNextToAHazardIsLost()
+	{
+		Harness.ToMainMenu();
+		for (int level = 1; level <= 13; level++) Profile.UnlockLevel(level);
+		Profile.lastLevel = 13;
+		Harness.Run("click buttonStart", "wait 3", "tap 18", "wait 0.6");
+		string lost = Harness.Run("tap 18", "wait 0.6", "tap 9", "wait 0.6", "tap 2", "wait 0.6", "tap 3", "wait 0.2", "show");
+		Assert.Contains("BerryBush Lost", lost);
+		Assert.Contains("sfxBerriesLost", lost);
+		Assert.True(GameController.Instance.statePlay.buttons.berry.isLost);
+	}
+
+	[Fact]
 	public void SavedMovesAreOfferedAfterARestartAndReplayedOrDiscarded()
 	{
 		Play();
@@ -109,6 +122,22 @@ public class PlayTests
 		Assert.Contains("state: MainMenuState\n", Harness.Run("show"));
 		Harness.Run("click buttonStart", "wait 3", "click cancelButton", "wait 2");
 		Assert.Contains("state: MainMenuState\n", Harness.Run("show"));
+	}
+
+	[Fact]
+	public void NextIntoAWorldWithoutItsStarsShowsTheWorldLock()
+	{
+		Harness.ToMainMenu();
+		for (int level = 1; level <= 14; level++) Profile.UnlockLevel(level);
+		Profile.lastLevel = 14;
+		Harness.Run("click buttonStart", "wait 3");
+		Harness.Win(14);
+		string locked = Harness.Run("click buttonNext", "wait 2", "click stateUnlock/menu/buttons/buttonBack", "wait 2", "show");
+		Assert.Contains("> WorldLockedState\n", locked);
+		Assert.Contains("label: World 2 is locked", locked);
+		Assert.Contains("starsAmount: 3", locked);
+		Assert.Contains("starsRequired: 25", locked);
+		Assert.Equal(14, Arena.Instance.CurrentLevel);
 	}
 
 	[Fact]
