@@ -136,7 +136,7 @@ public static class Commands
 			if (shown != null) Console.WriteLine(Path(o) + shown);
 		}
 		foreach (var item in EngineLoop.GuiItems) Console.WriteLine("gui " + item.kind + ": " + item.text);
-		if (Camera.main != null) Console.WriteLine("camera: " + Camera.main.transform.position);
+		if (Camera.main != null) Console.WriteLine("camera: " + Camera.main.transform.position + (GameController.Instance != null ? " looking at " + GameController.Instance.lookAtTarget.position : ""));
 		if (Arena.Instance != null && Arena.Instance.Tiles != null)
 		{
 			Console.WriteLine("board: " + string.Join(", ", Arena.Instance.Tiles.Where(t => t.type != "Null").Select(t => Arena.Instance.ClosestGrid(t.transform.position) + " " + t.tileType + (t.state == "" ? "" : " " + t.state) + (t.trim == HexTile.Trim.None ? "" : " (" + t.trim + ")") + (BBJuice.Instance.juices.Any(j => j.target == (object)t.graphic && j.identifier == "nudge") ? " shaking" : ""))));

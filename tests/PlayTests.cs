@@ -40,6 +40,23 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void EscapePausesStartResumesAndTheHelpSignTakesTheCameraToItAndBack()
+	{
+		Play();
+		Assert.Contains("state: PlayState > MainMenuState\n", Harness.Run("key Escape", "wait 1", "show"));
+		Assert.Contains("state: PlayState\n", Harness.Run("click buttonStart", "wait 1", "show"));
+		Vector3 play = Camera.main.transform.position;
+
+		Assert.Contains("state: PlayState > HelpTileState\n", Harness.Run("tap 10", "wait 1", "show"));
+		Assert.Equal(0f, Vector3.Distance(HexTile.helpTile.cameraPosition.position, Camera.main.transform.position), 2);
+		Assert.True(HexTile.helpTile.content.activeSelf);
+
+		Assert.Contains("state: PlayState\n", Harness.Run("tap 10", "wait 1", "show"));
+		Assert.True(Vector3.Distance(play, Camera.main.transform.position) < 0.1f);
+		Assert.False(HexTile.helpTile.content.activeSelf);
+	}
+
+	[Fact]
 	public void UndoIsLimitedToSixAndTheNoticeShowsOnce()
 	{
 		Play();
