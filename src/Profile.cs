@@ -321,7 +321,7 @@ public class Profile : ProfileData
 		Debug.LogFormat("{0} completed levels", CompletedLevelCount);
 		// Only themes whose unlock event is Date are reconciled here on every load. Themes
 		// unlocked any other way stay as loaded.
-		List<UnlockManager.Unlock> unlocks = UnlockManager.GetAllOfType(Unlockable.Theme).FindAll(u => u.unlockEvent == UnlockEvent.Date);
+		List<UnlockManager.Unlock> unlocks = UnlockManager.Instance.dateUnlocks.FindAll(u => u.unlockable == Unlockable.Theme);
 		foreach(UnlockManager.Unlock unlock in unlocks)
 		{
 			if( unlock.DateUnlocked() && !unlockedThemes.Contains(unlock.index))
@@ -330,7 +330,7 @@ public class Profile : ProfileData
 				unlockedThemes.Add(unlock.index);
 				_theme = unlock.index;
 			}
-			else if( unlockedThemes.Contains(unlock.index)) 
+			else if( !unlock.DateUnlocked() && unlockedThemes.Contains(unlock.index)) 
 			{
 				// lock themes when the current date has backtracked
 				unlockedThemes.RemoveAll(t => t == unlock.index);

@@ -90,22 +90,82 @@ public class OtherScenesTests
 		Assert.Null(Object.FindObjectOfType<SiteLockMessage>().siteText.text);
 	}
 
+	// In play the console takes the input while open; its commands, the cheats behind backstage,
+	// the log forwarded into it, and the ginjah tile shown in play.
 	[Fact]
-	public void TheConsoleOpensLocksInputAndRunsCommandsBehindTheCheatFlag()
+	public void TheConsoleLocksPlayWhileOpenAndRunsItsCommandsBehindTheCheatFlag()
 	{
 		Harness.ToMainMenu();
+		Harness.Run("click stateMainMenu/menu/buttons/buttonStart", "wait 3");
+		Assert.False(GameController.InputLocked);
 		Harness.Run("key BackQuote");
 		Assert.True(GameController.InputLocked);
-		string shown = Harness.Run("type list", "type stars", "type backstage", "type stars", "type frontstage", "type log", "type nonsense", "show");
+		string shown = Harness.Run("type list", "type stars", "type backstage", "type stars", "type ginjah", "type frontstage", "type log", "type nonsense", "show");
 		InOrder(shown, "backstage\\nfrontstage\\nginjah\\nlevels\\nlist\\nlog\\nstars", "Cheats are <color=red>disabled</color>", "Cheats <color=red><b>on</b></color>", "Everything unlocked",
-			"Cheats <color=red><b>off</b></color>", "Console logging <b>enabled</b>", "Incorrect console command: 'nonsense'");
+			"Showing Ginjah Tile", "Cheats <color=red><b>off</b></color>", "Console logging <b>enabled</b>", "Incorrect console command: 'nonsense'");
 		Profile profile = ProfileController<Profiles, Profile>.CurrentProfile;
 		Assert.All(Enumerable.Range(0, Arena.Instance.levels.Count), i => Assert.Equal(3, profile.stars.MetricGet(i.ToString("00"), 0)));
+		Assert.True(GameController.Instance.statePlay.buttons.ginjahTile.gameObject.activeSelf);
 		Debug.Log("forwarded line");
 		Assert.Contains("<b>LOG</b>: forwarded line", Harness.Run("show"));
 
 		Harness.Run("type log", "key BackQuote");
 		Assert.False(GameController.InputLocked);
-		Assert.Contains("no text field", Harness.Run("type list"));
+	}
+
+	// The demo, reached through the cheat keys: its sixteenth level is its last; the end scene
+	// hops its figures under the nag screen, whose buy button opens the shop and whose
+	// registration the shop refuses; later goes back to mainLevel, still the demo.
+	[Fact]
+	public void TheDemoEndsAfterSixteenLevelsWithTheNagScreenThatRegistersNothing()
+	{
+		Harness.ToMainMenu();
+		Assert.True(GameController.Demo);
+		Harness.Run("key BackQuote", "type backstage", "type stars", "key BackQuote", "click stateMainMenu/menu/buttons/buttonStart", "wait 3");
+		for (int i = 0; i < 15; i++) Harness.Run("key KeypadPlus", "wait 1.5");
+		Assert.Equal(15, Arena.Instance.CurrentLevel);
+		string shown = Harness.Run("key KeypadPlus", "wait 4", "show");
+		Assert.Contains("scene: demoEnd", shown);
+		Assert.NotEmpty(Object.FindObjectsOfType<Hop>());
+		InOrder(shown, "gui button: Buy now", "gui textfield: ", "gui button: Submit", "gui button: Maybe later");
+
+		Assert.Contains("OpenURL: http://shop.example/", Harness.Run("click Buy now"));
+		string sent = Harness.Run("type Someone@Example.org", "click Submit", "wait 6");
+		Assert.Matches("WWW: http://shop.example/ipn/register.php\\?email=[0-9a-f]{32}&id=\\w+: refused", sent);
+		Assert.True(GameController.Demo);
+		Assert.False(PlayerPrefs.HasKey("gameKey"));
+
+		Assert.Contains("scene: mainLevel", Harness.Run("click Maybe later", "wait 3", "show"));
+		Assert.True(GameController.Demo);
+	}
+
+	// Progress survives a restart: two levels won, the third started, summer and a wing colour
+	// chosen, then the player quits and starts again.
+	[Fact]
+	public void ProgressIsAsItWasAfterARestart()
+	{
+		Harness.ToMainMenu();
+		Harness.Run("click stateMainMenu/menu/buttons/buttonStart", "wait 3");
+		for (int level = 0; level < 2; level++)
+		{
+			Harness.Win(level);
+			Harness.Run("click buttonNext", "wait 2", "click stateUnlock/menu/buttons/buttonBack", "wait 3");
+		}
+		Harness.Run("key Escape", "wait 1", "click buttonCustomize", "wait 1", "click content/Unlock_Summer", "click customize/check01", "wait 1", "click paint3", "quit");
+		Profile before = ProfileController<Profiles, Profile>.CurrentProfile;
+		int lives = before.GetPlayerLivesCount();
+
+		Harness.ToMainMenu(keepPrefs: true);
+		Profile after = ProfileController<Profiles, Profile>.CurrentProfile;
+		Assert.NotSame(before, after);
+		Assert.Equal(new[] { 3, 3 }, new[] { after.stars.MetricGet("00", 0), after.stars.MetricGet("01", 0) });
+		Assert.True(after.IsLevelUnlocked(2));
+		Assert.False(after.IsLevelUnlocked(3));
+		Assert.Equal(2, after.lastLevel);
+		Assert.Equal(3, after.spriteColors.MetricGet("Wings", 0));
+		Assert.Equal(Arena.Season.Summer, Arena.CurrentSeason);
+		Assert.Equal(3, lives);
+		Assert.Equal(lives, after.GetPlayerLivesCount());
+		Assert.Contains("levelName: 3 - ", Harness.Run("click buttonStart", "wait 3", "show"));
 	}
 }
