@@ -52,7 +52,14 @@ public static class Commands
 		GameObject target = Find(path);
 		if (target != null)
 		{
-			if (!EventSystem.Click(target)) Console.WriteLine("nothing at " + path + " takes a click");
+			// What no pointer handler takes, a finger on the screen touches where it is drawn.
+			if (EventSystem.Click(target)) { }
+			else if (target.GetComponent<Collider>() != null && Camera.main != null)
+			{
+				Touch(Camera.main.WorldToScreenPoint(target.transform.position), Vector3.zero);
+				return;
+			}
+			else Console.WriteLine("nothing at " + path + " takes a click");
 		}
 		else if (EngineLoop.GuiItems.Any(i => i.kind == "button" && i.text == path))
 		{

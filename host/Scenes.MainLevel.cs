@@ -104,9 +104,15 @@ public static partial class Scenes
 		gc.stateLevelSelect.buttons.pips.optionCount = 1;
 		gc.stateCustomize.buttons.customize.optionCount = 4;
 
-		var console = Build.Add<DevConsole>("DevConsole", null);
-		var fields = console.GetType().GetField("_consoleInput", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-		((InputField)fields.GetValue(console)).onEndEdit.AddListener(console.ExecuteCommand);
+		// The console's field and log sit on its own canvas, which it shows and hides.
+		var consoleCanvas = Build.Add<Canvas>("canvas", Build.Object("DevConsole", null).transform);
+		var input = Build.Add<InputField>("input", consoleCanvas.transform);
+		var console = consoleCanvas.transform.parent.gameObject.AddComponent<DevConsole>();
+		Set(console, "_canvas", consoleCanvas);
+		Set(console, "_consoleInput", input);
+		Set(console, "_consoleOutput", Build.Add<Text>("output", consoleCanvas.transform));
+		Build.Fill(console, console.transform);
+		input.onEndEdit.AddListener(console.ExecuteCommand);
 		((DevConsole.ConsoleOpenCallback)console.GetType().GetField("consoleOpenCallback", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(console)).AddListener(gc.OnConsoleOpen);
 		Menus(gc);
 		Decor(gc);

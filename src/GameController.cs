@@ -694,6 +694,7 @@ public class GameController : BBStateMachineBehaviour
 			// The colour is stored under the name of the selected WispPart, and a customize
 			// message tells listeners to redraw.
 			ProfileController<Profiles, Profile>.CurrentProfile.spriteColors.MetricSet(((WispPart)buttons.customize.selection).ToString(), index);
+			ProfileController<Profiles, Profile>.SaveCurrentProfile();
 			MessageCustomizeSprite.Send();
 		}
 

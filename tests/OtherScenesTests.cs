@@ -5,16 +5,6 @@ using Xunit;
 
 public class OtherScenesTests
 {
-	// A finger on a 3D object of the scene, through the main camera.
-	static void Touch(string path)
-	{
-		EngineLoop.SetMousePosition(Camera.main.WorldToScreenPoint(Commands.Find(path).transform.position));
-		EngineLoop.PressMouse(0);
-		EngineLoop.Run(2);
-		EngineLoop.ReleaseMouse(0);
-		EngineLoop.Run(1);
-	}
-
 	static void InOrder(string text, params string[] parts)
 	{
 		int at = 0;
@@ -69,12 +59,12 @@ public class OtherScenesTests
 		Harness.Start();
 		SceneManager.LoadScene("languagePicker");
 		Assert.Contains("languageLabel: English", Harness.Run("frames 2", "show"));
-		Touch("LocalizationPicker/right");
+		Harness.Run("click LocalizationPicker/right");
 		string shown = Harness.Run("show");
 		Assert.Contains("languageLabel: Français", shown);
 		Assert.Contains("title: Langue", shown);
-		Touch("LocalizationPicker/left");
-		Touch("LocalizationPicker/left");
+		Harness.Run("click LocalizationPicker/left");
+		Harness.Run("click LocalizationPicker/left");
 		Assert.Contains("languageLabel: Français", Harness.Run("show"));
 
 		Assert.Contains("buttonVersion/label: Crédits", Harness.Run("key Return", "wait 12", "show"));
@@ -126,7 +116,8 @@ public class OtherScenesTests
 		Assert.Equal(15, Arena.Instance.CurrentLevel);
 		string shown = Harness.Run("key KeypadPlus", "wait 4", "show");
 		Assert.Contains("scene: demoEnd", shown);
-		Assert.NotEmpty(Object.FindObjectsOfType<Hop>());
+		Hop hop = Object.FindObjectOfType<Hop>();
+		Assert.Contains(hop.targetPosition, Object.FindObjectOfType<DemoEnd>().origins.Select(o => Vector3.Scale(o, new Vector3(-1, 1, 1))));
 		InOrder(shown, "gui button: Buy now", "gui textfield: ", "gui button: Submit", "gui button: Maybe later");
 
 		Assert.Contains("OpenURL: http://shop.example/", Harness.Run("click Buy now"));
@@ -139,33 +130,71 @@ public class OtherScenesTests
 		Assert.True(GameController.Demo);
 	}
 
-	// Progress survives a restart: two levels won, the third started, summer and a wing colour
-	// chosen, then the player quits and starts again.
+	// Progress survives a restart: a level won and the next started, summer (world 2 bought) and
+	// a wing colour chosen, then the player quits and starts again.
 	[Fact]
 	public void ProgressIsAsItWasAfterARestart()
 	{
-		Harness.ToMainMenu();
-		Harness.Run("click stateMainMenu/menu/buttons/buttonStart", "wait 3");
-		for (int level = 0; level < 2; level++)
-		{
-			Harness.Win(level);
-			Harness.Run("click buttonNext", "wait 2", "click stateUnlock/menu/buttons/buttonBack", "wait 3");
-		}
-		Harness.Run("key Escape", "wait 1", "click buttonCustomize", "wait 1", "click content/Unlock_Summer", "click customize/check01", "wait 1", "click paint3", "quit");
+		Harness.Start(false, "world02");
+		Harness.Run("wait 12", "click stateMainMenu/menu/buttons/buttonStart", "wait 3");
+		Harness.Win(0);
+		Harness.Run("click buttonNext", "wait 2", "click stateUnlock/menu/buttons/buttonBack", "wait 3");
+		Harness.Run("key Escape", "wait 1", "click buttonCustomize", "wait 1", "click customize/check01", "wait 1", "click paint3", "click customize/check00", "wait 1", "click content/Unlock_Summer", "quit");
 		Profile before = ProfileController<Profiles, Profile>.CurrentProfile;
-		int lives = before.GetPlayerLivesCount();
+		Assert.Equal(Arena.Season.Summer, Arena.CurrentSeason);
+		Assert.Equal(3, before.GetPlayerLivesCount());
 
-		Harness.ToMainMenu(keepPrefs: true);
+		Harness.Start(true, "world02");
+		Harness.Run("wait 12");
 		Profile after = ProfileController<Profiles, Profile>.CurrentProfile;
 		Assert.NotSame(before, after);
-		Assert.Equal(new[] { 3, 3 }, new[] { after.stars.MetricGet("00", 0), after.stars.MetricGet("01", 0) });
-		Assert.True(after.IsLevelUnlocked(2));
-		Assert.False(after.IsLevelUnlocked(3));
-		Assert.Equal(2, after.lastLevel);
+		Assert.Equal(3, after.stars.MetricGet("00", 0));
+		Assert.True(after.IsLevelUnlocked(1));
+		Assert.False(after.IsLevelUnlocked(2));
+		Assert.Equal(1, after.lastLevel);
 		Assert.Equal(3, after.spriteColors.MetricGet("Wings", 0));
 		Assert.Equal(Arena.Season.Summer, Arena.CurrentSeason);
-		Assert.Equal(3, lives);
-		Assert.Equal(lives, after.GetPlayerLivesCount());
-		Assert.Contains("levelName: 3 - ", Harness.Run("click buttonStart", "wait 3", "show"));
+		Assert.Equal(3, after.GetPlayerLivesCount());
+		Assert.Contains("levelName: 2 - ", Harness.Run("click buttonStart", "wait 3", "show"));
+	}
+
+	// The command table: a name registered again replaces the command, names are matched
+	// lowercased; a cheat command does not run until backstage, nor after frontstage;
+	// levels unlocks nothing even with cheats on; a new console starts with cheats off.
+	[Fact]
+	public void ConsoleCommandsAreReplacedMatchedLooselyAndCheatsGateTheirBodies()
+	{
+		Harness.ToMainMenu();
+		int runs = 0;
+		DevConsole.RegisterCommand("probe", () => "first", DevConsole.CommandFlags.None);
+		DevConsole.RegisterCommand("probe", () => "second", DevConsole.CommandFlags.None);
+		DevConsole.RegisterCommand("cheatprobe", () => (++runs).ToString(), DevConsole.CommandFlags.Cheat);
+		string shown = Harness.Run("key BackQuote", "type PROBE", "type cheatprobe", "type backstage", "type CheatProbe", "type levels", "type frontstage", "type cheatprobe", "show");
+		Assert.DoesNotContain("first", shown);
+		InOrder(shown, "second", "Cheats are <color=red>disabled</color>", "on</b>", "\\n1\\n", "can't unlock levels", "off</b>", "Cheats are <color=red>disabled</color>");
+		Assert.Equal(1, runs);
+		Assert.Equal(new[] { 0 }, ProfileController<Profiles, Profile>.CurrentProfile.unlockedLevels);
+
+		Harness.Run("type backstage", "key BackQuote");
+		Assert.True(DevConsole.cheats);
+		Harness.Run("click buttonVersion", "wait 2", "key Escape", "wait 3");
+		Assert.False(DevConsole.cheats);
+	}
+
+	// Registering with an empty address: the request still goes out and is refused; while it is
+	// out the buttons are off, so later does nothing; then they come back and nothing is kept.
+	[Fact]
+	public void AnEmptyAddressIsRefusedAndLaterWaitsForTheAnswer()
+	{
+		Harness.ToMainMenu();
+		SceneManager.LoadScene("demoEnd");
+		Harness.Run("frames 2");
+		Assert.Contains(": refused", Harness.Run("type", "click Submit"));
+		Harness.Run("click Maybe later", "wait 2");
+		Assert.True(NagScreen.Visible);
+		Assert.Contains("gui button: Submit", Harness.Run("wait 4", "show"));
+		Assert.False(PlayerPrefs.HasKey("gameKey") || PlayerPrefs.HasKey("emailAddress"));
+		Assert.True(GameController.Demo);
+		Assert.Contains("scene: mainLevel", Harness.Run("click Maybe later", "wait 3", "show"));
 	}
 }
