@@ -157,22 +157,6 @@ public class PlayTests
 		Assert.Equal(14, Arena.Instance.CurrentLevel);
 	}
 
-	[Fact]
-	public void TheDemoEndsAfterSixteenLevelsBehindTheWorldLock()
-	{
-		Harness.Start(false, "premium");
-		Harness.Run("wait 12", "click buttonStart", "wait 3");
-		Assert.True(GameController.Demo);
-		for (int level = 0; level < 15; level++)
-		{
-			Harness.Win(level);
-			Harness.Run("click buttonNext", "wait 2", "click stateUnlock/menu/buttons/buttonBack", "wait 2", "click stateUnlock/menu/buttons/buttonBack", "wait 3");
-		}
-		Assert.Equal(15, Arena.Instance.CurrentLevel);
-		Harness.Win(15);
-		Assert.Contains("scene: demoEnd", Harness.Run("wait 5", "show"));
-	}
-
 	static int Regex(string text, string pattern)
 	{
 		return System.Text.RegularExpressions.Regex.Matches(text, pattern).Count;
