@@ -74,7 +74,9 @@ public static partial class Scenes
 		Build.Add<FadeIn>("FadeIn", null);
 		var init = Build.Add<GameStateInit>("GameStateInit", null);
 		init.gameStatePrefab = EngineLoop.CreatePrefab("GameState");
-		Build.Fill(init.gameStatePrefab.AddComponent<GameState>(), init.gameStatePrefab.transform);
+		var state = init.gameStatePrefab.AddComponent<GameState>();
+		Build.Fill(state, init.gameStatePrefab.transform);
+		state.updateText.text = state.version.text = state.versionShadow.text = string.Empty;
 	}
 
 	// A private serialized field, set as the scene file would.
