@@ -116,13 +116,18 @@ public static partial class Scenes
 		}
 	}
 
-	// The wisp's glow: a lens flare facing the camera, its first blob turning, a ghost thrown
+	// The wisp's glow: a lens flare facing the camera and pulsing, its first blob turning, a ghost thrown
 	// across the screen centre; and the legacy particles of its trail.
 	static void WispLights(Transform wisp)
 	{
 		var glow = Build.Object("Glow", wisp, typeof(bbFlare), typeof(FlareRotation), typeof(FlareFaceCamera));
 		glow.GetComponent<bbFlare>().blobs = new[] { 1f, 0.4f }.Select(size => new bbFlare.Blob { screenSize = size }).ToList();
 		glow.GetComponent<FlareRotation>().speed = 45f;
+		var pulse = glow.AddComponent<FlarePulse>();
+		pulse.flare = glow.GetComponent<bbFlare>();
+		pulse.speed = 1f;
+		pulse.maxSize = 1.5f;
+		pulse.curveSize = pulse.curveColor = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0)) { postWrapMode = WrapMode.Loop };
 		Build.Add<FlareOffset>("Ghost", glow.transform).offset = 0.5f;
 		Build.Object("Trail", wisp, typeof(ParticleEmitter), typeof(ParticleAnimator), typeof(ParticleRenderer), typeof(ParticleTrail));
 	}

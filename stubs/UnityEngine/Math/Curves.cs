@@ -4,6 +4,16 @@ using System;
 namespace UnityEngine
 {
 	[Serializable]
+	public enum WrapMode
+	{
+		Once = 1,
+		Loop = 2,
+		PingPong = 4,
+		Default = 0,
+		ClampForever = 8,
+		Clamp = 1,
+	}
+
 	public struct Keyframe
 	{
 		public float time;
@@ -54,6 +64,9 @@ namespace UnityEngine
 			}
 		}
 
+		public WrapMode preWrapMode;
+		public WrapMode postWrapMode;
+
 		public int length { get { return m_Keys.Length; } }
 		public Keyframe this[int index] { get { return m_Keys[index]; } }
 
@@ -75,6 +88,18 @@ namespace UnityEngine
 			if (k.Length == 0)
 			{
 				return 0f;
+			}
+			float span = k[k.Length - 1].time - k[0].time;
+			WrapMode wrap = time < k[0].time ? preWrapMode : postWrapMode;
+			if (span > 0f && (wrap == WrapMode.Loop || wrap == WrapMode.PingPong))
+			{
+				float turns = (time - k[0].time) / span;
+				float at = turns - Mathf.Floor(turns);
+				if (wrap == WrapMode.PingPong && ((int)Mathf.Floor(turns) & 1) != 0)
+				{
+					at = 1f - at;
+				}
+				time = k[0].time + at * span;
 			}
 			if (time <= k[0].time)
 			{
