@@ -2,9 +2,9 @@
 // file would hold. A serialized reference that a component leaves empty gets an object of its own,
 // named after the field, holding a component of the field's type; a [Serializable] member gets an
 // instance filled the same way; lists and arrays start empty and strings empty, as the engine's
-// serializer gives them; a component that its own object already holds is used first. A member named "menu" is made first and the other members go under it,
-// so a menu hides what it shows. Objects registered with Share stand for every field of their type,
-// or for every field of one name.
+// serializer gives them; a component that its own object already holds is used first. A member
+// named "menu" is made first and the other members go under it, so a menu hides what it shows.
+// Objects registered with Share stand for every field of their type, or for every field of one name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -49,6 +49,14 @@ public static class Build
 		return Object(name, parent, typeof(T)).GetComponent<T>();
 	}
 
+	// A drawn object: a mesh renderer with a material of its own, and what else it holds.
+	public static MeshRenderer Rendered(string name, Transform parent, params Type[] components)
+	{
+		var renderer = Object(name, parent, components).AddComponent<MeshRenderer>();
+		renderer.sharedMaterial = new Material(Shader.Find("Standard")) { name = name };
+		return renderer;
+	}
+
 	public static void Fill(object target, Transform under)
 	{
 		Fill(target, new Lazy<Transform>(() => under), new HashSet<object>());
@@ -75,7 +83,7 @@ public static class Build
 				Component named;
 				if (own == null && shared.TryGetValue(f.Name, out named) && type.IsInstanceOfType(named)) own = named;
 				value = own != null ? own : Make(f.Name, type, under);
-				if (value != null || type.IsClass) f.SetValue(target, value);
+				if (value != null) f.SetValue(target, value);
 			}
 			string name = f.Name;
 			Lazy<Transform> parent = new Lazy<Transform>(() => Object(name, under.Value).transform);

@@ -50,25 +50,21 @@ public static class Commands
 	static void Click(string path)
 	{
 		GameObject target = Find(path);
-		if (target != null)
+		if (target == null && EngineLoop.GuiItems.Any(i => i.kind == "button" && i.text == path)) EngineLoop.ClickGui(path);
+		else if (target == null)
+		{
+			Console.WriteLine("no active object or button at " + path);
+			return;
+		}
+		else if (!EventSystem.Click(target))
 		{
 			// What no pointer handler takes, a finger on the screen touches where it is drawn.
-			if (EventSystem.Click(target)) { }
-			else if (target.GetComponent<Collider>() != null && Camera.main != null)
+			if (target.GetComponent<Collider>() != null && Camera.main != null)
 			{
 				Touch(Camera.main.WorldToScreenPoint(target.transform.position), Vector3.zero);
 				return;
 			}
-			else Console.WriteLine("nothing at " + path + " takes a click");
-		}
-		else if (EngineLoop.GuiItems.Any(i => i.kind == "button" && i.text == path))
-		{
-			EngineLoop.ClickGui(path);
-		}
-		else
-		{
-			Console.WriteLine("no active object or button at " + path);
-			return;
+			Console.WriteLine("nothing at " + path + " takes a click");
 		}
 		EngineLoop.Run(1);
 	}
@@ -191,7 +187,7 @@ public static class Commands
 		}
 	}
 
-	public static string Path(GameObject o)
+	static string Path(GameObject o)
 	{
 		return o.transform.parent == null ? o.name : Path(o.transform.parent.gameObject) + "/" + o.name;
 	}

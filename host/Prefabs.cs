@@ -10,10 +10,6 @@ public static class Prefabs
 {
 	public static ObjectRegistry registry;
 
-	public static readonly string[] Wings = { "Leaf", "Moth", "Butterfly", "Dragonfly", "Feather", "Petal" };
-	public static readonly string[] Flares = { "Glow", "Star", "Sparkle", "Halo", "Ember", "Frost" };
-	public static readonly string[] Trails = { "Dust", "Ribbon", "Bubbles", "Leaves", "Sparks", "Mist" };
-
 	public static void Build(AudioMixer mixer)
 	{
 		registry = ScriptableObject.CreateInstance<ObjectRegistry>();
@@ -21,12 +17,14 @@ public static class Prefabs
 		Add("Cursor", Prefab<MeshRenderer>("Cursor"));
 		Add("CollectableLand", Prefab<ParticleSystem>("CollectableLand"));
 		Add("StarReveal", Prefab<ParticleSystem>("StarReveal"));
-		var nag = Prefab<NagScreen>("NagScreen");
-		nag.GetComponent<NagScreen>().skin = ScriptableObject.CreateInstance<GUISkin>();
-		Add("NagScreen", nag);
-		Add("WispWing", Wings.Select(w => Prefab<MeshRenderer>("Wing" + w)).ToArray());
-		Add("WispFlare", Flares.Select(f => Flare("Flare" + f)).ToArray());
-		Add("WispTrail", Trails.Select(t => Prefab<ParticleSystem>("Trail" + t)).ToArray());
+		Add("NagScreen", Prefab<NagScreen>("NagScreen", n => n.skin = ScriptableObject.CreateInstance<GUISkin>()));
+		Add("WispWing", new[] { "Leaf", "Moth", "Butterfly", "Dragonfly", "Feather", "Petal" }.Select(w => Prefab<MeshRenderer>("Wing" + w)).ToArray());
+		Add("WispFlare", new[] { "Glow", "Star", "Sparkle", "Halo", "Ember", "Frost" }.Select(f => Prefab<AssignFlareColor>("Flare" + f, a =>
+		{
+			global::Build.Object("particles", a.transform, typeof(ParticleSystem));
+			a.systems = a.GetComponentsInChildren<ParticleSystem>(true);
+		})).ToArray());
+		Add("WispTrail", new[] { "Dust", "Ribbon", "Bubbles", "Leaves", "Sparks", "Mist" }.Select(t => Prefab<ParticleSystem>("Trail" + t)).ToArray());
 		Tiles();
 	}
 
@@ -35,18 +33,13 @@ public static class Prefabs
 		registry.entries.Add(new ObjectRegistry.Entry { type = type, variants = variants.ToList() });
 	}
 
-	static GameObject Prefab<T>(string name) where T : Component
+	// A prefab asset holding one component, set and then filled as an asset file would be.
+	public static GameObject Prefab<T>(string name, Action<T> set = null) where T : Component
 	{
 		GameObject prefab = EngineLoop.CreatePrefab(name);
-		global::Build.Fill(prefab.AddComponent<T>(), prefab.transform);
-		return prefab;
-	}
-
-	static GameObject Flare(string name)
-	{
-		GameObject prefab = Prefab<AssignFlareColor>(name);
-		global::Build.Object("particles", prefab.transform, typeof(ParticleSystem));
-		prefab.GetComponent<AssignFlareColor>().systems = prefab.GetComponentsInChildren<ParticleSystem>(true);
+		T component = prefab.AddComponent<T>();
+		if (set != null) set(component);
+		global::Build.Fill(component, prefab.transform);
 		return prefab;
 	}
 
@@ -68,35 +61,25 @@ public static class Prefabs
 
 	static GameObject Tile<T>(string type, bool movable, bool hazard, int variant = 0, Action<T> set = null) where T : HexTile
 	{
-		GameObject prefab = EngineLoop.CreatePrefab(variant == 0 ? type : type + variant);
-		GameObject graphic = Rendered("graphic", prefab.transform);
-		if (type == "Sprite") graphic.transform.localPosition = Vector3.up * 0.5f;
-		GameObject trim = global::Build.Object("trim", prefab.transform);
-		TileTrim tileTrim = trim.AddComponent<TileTrim>();
-		Scenes.Set(tileTrim, "_trimRenderer", Rendered("trimRenderer", trim.transform).GetComponent<Renderer>());
-		Scenes.Set(tileTrim, "_shadowRenderer", Rendered("shadowRenderer", trim.transform).GetComponent<Renderer>());
-		global::Build.Fill(tileTrim, trim.transform);
-		T tile = prefab.AddComponent<T>();
-		tile.tileType = tile.type = type;
-		tile.isMovable = movable;
-		tile.isHazard = hazard;
-		tile.graphic = graphic;
-		tile.tileTrim = tileTrim;
-		if (set != null) set(tile);
-		global::Build.Fill(tile, prefab.transform);
+		GameObject prefab = Prefab<T>(variant == 0 ? type : type + variant, tile =>
+		{
+			tile.tileType = tile.type = type;
+			tile.isMovable = movable;
+			tile.isHazard = hazard;
+			tile.graphic = global::Build.Rendered("graphic", tile.transform).gameObject;
+			if (type == "Sprite") tile.graphic.transform.localPosition = Vector3.up * 0.5f;
+			tile.tileTrim = global::Build.Object("trim", tile.transform).AddComponent<TileTrim>();
+			Scenes.Set(tile.tileTrim, "_trimRenderer", global::Build.Rendered("trimRenderer", tile.tileTrim.transform));
+			Scenes.Set(tile.tileTrim, "_shadowRenderer", global::Build.Rendered("shadowRenderer", tile.tileTrim.transform));
+			global::Build.Fill(tile.tileTrim, tile.tileTrim.transform);
+			if (set != null) set(tile);
+		});
 		foreach (string view in new[] { "endCamera", "cameraPosition" })
 		{
 			Transform at = prefab.transform.Find(view);
 			if (at != null) at.localPosition = new Vector3(0, 3, -4);
 		}
 		return prefab;
-	}
-
-	static GameObject Rendered(string name, Transform parent)
-	{
-		GameObject go = global::Build.Object(name, parent, typeof(MeshRenderer));
-		go.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = name };
-		return go;
 	}
 
 	// The music the manager mixes: one track a tile type, one a season, and the ambient one.

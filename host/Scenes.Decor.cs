@@ -14,7 +14,7 @@ public static partial class Scenes
 		Scenery(arena.mat.transform.parent);
 		Ambient(arena.mat.transform.parent, arena.mat, arena.back);
 		WispLights(Object.FindObjectOfType<Wisp>().transform);
-		Globes(gc.stateMainMenu.menu.transform, gc.bubbleCamera);
+		Globes(gc.stateMainMenu.menu.transform);
 		foreach (Button button in gc.canvas.GetComponentsInChildren<Button>(true)) button.gameObject.AddComponent<ButtonSounds>();
 	}
 
@@ -76,7 +76,6 @@ public static partial class Scenes
 		var tree = Build.Object("ChristmasTree", scenery, typeof(ParticleEmitter), typeof(ChristmasBaubles)).GetComponent<ChristmasBaubles>();
 		tree.baubles = new[] { Color.red, Color.yellow, Color.blue }.Select((color, set) => new ChristmasBaubles.BaubleSet
 		{
-			name = "set" + set,
 			color = color,
 			points = Enumerable.Range(0, 4).Select(i => Build.Object("bauble" + set + i, tree.transform).transform).ToArray(),
 		}).ToArray();
@@ -84,17 +83,11 @@ public static partial class Scenes
 
 	// The title's string of lights: they come on in a wave, then strobe; a touch lights those near
 	// it again.
-	static void Globes(Transform menu, Camera ui)
+	static void Globes(Transform menu)
 	{
 		var globes = Build.Object("Lights", menu, typeof(BoxCollider), typeof(Globes)).GetComponent<Globes>();
-		globes.uiCamera = ui;
-		var lights = Enumerable.Range(0, 12).Select(i => Build.Object("globe" + i, globes.transform, typeof(MeshRenderer), typeof(SphereCollider)).GetComponent<MeshRenderer>()).ToList();
-		var glass = new Material(Shader.Find("Standard")) { name = "Globe" };
-		for (int i = 0; i < lights.Count; i++)
-		{
-			lights[i].transform.localPosition = new Vector3(i - 6, 0, 0);
-			lights[i].sharedMaterial = glass;
-		}
+		var lights = Enumerable.Range(0, 12).Select(i => Build.Rendered("globe" + i, globes.transform, typeof(SphereCollider))).ToList();
+		for (int i = 0; i < lights.Count; i++) lights[i].transform.localPosition = new Vector3(i - 6, 0, 0);
 		globes.renderers = lights.Skip(2).ToList();
 		globes.epic = lights.Take(2).ToList();
 	}
@@ -120,11 +113,10 @@ public static partial class Scenes
 	// across the screen centre; and the legacy particles of its trail.
 	static void WispLights(Transform wisp)
 	{
-		var glow = Build.Object("Glow", wisp, typeof(bbFlare), typeof(FlareRotation), typeof(FlareFaceCamera));
+		var glow = Build.Object("Glow", wisp, typeof(bbFlare), typeof(FlareRotation), typeof(FlareFaceCamera), typeof(FlarePulse));
 		glow.GetComponent<bbFlare>().blobs = new[] { 1f, 0.4f }.Select(size => new bbFlare.Blob { screenSize = size }).ToList();
 		glow.GetComponent<FlareRotation>().speed = 45f;
-		var pulse = glow.AddComponent<FlarePulse>();
-		pulse.flare = glow.GetComponent<bbFlare>();
+		var pulse = glow.GetComponent<FlarePulse>();
 		pulse.speed = 1f;
 		pulse.maxSize = 1.5f;
 		pulse.curveSize = pulse.curveColor = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0)) { postWrapMode = WrapMode.Loop };

@@ -14,7 +14,6 @@ public static partial class Scenes
 		Build.ClearShared();
 		Build.Object("EventSystem", null, typeof(EventSystem));
 		var gesture = Build.Add<BBGesture>("Gesture", null);
-		Build.Share(gesture);
 
 		// Cameras: the main one looks at a target and follows the orbit rig in play.
 		var lookAt = Build.Object("LookAtTarget", null).transform;
@@ -30,50 +29,36 @@ public static partial class Scenes
 		Build.Share(main, "gameCamera");
 		main.transform.position = menuView.position;
 		main.transform.rotation = menuView.rotation;
-		var look = main.GetComponent<CameraLookAt>();
-		look.mainCamera = main;
-		look.lookAtTarget = lookAt;
-		look.menuTarget = menuLookAt;
-		look.arenaTarget = lookAt;
-		look.orbit = orbit;
+		main.GetComponent<CameraLookAt>().lookAtTarget = lookAt;
 		Camera ui = Build.Add<Camera>("UICamera", null);
-		ui.depth = 1;
+		Build.Share(ui, "uiCamera");
 		var canvas = Build.Add<Canvas>("Canvas", ui.transform);
 		canvas.renderMode = RenderMode.ScreenSpaceCamera;
 		canvas.worldCamera = ui;
 		var bubbles = Build.Add<BubbleController>("BubbleController", null);
-		bubbles.uiCamera = ui;
-		bubbles.gameCamera = main;
 		bubbles.depth = 0.5f;
 
 		Prefabs.Music(Build.Add<MusicManager>("MusicManager", null));
 		var scenery = Build.Object("Scenery", null).transform;
 		var arena = Build.Object("Arena", null);
 		var board = arena.AddComponent<Arena>();
-		board.gameCamera = main;
 		Set(board, "_levelSet", levels);
 		board.matTextures = Seasons("mat");
 		board.backTextures = Seasons("back");
-		board.mat = Build.Add<MeshRenderer>("Mat", scenery);
-		board.back = Build.Add<MeshRenderer>("Back", scenery);
-		board.mat.sharedMaterial = new Material(Shader.Find("Standard")) { name = "Mat" };
-		board.back.sharedMaterial = new Material(Shader.Find("Standard")) { name = "Back" };
+		board.mat = Build.Rendered("Mat", scenery);
+		board.back = Build.Rendered("Back", scenery);
 		board.fadeTex = new Texture2D(1, 1);
-		board.skin = ScriptableObject.CreateInstance<GUISkin>();
 		Build.Fill(board, arena.transform);
-		Build.Share(board);
 
 		var wisp = Build.Add<Wisp>("Wisp", null);
 		wisp.menuAnchor = Build.Object("WispMenuAnchor", null).transform;
 		wisp.menuAnchor.position = new Vector3(2, 3, -8);
 		wisp.customizeAnchor = Build.Object("WispCustomizeAnchor", null).transform;
 		wisp.customizeAnchor.position = new Vector3(0, 3, -9);
-		Build.Share(wisp);
 
 		var gc = Build.Object("GameController", null).AddComponent<GameController>();
 		gc.gesture = gesture;
 		gc.mainCamera = main;
-		gc.orbitCamera = orbit;
 		gc.bubbleCamera = ui;
 		gc.lookAtTarget = lookAt;
 		gc.menuLookAtTarget = menuLookAt;
@@ -86,7 +71,8 @@ public static partial class Scenes
 		gc.stateStart = new GameController.StartState { menuTransform = menuView };
 		gc.stateMainMenu = new GameController.MainMenuState { menuTransform = menuView };
 		gc.stateCustomize = new GameController.CustomizeState { menuTransform = menuView };
-		gc.statePlay = new GameController.PlayState { arenaCameraPosition = orbit.transform, arenaCameraTarget = lookAt, cameraSpeed = 0.15f, isInGame = true };
+		gc.statePlay = new GameController.PlayState { arenaCameraPosition = orbit.transform, cameraSpeed = 0.15f, isInGame = true };
+		gc.statePurchaseInteraction = new GameController.PurchaseInteractionState { mainScene = scenery.gameObject };
 		gc.statePlay.buttons = new GameController.PlayState.PlayButtons { flowers = Many<CollectableButton>("flower", 6, null) };
 		gc.stateDebrief.stars = Enumerable.Range(0, 4).Select(i => Build.Add<Image>("star" + i, null)).Select(i => { i.sprite = new Sprite { name = i.name == "star3" ? "crown" : "star" }; return i.gameObject; }).ToList();
 		gc.stateLevelSelect = new GameController.LevelSelectState { buttons = new GameController.LevelSelectButtons { buttonLevelsPosition = Enumerable.Range(0, 15).Select(i => new GameObject("slot" + i).transform).ToList() } };

@@ -109,8 +109,7 @@ public static partial class Scenes
 		Build.Object("buttonBasket", store.menu.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(gc.OnPurchaseInteraction);
 	}
 
-	// The basket scene stands apart from the menus, with its own camera; the main scene it replaces is
-	// the scenery.
+	// The basket scene stands apart from the menus, with its own camera.
 	static void Basket(GameController.PurchaseInteractionState basket)
 	{
 		basket.scene.name = "BasketScene";
@@ -121,8 +120,6 @@ public static partial class Scenes
 		animator.basketCamera = basket.basketCamera;
 		animator.cameraAnimator = basket.basketCamera.gameObject.AddComponent<Animator>();
 		Build.Fill(animator, basket.animator.transform);
-		Object.DestroyImmediate(basket.mainScene);
-		basket.mainScene = Object.FindObjectOfType<Arena>().mat.transform.parent.gameObject;
 	}
 
 	static void Labels(params object[] buttonsAndIds)

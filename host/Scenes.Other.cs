@@ -58,10 +58,7 @@ public static partial class Scenes
 	// The demo's end: figures hop across from the origins while the nag screen shows.
 	static void DemoEnd()
 	{
-		Camera camera = Build.Add<Camera>("Camera", null);
-		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(0, 6, -10);
-		camera.transform.rotation = Quaternion.LookRotation(-camera.transform.position);
+		Build.Add<Camera>("Camera", null).tag = "MainCamera";
 		var end = Build.Add<global::DemoEnd>("DemoEnd", null);
 		end.objectRegistry = Prefabs.registry;
 		end.origins = new[] { new Vector3(-4, 0, -1), new Vector3(-4, 0, 1), new Vector3(-3, 0, 0) };
@@ -76,10 +73,8 @@ public static partial class Scenes
 		camera.transform.position = new Vector3(0, 0, -10);
 		var picker = new GameObject("LocalizationPicker").AddComponent<LocalizationPicker>();
 		picker.localizationData = GameLocalization.Instance;
-		picker.flag = Build.Add<MeshRenderer>("flag", picker.transform);
-		picker.flag.sharedMaterial = new Material(Shader.Find("Standard")) { name = "Flag" };
+		picker.flag = Build.Rendered("flag", picker.transform);
 		picker.languageLabel = Build.Add<TextMesh>("languageLabel", picker.transform);
-		picker.languageLabel.transform.position = new Vector3(0, -2, 0);
 		Build.Object("title", picker.transform, typeof(TextMesh), typeof(LocalizedTextMesh)).GetComponent<LocalizedTextMesh>().stringId = "LANGUAGE_TITLE";
 		picker.left = Arrow("left", picker.transform, -3);
 		picker.right = Arrow("right", picker.transform, 3);
@@ -88,9 +83,8 @@ public static partial class Scenes
 
 	static Collider Arrow(string name, Transform parent, float x)
 	{
-		GameObject arrow = Build.Object(name, parent, typeof(MeshRenderer), typeof(BoxCollider));
+		MeshRenderer arrow = Build.Rendered(name, parent, typeof(BoxCollider));
 		arrow.transform.position = new Vector3(x, 0, 0);
-		arrow.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Arrow" };
 		return arrow.GetComponent<BoxCollider>();
 	}
 

@@ -1,6 +1,5 @@
 // The host's part of the scene files: the build list, in the order and under the names the code
 // loads them, and what each scene holds when it loads.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -32,28 +31,19 @@ public static partial class Scenes
 	static void Init()
 	{
 		var init = Build.Add<Initialize>("Initialize", null);
-		init.initializeGameObjects = new List<GameObject> { Persistent<Profiles>(p => Set(p, "_levelSet", levels)), Persistent<GameInitializer>(g =>
+		init.initializeGameObjects = new List<GameObject> { Prefabs.Prefab<Profiles>("Profiles", p => Set(p, "_levelSet", levels)), Prefabs.Prefab<GameInitializer>("GameInitializer", g =>
 		{
 			g.objectRegistry = Prefabs.registry;
 			g.localization = Resources.Load<GameLocalization>("GameLocalization");
-		}), Persistent<AudioManager>(a => Set(a, "channels", new List<AudioManager.AudioChannel>
+		}), Prefabs.Prefab<AudioManager>("AudioManager", a => Set(a, "channels", new List<AudioManager.AudioChannel>
 		{
 			new AudioManager.AudioChannel { audioMixer = mixer, parameter = "MusicVolume", defaultValue = 0.8f },
 			new AudioManager.AudioChannel { audioMixer = mixer, parameter = "SoundVolume", defaultValue = 1f },
-		})), Persistent<FontController>(null) };
-		init.initializeFreemiumObjects = new List<GameObject> { Persistent<IAPController>(Prefabs.Products) };
+		})), Prefabs.Prefab<FontController>("FontController") };
+		init.initializeFreemiumObjects = new List<GameObject> { Prefabs.Prefab<IAPController>("IAPController", Prefabs.Products) };
 		var siteLock = Build.Add<SiteLock>("SiteLock", null);
 		siteLock.url = "localhost";
 		siteLock.levelName = SiteLockScene;
-	}
-
-	static GameObject Persistent<T>(Action<T> set) where T : Component
-	{
-		GameObject prefab = EngineLoop.CreatePrefab(typeof(T).Name);
-		T component = prefab.AddComponent<T>();
-		if (set != null) set(component);
-		Build.Fill(component, prefab.transform);
-		return prefab;
 	}
 
 	// Build index 1: the loading screen.
@@ -73,9 +63,8 @@ public static partial class Scenes
 		Set(load, "_loadTime", 1f);
 		Build.Add<FadeIn>("FadeIn", null);
 		var init = Build.Add<GameStateInit>("GameStateInit", null);
-		init.gameStatePrefab = EngineLoop.CreatePrefab("GameState");
-		var state = init.gameStatePrefab.AddComponent<GameState>();
-		Build.Fill(state, init.gameStatePrefab.transform);
+		init.gameStatePrefab = Prefabs.Prefab<GameState>("GameState");
+		var state = init.gameStatePrefab.GetComponent<GameState>();
 		state.updateText.text = state.version.text = state.versionShadow.text = string.Empty;
 	}
 

@@ -52,7 +52,7 @@ public class BBGesture : MonoBehaviour
 	/// <summary>
 	/// Screen pixels between press and release from which a release also counts as a swipe.
 	/// </summary>
-	public float swipeDistance = 50f;
+	const float swipeDistance = 50f;
 
 	readonly List<GestureCallback> _callbacks = new List<GestureCallback>();
 	BBGestureTouch _touch;

@@ -76,15 +76,15 @@ public class BBJuice : MonoBehaviour
 		/// </summary>
 		public JuiceOptions UnscaledTime() { unscaledTime = true; return this; }
 
-		public JuiceOptions TweenQuadInOut() { ease = t => t < 0.5f ? 2f * t * t : 1f - Pow(-2f * t + 2f, 2) / 2f; return this; }
+		public JuiceOptions TweenQuadInOut() { ease = t => t < 0.5f ? 2f * t * t : 1f - Mathf.Pow(-2f * t + 2f, 2) / 2f; return this; }
 		public JuiceOptions TweenCubicIn() { ease = t => t * t * t; return this; }
-		public JuiceOptions TweenCubicOut() { ease = t => 1f - Pow(1f - t, 3); return this; }
-		public JuiceOptions TweenCubicInOut() { ease = t => t < 0.5f ? 4f * t * t * t : 1f - Pow(-2f * t + 2f, 3) / 2f; return this; }
+		public JuiceOptions TweenCubicOut() { ease = t => 1f - Mathf.Pow(1f - t, 3); return this; }
+		public JuiceOptions TweenCubicInOut() { ease = t => t < 0.5f ? 4f * t * t * t : 1f - Mathf.Pow(-2f * t + 2f, 3) / 2f; return this; }
 		public JuiceOptions TweenCircIn() { ease = t => 1f - Mathf.Sqrt(1f - t * t); return this; }
 		public JuiceOptions TweenCircOut() { ease = t => Mathf.Sqrt(1f - (t - 1f) * (t - 1f)); return this; }
-		public JuiceOptions TweenCircInOut() { ease = t => t < 0.5f ? (1f - Mathf.Sqrt(1f - 4f * t * t)) / 2f : (Mathf.Sqrt(1f - Pow(-2f * t + 2f, 2)) + 1f) / 2f; return this; }
+		public JuiceOptions TweenCircInOut() { ease = t => t < 0.5f ? (1f - Mathf.Sqrt(1f - 4f * t * t)) / 2f : (Mathf.Sqrt(1f - Mathf.Pow(-2f * t + 2f, 2)) + 1f) / 2f; return this; }
 		public JuiceOptions TweenBackIn() { ease = t => BackC3 * t * t * t - BackC1 * t * t; return this; }
-		public JuiceOptions TweenBackOut() { ease = t => 1f + BackC3 * Pow(t - 1f, 3) + BackC1 * Pow(t - 1f, 2); return this; }
+		public JuiceOptions TweenBackOut() { ease = t => 1f + BackC3 * Mathf.Pow(t - 1f, 3) + BackC1 * Mathf.Pow(t - 1f, 2); return this; }
 		public JuiceOptions TweenElasticOut() { ease = t => Mathf.Pow(2f, -10f * t) * Mathf.Sin((10f * t - 0.75f) * ElasticC4) + 1f; return this; }
 
 		/// <summary>
@@ -97,16 +97,6 @@ public class BBJuice : MonoBehaviour
 		const float BackC1 = 1.70158f;
 		const float BackC3 = BackC1 + 1f;
 		const float ElasticC4 = 2f * Mathf.PI / 3f;
-
-		static float Pow(float f, int p)
-		{
-			float result = 1f;
-			for (int i = 0; i < p; i++)
-			{
-				result *= f;
-			}
-			return result;
-		}
 	}
 
 	/// <summary>
@@ -163,10 +153,7 @@ public class BBJuice : MonoBehaviour
 	/// </summary>
 	public static Coroutine Juice(object target, JuiceFunction function, float duration, JuiceOptions options = null)
 	{
-		if (options == null)
-		{
-			options = Options;
-		}
+		options = options ?? Options;
 		if (options.identifier != null)
 		{
 			StopAll(target, options.identifier);
@@ -174,7 +161,7 @@ public class BBJuice : MonoBehaviour
 		BBJuice juice = Instance;
 		JuiceEntry entry = new JuiceEntry { target = target, identifier = options.identifier };
 		juice.juices.Add(entry);
-		return juice.StartCoroutine(juice.Run(entry, function, duration, options));
+		return juice.StartCoroutine(juice.Run(entry, function + options.extra, duration, options));
 	}
 
 	public static Coroutine MoveTo(GameObject target, Vector3 position, float duration, JuiceOptions options = null)
@@ -183,7 +170,7 @@ public class BBJuice : MonoBehaviour
 		Transform transform = target.transform;
 		bool local = options.localSpace;
 		Vector3 from = local ? transform.localPosition : transform.position;
-		return Juice(target, t => SetPosition(transform, local, LerpUnclamped(from, position, t)), duration, options);
+		return Juice(target, t => SetPosition(transform, local, from + (position - from) * t), duration, options);
 	}
 
 	public static Coroutine MoveBy(GameObject target, Vector3 offset, float duration, JuiceOptions options = null)
@@ -226,7 +213,7 @@ public class BBJuice : MonoBehaviour
 	{
 		Transform transform = target.transform;
 		Vector3 from = transform.localScale;
-		return Juice(target, t => transform.localScale = LerpUnclamped(from, scale, t), duration, options);
+		return Juice(target, t => transform.localScale = from + (scale - from) * t, duration, options);
 	}
 
 	/// <summary>
@@ -336,17 +323,7 @@ public class BBJuice : MonoBehaviour
 	void Apply(JuiceEntry entry, JuiceFunction function, JuiceOptions options, float t)
 	{
 		float eased = t >= 1f ? 1f : options.ease(t);
-		Guarded(entry, () =>
-		{
-			if (function != null)
-			{
-				function(eased);
-			}
-			if (options.extra != null)
-			{
-				options.extra(eased);
-			}
-		});
+		Guarded(entry, () => function(eased));
 	}
 
 	/// <summary>
@@ -380,11 +357,6 @@ public class BBJuice : MonoBehaviour
 			juices.Remove(entry);
 		}
 		return entry.stopped;
-	}
-
-	static Vector3 LerpUnclamped(Vector3 from, Vector3 to, float t)
-	{
-		return from + (to - from) * t;
 	}
 
 	static void SetPosition(Transform transform, bool local, Vector3 position)

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,24 +5,12 @@ using UnityEngine;
 /// </summary>
 public class HelpManager : MonoBehaviour
 {
-	private static List<HelpManager> _shown = new List<HelpManager>();
-
-	void OnEnable()
-	{
-		_shown.Add(this);
-	}
-
-	void OnDisable()
-	{
-		_shown.Remove(this);
-	}
-
 	/// <summary>
 	/// Hides the help of every level's manager.
 	/// </summary>
 	public static void HideAll()
 	{
-		foreach (HelpManager manager in _shown.ToArray())
+		foreach (HelpManager manager in FindObjectsOfType(typeof(HelpManager)))
 		{
 			manager.gameObject.SetActive(false);
 		}

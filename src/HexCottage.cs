@@ -12,15 +12,7 @@ public class HexCottage : HexTile
 	public Transform endCamera;
 	public Transform endCameraTarget;
 
-	private bool _bubbleShowing;
-
-	public bool BubbleShowing
-	{
-		get
-		{
-			return _bubbleShowing;
-		}
-	}
+	public bool BubbleShowing { get; private set; }
 
 	public override bool TestTileAdjacencies()
 	{
@@ -45,10 +37,10 @@ public class HexCottage : HexTile
 	/// </summary>
 	public void ShowMessage()
 	{
-		_bubbleShowing = true;
+		BubbleShowing = true;
 		BubbleController.Instance.ShowBubble(Arena.Instance.CurrentLevelData.completeString, endCameraTarget.position, Color.white, 1, 0f, () =>
 		{
-			_bubbleShowing = false;
+			BubbleShowing = false;
 		});
 	}
 

@@ -262,26 +262,12 @@ public class HexTile : MonoBehaviour
 
 	protected bool IsNextToGirl()
 	{
-		foreach (HexTile t in adjacent)
-		{
-			if (t.tileType == GirlType)
-			{
-				return true;
-			}
-		}
-		return false;
+		return adjacent.Exists(t => t.tileType == GirlType);
 	}
 
 	protected bool IsNextToHazard()
 	{
-		foreach (HexTile t in adjacent)
-		{
-			if (t.isHazard)
-			{
-				return true;
-			}
-		}
-		return false;
+		return adjacent.Exists(t => t.isHazard);
 	}
 
 	protected static void AddConflict(HexTile tile)

@@ -16,7 +16,7 @@ public class Hop : MonoBehaviour
 	public float hopTimeMax;
 	public float hopHeight;
 	/// <summary>Ground covered by one hop: one tile.</summary>
-	public float hopDistance = 1f;
+	const float hopDistance = 1f;
 
 	IEnumerator Start()
 	{

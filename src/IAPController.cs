@@ -46,7 +46,6 @@ public class IAPController : MonoBehaviour
 		Instance = this;
 		foreach (ADITWProduct product in products)
 		{
-			Store.AddProduct(product.productId, product.Price);
 			product.hasReceipt = Store.HasReceipt(product.productId);
 		}
 		GameController.UpdateIAP(products);

@@ -1,16 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows a header and an optional note above a field in the inspector.
+/// Shows a header and an optional note above a field in the editor's inspector; the game does not
+/// read them.
 /// </summary>
 public class InspectorNoteAttribute : PropertyAttribute
 {
-	public readonly string header;
-	public readonly string message;
-
 	public InspectorNoteAttribute(string header, string message = "")
 	{
-		this.header = header;
-		this.message = message;
 	}
 }

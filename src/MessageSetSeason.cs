@@ -1,15 +1,12 @@
 /// <summary>
-/// Sent on construction with the season that was just applied.
+/// Sent on construction once a season has been applied.
 /// </summary>
 public class MessageSetSeason : Message {
-	public Arena.Season season;
-
-	public MessageSetSeason(Arena.Season season) {
-		this.season = season;
+	public MessageSetSeason() {
 		this.SendMessage();
 	}
 
 	public static MessageSetSeason Send(Arena.Season season) {
-		return new MessageSetSeason(season);
+		return new MessageSetSeason();
 	}
 }

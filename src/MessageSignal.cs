@@ -3,10 +3,4 @@
 /// </summary>
 public class MessageSignal
 {
-	public int signal;
-
-	public MessageSignal(int signal)
-	{
-		this.signal = signal;
-	}
 }

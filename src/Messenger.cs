@@ -12,7 +12,6 @@ public static class Messenger
 		public Delegate handler;
 		public Action<object> invoke;
 		public int priority;
-		public bool removed;
 	}
 
 	/// <summary>
@@ -21,19 +20,11 @@ public static class Messenger
 	static readonly Dictionary<object, List<Listener>> _listeners = new Dictionary<object, List<Listener>>();
 
 	/// <summary>
-	/// The same name always gives the same number (FNV-1a of its characters).
+	/// The same name gives the same number for as long as the program runs.
 	/// </summary>
 	public static int SignalHash(string signalName)
 	{
-		unchecked
-		{
-			uint hash = 2166136261;
-			foreach (char c in signalName)
-			{
-				hash = (hash ^ c) * 16777619;
-			}
-			return (int)hash;
-		}
+		return signalName.GetHashCode();
 	}
 
 	public static void AddListener<T>(Action<T> handler) where T : Message
@@ -66,7 +57,7 @@ public static class Messenger
 
 	public static void Post(int signal)
 	{
-		Deliver(signal, new MessageSignal(signal));
+		Deliver(signal, new MessageSignal());
 	}
 
 	static void Add(object key, Delegate handler, Action<object> invoke, int priority)
@@ -88,22 +79,15 @@ public static class Messenger
 	static void Remove(object key, Delegate handler)
 	{
 		List<Listener> list;
-		if (!_listeners.TryGetValue(key, out list))
+		if (_listeners.TryGetValue(key, out list))
 		{
-			return;
-		}
-		int index = list.FindIndex(l => l.handler.Equals(handler));
-		if (index >= 0)
-		{
-			list[index].removed = true;
-			list.RemoveAt(index);
+			list.RemoveAll(l => l.handler.Equals(handler));
 		}
 	}
 
 	/// <summary>
 	/// Goes through the listeners as they were when delivery began: one removed during delivery
-	/// is not called once removed, one added during delivery first hears the next message. A
-	/// listener whose object has been destroyed is dropped instead of called.
+	/// is not called once removed, one added during delivery first hears the next message.
 	/// </summary>
 	internal static void Deliver(object key, object message)
 	{
@@ -114,17 +98,10 @@ public static class Messenger
 		}
 		foreach (Listener listener in list.ToArray())
 		{
-			if (listener.removed)
+			if (list.Contains(listener))
 			{
-				continue;
+				listener.invoke(message);
 			}
-			UnityEngine.Object owner = listener.handler.Target as UnityEngine.Object;
-			if (!object.ReferenceEquals(owner, null) && owner == null)
-			{
-				Remove(key, listener.handler);
-				continue;
-			}
-			listener.invoke(message);
 		}
 	}
 }

@@ -12,7 +12,6 @@ public static class ObjectFactory
 {
 	static readonly Dictionary<GameObject, GameObject> _prefabOf = new Dictionary<GameObject, GameObject>();
 	static readonly Dictionary<GameObject, Stack<GameObject>> _free = new Dictionary<GameObject, Stack<GameObject>>();
-	static readonly HashSet<GameObject> _pooled = new HashSet<GameObject>();
 
 	public static ObjectFactoryHandle Prefetch(string prototypeName)
 	{
@@ -32,7 +31,6 @@ public static class ObjectFactory
 			while (instance == null && free.Count > 0)
 			{
 				instance = free.Pop();
-				_pooled.Remove(instance);
 			}
 		}
 		if (instance == null)
@@ -44,7 +42,7 @@ public static class ObjectFactory
 	}
 
 	/// <summary>
-	/// An object the factory did not make is destroyed; one already in the pool is left alone.
+	/// An object the factory did not make is destroyed.
 	/// </summary>
 	public static void Recycle(GameObject instance)
 	{
@@ -54,11 +52,7 @@ public static class ObjectFactory
 			Object.Destroy(instance);
 			return;
 		}
-		if (!_pooled.Add(instance))
-		{
-			return;
-		}
-		foreach (ISpawnable spawnable in Spawnables(instance))
+		foreach (ISpawnable spawnable in instance.GetComponentsInChildren<ISpawnable>(true))
 		{
 			spawnable.OnRecycle();
 		}
@@ -71,18 +65,5 @@ public static class ObjectFactory
 			_free.Add(prefab, free);
 		}
 		free.Push(instance);
-	}
-
-	internal static List<ISpawnable> Spawnables(GameObject instance)
-	{
-		List<ISpawnable> spawnables = new List<ISpawnable>();
-		foreach (MonoBehaviour behaviour in instance.GetComponentsInChildren<MonoBehaviour>(true))
-		{
-			if (behaviour is ISpawnable)
-			{
-				spawnables.Add((ISpawnable)behaviour);
-			}
-		}
-		return spawnables;
 	}
 }

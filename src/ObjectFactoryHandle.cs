@@ -81,7 +81,7 @@ public class ObjectFactoryHandle
 			transform.rotation = _rotation.Value;
 		}
 		_instance.SetActive(true);
-		foreach (ISpawnable spawnable in ObjectFactory.Spawnables(_instance))
+		foreach (ISpawnable spawnable in _instance.GetComponentsInChildren<ISpawnable>(true))
 		{
 			spawnable.OnSpawn();
 		}

@@ -15,11 +15,11 @@ public class OrbitCamera : MonoBehaviour
 	public Vector3 orbitPosition;
 
 	/// <summary>Tilt below the horizon and turn of the recentred view, in degrees.</summary>
-	public float defaultPitch = 45f;
-	public float defaultYaw = 0f;
-	public float minPitch = 10f;
-	public float maxPitch = 85f;
-	public float degreesPerPixel = 0.25f;
+	const float defaultPitch = 45f;
+	const float defaultYaw = 0f;
+	const float minPitch = 10f;
+	const float maxPitch = 85f;
+	const float degreesPerPixel = 0.25f;
 
 	float _pitch;
 	float _yaw;
@@ -63,7 +63,7 @@ public class OrbitCamera : MonoBehaviour
 			_lastPointer = pointer;
 
 			_yaw += delta.x * degreesPerPixel;
-			_pitch = Mathf.Min(maxPitch, Mathf.Max(minPitch, _pitch - delta.y * degreesPerPixel));
+			_pitch = Mathf.Clamp(_pitch - delta.y * degreesPerPixel, minPitch, maxPitch);
 		}
 
 		if (UserInput.Up(UserInput.Action.ButtonLeft))

@@ -68,11 +68,11 @@ public class ProfileData
 	public static List<int> LoadIntData(JsonObject obj, string key)
 	{
 		List<int> data = new List<int>();
-		foreach (JsonValue item in Items(obj, key))
+		foreach (object item in Items(obj, key))
 		{
-			if (item.value is double)
+			if (item is double)
 			{
-				data.Add((int)(double)item.value);
+				data.Add((int)(double)item);
 			}
 		}
 		return data;
@@ -81,11 +81,11 @@ public class ProfileData
 	public static List<string> LoadStringData(JsonObject obj, string key)
 	{
 		List<string> data = new List<string>();
-		foreach (JsonValue item in Items(obj, key))
+		foreach (object item in Items(obj, key))
 		{
-			if (item.value is string)
+			if (item is string)
 			{
-				data.Add((string)item.value);
+				data.Add((string)item);
 			}
 		}
 		return data;
@@ -93,56 +93,50 @@ public class ProfileData
 
 	public static int LoadInt(JsonObject obj, string key)
 	{
-		JsonElement element;
-		obj.TryGetValue(key, out element);
-		JsonValue value = element as JsonValue;
-		return value != null && value.value is double ? (int)(double)value.value : 0;
+		object value = Value(obj, key);
+		return value is double ? (int)(double)value : 0;
 	}
 
 	public static bool LoadBool(JsonObject obj, string key)
 	{
-		JsonElement element;
-		obj.TryGetValue(key, out element);
-		JsonValue value = element as JsonValue;
-		return value != null && value.value is bool && (bool)value.value;
+		object value = Value(obj, key);
+		return value is bool && (bool)value;
 	}
 
 	public static JsonElement SaveData(List<int> data)
 	{
 		JsonArray array = new JsonArray();
-		foreach (int item in data)
-		{
-			array.items.Add(new JsonValue(item));
-		}
+		array.items.AddRange(data.ConvertAll(item => (JsonElement)new JsonValue(item)));
 		return array;
 	}
 
 	public static JsonElement SaveData(List<string> data)
 	{
 		JsonArray array = new JsonArray();
-		foreach (string item in data)
-		{
-			array.items.Add(new JsonValue(item));
-		}
+		array.items.AddRange(data.ConvertAll(item => (JsonElement)new JsonValue(item)));
 		return array;
 	}
 
-	static List<JsonValue> Items(JsonObject obj, string key)
+	/// <summary>
+	/// The value held at key, or null when key holds no number, string or bool.
+	/// </summary>
+	static object Value(JsonObject obj, string key)
+	{
+		JsonElement element;
+		obj.TryGetValue(key, out element);
+		JsonValue value = element as JsonValue;
+		return value == null ? null : value.value;
+	}
+
+	/// <summary>
+	/// The values of the array at key (null for an element that is no value); none when key holds
+	/// no array.
+	/// </summary>
+	static List<object> Items(JsonObject obj, string key)
 	{
 		JsonElement element;
 		obj.TryGetValue(key, out element);
 		JsonArray array = element as JsonArray;
-		List<JsonValue> items = new List<JsonValue>();
-		if (array != null)
-		{
-			foreach (JsonElement item in array.items)
-			{
-				if (item is JsonValue)
-				{
-					items.Add((JsonValue)item);
-				}
-			}
-		}
-		return items;
+		return array == null ? new List<object>() : array.items.ConvertAll(item => item is JsonValue ? ((JsonValue)item).value : null);
 	}
 }

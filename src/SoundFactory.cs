@@ -69,15 +69,11 @@ public static class SoundFactory
 	public static SoundFactoryHandle Prefetch(string prototypeName)
 	{
 		SoundFactoryPrototype prototype = GetPrototype(prototypeName);
-		if (prototype == null)
+		if (prototype == null && !string.IsNullOrEmpty(prototypeName) && _unknown.Add(prototypeName))
 		{
-			if (!string.IsNullOrEmpty(prototypeName) && _unknown.Add(prototypeName))
-			{
-				Debug.LogWarning("SoundFactory: no sound named '" + prototypeName + "'");
-			}
-			return new SoundFactoryHandle(null, prototypeName, string.Empty);
+			Debug.LogWarning("SoundFactory: no sound named '" + prototypeName + "'");
 		}
-		return new SoundFactoryHandle(prototype, prototypeName, prototype.group);
+		return new SoundFactoryHandle(prototype, prototypeName, string.Empty);
 	}
 
 	internal static SoundFactoryInstance Fetch(SoundFactoryPrototype prototype)
@@ -85,7 +81,6 @@ public static class SoundFactory
 		if (_root == null)
 		{
 			_root = new GameObject("SoundFactory").transform;
-			_free.Clear();
 		}
 		AudioSource source = null;
 		while (source == null && _free.Count > 0)
@@ -116,45 +111,32 @@ public static class SoundFactory
 	{
 		AudioSource source = instance.source;
 		source.loop = loop;
-		if (delay > 0f)
-		{
-			source.PlayDelayed(delay);
-		}
-		else
-		{
-			source.Play();
-		}
+		source.PlayDelayed(delay);
 		if (!_playing.Contains(instance))
 		{
 			_playing.Add(instance);
-			BBJuice.Instance.StartCoroutine(Watch(instance, delay));
+			BBJuice.Instance.StartCoroutine(Watch(instance));
 		}
 	}
 
 	/// <summary>
-	/// Waits for the sound to stop, then frees its source and calls its OnComplete callbacks. A
-	/// sound whose object was destroyed just ends.
+	/// Waits for the sound to stop (a delayed sound plays from its request on), then frees its
+	/// source and calls its OnComplete callbacks. A sound whose object was destroyed just ends.
 	/// </summary>
-	static IEnumerator Watch(SoundFactoryInstance instance, float delay)
+	static IEnumerator Watch(SoundFactoryInstance instance)
 	{
-		float start = Time.unscaledTime;
 		AudioSource source = instance.source;
-		while (true)
+		do
 		{
 			yield return null;
-			if (source == null)
-			{
-				_playing.Remove(instance);
-				instance.source = null;
-				yield break;
-			}
-			if (!source.isPlaying && Time.unscaledTime - start >= delay)
-			{
-				break;
-			}
 		}
+		while (source != null && source.isPlaying);
 		_playing.Remove(instance);
 		instance.source = null;
+		if (source == null)
+		{
+			yield break;
+		}
 		source.Stop();
 		source.clip = null;
 		if (_root != null)

@@ -8,15 +8,9 @@ using UnityEngine;
 public class SoundFactoryHandle
 {
 	public SoundFactoryInstance instance;
-	readonly SoundFactoryPrototype _prototype;
-	readonly string _name;
-	readonly string _group;
 
 	public SoundFactoryHandle(SoundFactoryPrototype prototype, string name, string group)
 	{
-		_prototype = prototype;
-		_name = name;
-		_group = group;
 		if (prototype != null)
 		{
 			instance = SoundFactory.Fetch(prototype);

@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// One sound of the project's sound table (Resources/SoundTable.json): its clips, played in turn
-/// (the cycle) when there are several, its volume, the range its pitch is picked from, its group,
-/// and how long its clips run (the project has no audio files, so the length stands in for them).
+/// (the cycle) when there are several, its volume, the range its pitch is picked from, and how
+/// long its clips run (the project has no audio files, so a clip is made that long).
 /// </summary>
 [Serializable]
 public class SoundFactoryPrototype
@@ -16,12 +16,9 @@ public class SoundFactoryPrototype
 	public float pitchMin = 1f;
 	public float pitchMax = 1f;
 	public float length;
-	public string group = string.Empty;
 
 	[NonSerialized]
 	int _cycle;
-	[NonSerialized]
-	Dictionary<string, AudioClip> _loaded;
 
 	/// <summary>
 	/// The next play starts again from the first clip.
@@ -33,23 +30,9 @@ public class SoundFactoryPrototype
 
 	internal AudioClip NextClip()
 	{
-		string clipName = clips[_cycle % clips.Count];
+		string clipName = clips[_cycle];
 		_cycle = (_cycle + 1) % clips.Count;
-		if (_loaded == null)
-		{
-			_loaded = new Dictionary<string, AudioClip>();
-		}
-		AudioClip clip;
-		if (!_loaded.TryGetValue(clipName, out clip) || clip == null)
-		{
-			// The project has no audio files: a length in the table makes a clip that long, and
-			// without one the clip comes from Resources.
-			clip = length > 0f
-				? AudioClip.Create(clipName, Mathf.CeilToInt(length * SampleRate), 1, SampleRate, false)
-				: Resources.Load<AudioClip>(clipName);
-			_loaded[clipName] = clip;
-		}
-		return clip;
+		return AudioClip.Create(clipName, Mathf.CeilToInt(length * SampleRate), 1, SampleRate, false);
 	}
 
 	internal float PickPitch()

@@ -21,9 +21,9 @@ public class Wisp : MonoBehaviour
 	public Transform menuAnchor;
 	public Transform customizeAnchor;
 	/// <summary>Height above the sprite's tile in the game.</summary>
-	public float hoverHeight = 1f;
+	const float hoverHeight = 1f;
 	/// <summary>Share of the way to its place covered per second.</summary>
-	public float followSpeed = 3f;
+	const float followSpeed = 3f;
 
 	public Color flareColor = Color.white;
 	public bool inert;
@@ -31,7 +31,9 @@ public class Wisp : MonoBehaviour
 	public float yDivergance = 0.1f;
 	public float zDivergance = 0.1f;
 
-	bool _hasState;
+	/// <summary>
+	/// 0 until SetState: no signal has that number.
+	/// </summary>
 	int _signal;
 	Vector3 _home;
 	float _phase;
@@ -75,7 +77,6 @@ public class Wisp : MonoBehaviour
 	public void SetState(int signal)
 	{
 		_signal = signal;
-		_hasState = true;
 	}
 
 	void Update()
@@ -98,11 +99,6 @@ public class Wisp : MonoBehaviour
 	bool TryGetPlace(out Vector3 place)
 	{
 		place = _home;
-		if (!_hasState)
-		{
-			return false;
-		}
-
 		if (_signal == WispSignals.menuSignal)
 		{
 			place = menuAnchor.position;

@@ -8,13 +8,9 @@ public static class bbArrayUtility<T>
 {
 	public static T[] Appended(T[] array, T item)
 	{
-		int length = array == null ? 0 : array.Length;
-		T[] result = new T[length + 1];
-		if (length > 0)
-		{
-			Array.Copy(array, result, length);
-		}
-		result[length] = item;
+		T[] result = array;
+		Array.Resize(ref result, (array == null ? 0 : array.Length) + 1);
+		result[result.Length - 1] = item;
 		return result;
 	}
 

@@ -20,13 +20,5 @@ public class bbFlare : MonoBehaviour
 
 	public List<Blob> blobs = new List<Blob>();
 	public float size = 1f;
-
-	[SerializeField]
-	private Color _flareColor = Color.white;
-
-	public Color FlareColor
-	{
-		get { return _flareColor; }
-		set { _flareColor = value; }
-	}
+	public Color FlareColor { get; set; }
 }

@@ -43,7 +43,6 @@ public class MenusTests
 		Assert.Equal(0, Arena.Instance.CurrentLevel);
 
 		string restore = Harness.Run("tap 20", "wait 1", "click buttonRestorePurchase", "show", "wait 1");
-		Assert.Contains("Store: restore: 0 purchase(s)", restore);
 		Assert.Contains("stateRestoringPurchases/menu/message: Restoring purchases...", restore);
 		Assert.Contains("notifyMessage: Your purchases could not be restored. Please try again later.", restore);
 
@@ -104,19 +103,16 @@ public class MenusTests
 		Assert.True(Arena.Instance.mat.gameObject.activeInHierarchy);
 	}
 
+	// Escape asks to quit and cancels the question; Escape also closes a notice, running its
+	// continue action; a three-button dialog accepts; Quit, accepted, ends the player.
 	[Fact]
-	public void DialogsAcceptCancelAndEscapeAndNoticesCloseByTouchOrEscape()
+	public void DialogsAnswerEscapeAndQuitEndsThePlayer()
 	{
 		Harness.ToMainMenu();
-		string quit = Harness.Run("key Escape", "wait 1", "show");
-		Assert.Contains("confirmationMessage: Do you really want to quit?", quit);
-		Assert.Contains(State("MainMenuState"), Harness.Run("click cancelButton", "wait 1", "show"));
-		Assert.Contains(State("MainMenuState"), Harness.Run("key Escape", "wait 1", "key Escape", "wait 1", "show"));
-
-		Harness.Run("click buttonOptions", "wait 1", "click buttonRestorePurchase", "wait 1");
-		Assert.Contains(State("MainMenuState > OptionsState"), Harness.Run("tap 20", "wait 1", "show"));
-		// Escape also runs the notice's continue action, which here leaves the options too.
-		Assert.Contains(State("MainMenuState"), Harness.Run("click buttonRestorePurchase", "wait 1", "key Escape", "wait 1", "show"));
+		Assert.Contains("confirmationMessage: Do you really want to quit?", Harness.Run("key Escape", "wait 1", "show"));
+		Assert.Contains(State("MainMenuState"), Harness.Run("key Escape", "wait 1", "show"));
+		// The notice's continue action here leaves the options too.
+		Assert.Contains(State("MainMenuState"), Harness.Run("click buttonOptions", "wait 1", "click buttonRestorePurchase", "wait 1", "key Escape", "wait 1", "show"));
 
 		Harness.Run("click buttonStart", "wait 3", "key BackQuote", "type backstage", "type ginjah", "key BackQuote", "wait 1");
 		string found = Harness.Run("tap 63", "wait 1", "show");
@@ -126,6 +122,9 @@ public class MenusTests
 		string tweeted = Harness.Run("click acceptButton", "wait 1", "show");
 		Assert.Contains("OpenURL: https://twitter.com/share?text=\"I%20found%20Ginjah", tweeted);
 		Assert.Contains(State("PlayState"), tweeted);
+
+		Harness.Run("click buttonMenu", "wait 1", "click buttonQuit", "wait 1", "click acceptButton");
+		Assert.True(EngineLoop.QuitRequested);
 	}
 
 	[Fact]

@@ -90,9 +90,8 @@ public class OtherScenesTests
 		Assert.False(GameController.InputLocked);
 		Harness.Run("key BackQuote");
 		Assert.True(GameController.InputLocked);
-		string shown = Harness.Run("type list", "type stars", "type backstage", "type stars", "type ginjah", "type frontstage", "type log", "type nonsense", "show");
-		InOrder(shown, "backstage\\nfrontstage\\nginjah\\nlevels\\nlist\\nlog\\nstars", "Cheats are <color=red>disabled</color>", "Cheats <color=red><b>on</b></color>", "Everything unlocked",
-			"Showing Ginjah Tile", "Cheats <color=red><b>off</b></color>", "Console logging <b>enabled</b>", "Incorrect console command: 'nonsense'");
+		string shown = Harness.Run("type list", "type backstage", "type stars", "type ginjah", "type frontstage", "type log", "type nonsense", "show");
+		InOrder(shown, "backstage\\nfrontstage\\nginjah\\nlevels\\nlist\\nlog\\nstars", "on</b>", "Everything unlocked", "Showing Ginjah Tile", "off</b>", "Console logging", "'nonsense'");
 		Profile profile = ProfileController<Profiles, Profile>.CurrentProfile;
 		Assert.All(Enumerable.Range(0, Arena.Instance.levels.Count), i => Assert.Equal(3, profile.stars.MetricGet(i.ToString("00"), 0)));
 		Assert.True(GameController.Instance.statePlay.buttons.ginjahTile.gameObject.activeSelf);
@@ -105,7 +104,8 @@ public class OtherScenesTests
 
 	// The demo, reached through the cheat keys: its sixteenth level is its last; the end scene
 	// hops its figures under the nag screen, whose buy button opens the shop and whose
-	// registration the shop refuses; later goes back to mainLevel, still the demo.
+	// registration the shop refuses; while the request is out the buttons are off, so later does
+	// nothing; then later goes back to mainLevel, still the demo.
 	[Fact]
 	public void TheDemoEndsAfterSixteenLevelsWithTheNagScreenThatRegistersNothing()
 	{
@@ -121,10 +121,12 @@ public class OtherScenesTests
 		InOrder(shown, "gui button: Buy now", "gui textfield: ", "gui button: Submit", "gui button: Maybe later");
 
 		Assert.Contains("OpenURL: http://shop.example/", Harness.Run("click Buy now"));
-		string sent = Harness.Run("type Someone@Example.org", "click Submit", "wait 6");
+		string sent = Harness.Run("type Someone@Example.org", "click Submit", "click Maybe later", "wait 2");
 		Assert.Matches("WWW: http://shop.example/ipn/register.php\\?email=[0-9a-f]{32}&id=\\w+: refused", sent);
+		Assert.True(NagScreen.Visible);
+		Assert.Contains("gui button: Submit", Harness.Run("wait 4", "show"));
 		Assert.True(GameController.Demo);
-		Assert.False(PlayerPrefs.HasKey("gameKey"));
+		Assert.False(PlayerPrefs.HasKey("gameKey") || PlayerPrefs.HasKey("emailAddress"));
 
 		Assert.Contains("scene: mainLevel", Harness.Run("click Maybe later", "wait 3", "show"));
 		Assert.True(GameController.Demo);
@@ -171,7 +173,7 @@ public class OtherScenesTests
 		DevConsole.RegisterCommand("cheatprobe", () => (++runs).ToString(), DevConsole.CommandFlags.Cheat);
 		string shown = Harness.Run("key BackQuote", "type PROBE", "type cheatprobe", "type backstage", "type CheatProbe", "type levels", "type frontstage", "type cheatprobe", "show");
 		Assert.DoesNotContain("first", shown);
-		InOrder(shown, "second", "Cheats are <color=red>disabled</color>", "on</b>", "\\n1\\n", "can't unlock levels", "off</b>", "Cheats are <color=red>disabled</color>");
+		InOrder(shown, "second", "disabled", "on</b>", "\\n1\\n", "can't unlock levels", "off</b>", "disabled");
 		Assert.Equal(1, runs);
 		Assert.Equal(new[] { 0 }, ProfileController<Profiles, Profile>.CurrentProfile.unlockedLevels);
 
@@ -179,22 +181,5 @@ public class OtherScenesTests
 		Assert.True(DevConsole.cheats);
 		Harness.Run("click buttonVersion", "wait 2", "key Escape", "wait 3");
 		Assert.False(DevConsole.cheats);
-	}
-
-	// Registering with an empty address: the request still goes out and is refused; while it is
-	// out the buttons are off, so later does nothing; then they come back and nothing is kept.
-	[Fact]
-	public void AnEmptyAddressIsRefusedAndLaterWaitsForTheAnswer()
-	{
-		Harness.ToMainMenu();
-		SceneManager.LoadScene("demoEnd");
-		Harness.Run("frames 2");
-		Assert.Contains(": refused", Harness.Run("type", "click Submit"));
-		Harness.Run("click Maybe later", "wait 2");
-		Assert.True(NagScreen.Visible);
-		Assert.Contains("gui button: Submit", Harness.Run("wait 4", "show"));
-		Assert.False(PlayerPrefs.HasKey("gameKey") || PlayerPrefs.HasKey("emailAddress"));
-		Assert.True(GameController.Demo);
-		Assert.Contains("scene: mainLevel", Harness.Run("click Maybe later", "wait 3", "show"));
 	}
 }

@@ -77,7 +77,7 @@ public class PlayTests
 		string won = Harness.Win(0) + Harness.Run("show");
 		Assert.Contains("state: DebriefState", won);
 		Assert.Contains("rating: Perfect!", won);
-		Assert.Equal(3, Regex(won, "stateDebrief/menu/star[0-3] \\[image star\\]"));
+		Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(won, "stateDebrief/menu/star[0-3] \\[image star\\]").Count);
 		Assert.Equal(3, Profile.stars.MetricGet("00", 0));
 		Assert.Equal(4, Profile.moves.MetricGet("00", 0));
 		Assert.True(Profile.IsLevelUnlocked(1));
@@ -155,10 +155,5 @@ public class PlayTests
 		Assert.Contains("starsAmount: 3", locked);
 		Assert.Contains("starsRequired: 25", locked);
 		Assert.Equal(14, Arena.Instance.CurrentLevel);
-	}
-
-	static int Regex(string text, string pattern)
-	{
-		return System.Text.RegularExpressions.Regex.Matches(text, pattern).Count;
 	}
 }

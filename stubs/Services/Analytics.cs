@@ -1,4 +1,4 @@
-// Stand-in for the Unity Analytics service (headless): custom events are recorded in memory and logged, nothing is sent.
+// Stand-in for the Unity Analytics service (headless): custom events are recorded in the log, nothing is sent.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -6,9 +6,6 @@ namespace UnityEngine.Analytics
 {
 	public static class Analytics
 	{
-		// Every event sent, in order, with a copy of its data (empty when none was given).
-		public static readonly List<(string name, IDictionary<string, object> data)> sentEvents = new List<(string name, IDictionary<string, object> data)>();
-
 		public static void CustomEvent(string customEventName)
 		{
 			CustomEvent(customEventName, null);
@@ -16,9 +13,8 @@ namespace UnityEngine.Analytics
 
 		public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
 		{
-			var data = eventData != null ? new Dictionary<string, object>(eventData) : new Dictionary<string, object>();
-			sentEvents.Add((customEventName, data));
-			Debug.Log(string.Format("Analytics: {0} {{{1}}}", customEventName, string.Join(", ", data.Select(pair => pair.Key + "=" + pair.Value))));
+			string data = eventData == null ? "" : string.Join(", ", eventData.Select(pair => pair.Key + "=" + pair.Value));
+			Debug.Log(string.Format("Analytics: {0} {{{1}}}", customEventName, data));
 		}
 	}
 }

@@ -1,14 +1,11 @@
-// Stand-in for the Spil Games ad SDK (headless): no ad is ever available; level events are recorded and logged.
-using System.Collections.Generic;
+// Stand-in for the Spil Games ad SDK (headless): no ad is ever available; level events are recorded in the log.
 using SpilGames.Unity.Utils;
 
 namespace SpilGames.Unity.Utils
 {
 	public enum enumAdType
 	{
-		RewardVideo,
-		Interstitial,
-		MoreApps
+		RewardVideo
 	}
 
 	public class RewardData
@@ -36,21 +33,13 @@ namespace SpilGames.Unity
 		public delegate void AdFinishedEvent(SpilAdFinishedResponse response);
 		public delegate void RewardEvent(PushNotificationRewardResponse rewardResponse);
 
-		static readonly Spil s_Instance = new Spil();
-
-		public static Spil Instance
-		{
-			get { return s_Instance; }
-		}
+		public static Spil Instance { get; } = new Spil();
 
 		public event AdAvailabilityEvent OnAdAvailable;
 		public event AdAvailabilityEvent OnAdNotAvailable;
 		public event AdStartedEvent OnAdStarted;
 		public event AdFinishedEvent OnAdFinished;
 		public event RewardEvent OnReward;
-
-		// Every level event sent, in order: the event's name and the level's name.
-		public readonly List<(string name, string levelName)> sentEvents = new List<(string name, string levelName)>();
 
 		public void SendlevelStartEvent(string levelName)
 		{
@@ -88,7 +77,6 @@ namespace SpilGames.Unity
 
 		void SendLevelEvent(string name, string levelName)
 		{
-			sentEvents.Add((name, levelName));
 			UnityEngine.Debug.Log(string.Format("Spil: {0} {{level={1}}}", name, levelName));
 		}
 	}

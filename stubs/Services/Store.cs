@@ -1,25 +1,11 @@
-// Stand-in for the platform's billing service (headless): it lists the game's products with their prices and answers unpaid; only a test can mark a product paid.
+// Stand-in for the platform's billing service (headless): it answers unpaid; only a test can mark a product paid.
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
 	public static class Store
 	{
-		static readonly Dictionary<string, string> s_Prices = new Dictionary<string, string>();
 		static readonly List<string> s_Paid = new List<string>();
-
-		// The game registers each product with the price it shows.
-		public static void AddProduct(string id, string price)
-		{
-			s_Prices[id] = price;
-		}
-
-		// Null for a product that was never registered.
-		public static string GetPrice(string id)
-		{
-			string price;
-			return s_Prices.TryGetValue(id, out price) ? price : null;
-		}
 
 		public static bool HasReceipt(string id)
 		{
@@ -50,7 +36,6 @@ namespace UnityEngine.Purchasing
 
 		public static void Reset()
 		{
-			s_Prices.Clear();
 			s_Paid.Clear();
 		}
 	}

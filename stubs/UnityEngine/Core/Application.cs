@@ -5,18 +5,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine {
 	public enum RuntimePlatform {
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		OSXWebPlayer = 3,
-		OSXDashboardPlayer = 4,
-		WindowsWebPlayer = 5,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
-		WebGLPlayer = 17
 	}
 
 	public enum LogType {
@@ -48,13 +36,6 @@ namespace UnityEngine {
 
 		public static bool isWebPlayer {
 			get { return false; }
-		}
-
-		public static RuntimePlatform platform {
-			get {
-				if (OperatingSystem.IsWindows()) return RuntimePlatform.WindowsPlayer;
-				return OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-			}
 		}
 
 		public static string dataPath {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's script attributes (headless): serialization markers, RequireComponent, and the inspector-only attributes, which carry their arguments only.
+// Stand-in for the Unity engine's script attributes (headless): serialization markers, RequireComponent, and the inspector-only attributes, which take their arguments and keep nothing.
 using System;
 
 namespace UnityEngine {
@@ -11,22 +11,9 @@ namespace UnityEngine {
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute {
 		public Type m_Type0;
-		public Type m_Type1;
-		public Type m_Type2;
 
 		public RequireComponent(Type requiredComponent) {
 			m_Type0 = requiredComponent;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) {
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) {
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-			m_Type2 = requiredComponent3;
 		}
 	}
 
@@ -36,25 +23,16 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute {
-		public string componentMenu { get; }
-		public int componentOrder { get; }
-
 		public AddComponentMenu(string menuName) {
-			componentMenu = menuName;
 		}
 
 		public AddComponentMenu(string menuName, int order) {
-			componentMenu = menuName;
-			componentOrder = order;
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute {
-		public readonly string menuItem;
-
 		public ContextMenu(string itemName) {
-			menuItem = itemName;
 		}
 	}
 
@@ -63,20 +41,12 @@ namespace UnityEngine {
 	}
 
 	public sealed class RangeAttribute : PropertyAttribute {
-		public readonly float min;
-		public readonly float max;
-
 		public RangeAttribute(float min, float max) {
-			this.min = min;
-			this.max = max;
 		}
 	}
 
 	public sealed class MultilineAttribute : PropertyAttribute {
-		public readonly int lines;
-
 		public MultilineAttribute(int lines) {
-			this.lines = lines;
 		}
 	}
 
@@ -86,17 +56,8 @@ namespace UnityEngine {
 	public struct LayerMask {
 		int m_Mask;
 
-		public int value {
-			get { return m_Mask; }
-			set { m_Mask = value; }
-		}
-
 		public static implicit operator int(LayerMask mask) {
 			return mask.m_Mask;
-		}
-
-		public static implicit operator LayerMask(int intVal) {
-			return new LayerMask { m_Mask = intVal };
 		}
 	}
 }
@@ -104,10 +65,7 @@ namespace UnityEngine {
 namespace UnityEngine.Serialization {
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class FormerlySerializedAsAttribute : Attribute {
-		public string oldName { get; }
-
 		public FormerlySerializedAsAttribute(string oldName) {
-			this.oldName = oldName;
 		}
 	}
 }

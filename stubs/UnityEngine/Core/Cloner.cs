@@ -65,10 +65,9 @@ namespace UnityEngine {
 		}
 
 		static GameObject CopyTree(GameObject source, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs) {
-			GameObject g = GameObject.CreateWithTransform(source.t.GetType(), source.m_Name);
+			var g = new GameObject(source.t.GetType(), source.m_Name);
 			g.activeSelfFlag = source.activeSelfFlag;
 			g.tag = source.tag;
-			g.layer = source.layer;
 			g.t.CopyFrom(source.t);
 			map[source] = g;
 			map[source.t] = g.t;

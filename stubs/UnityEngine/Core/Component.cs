@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Component and Behaviour (headless): the owner GameObject, component lookup, messages, the enabled flag.
+// Stand-in for the Unity engine's Component and Behaviour (headless): the owner GameObject, component lookup, the enabled flag.
 using System;
 
 namespace UnityEngine {
@@ -47,10 +47,6 @@ namespace UnityEngine {
 			return go.GetComponentInChildren<T>();
 		}
 
-		public T GetComponentInChildren<T>(bool includeInactive) {
-			return go.GetComponentInChildren<T>(includeInactive);
-		}
-
 		public T[] GetComponentsInChildren<T>() {
 			return go.GetComponentsInChildren<T>();
 		}
@@ -61,42 +57,6 @@ namespace UnityEngine {
 
 		public T GetComponentInParent<T>() {
 			return go.GetComponentInParent<T>();
-		}
-
-		public T GetComponentInParent<T>(bool includeInactive) {
-			return go.GetComponentInParent<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName) {
-			go.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value) {
-			go.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options) {
-			go.SendMessage(methodName, options);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options) {
-			go.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName) {
-			go.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter) {
-			go.BroadcastMessage(methodName, parameter);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options) {
-			go.BroadcastMessage(methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) {
-			go.BroadcastMessage(methodName, parameter, options);
 		}
 	}
 

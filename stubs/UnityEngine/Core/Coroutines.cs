@@ -15,12 +15,6 @@ namespace UnityEngine {
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction {
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction {
-	}
-
 	public abstract class CustomYieldInstruction : IEnumerator {
 		public abstract bool keepWaiting { get; }
 
@@ -45,10 +39,9 @@ namespace UnityEngine {
 	}
 
 	public sealed class Coroutine : YieldInstruction {
-		internal enum Wait { None, Frame, Seconds, EndOfFrame, Fixed, Routine, Operation }
+		internal enum Wait { Frame, Seconds, Routine, Operation }
 
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
 		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal readonly List<Coroutine> waiters = new List<Coroutine>();
@@ -71,7 +64,7 @@ namespace UnityEngine {
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+			var c = new Coroutine { owner = owner, methodName = methodName };
 			c.stack.Push(routine);
 			running.Add(c);
 			Step(c);
@@ -111,12 +104,6 @@ namespace UnityEngine {
 					case WaitForSeconds w:
 						c.wait = Coroutine.Wait.Seconds;
 						c.resumeAt = Time.now + w.seconds;
-						return;
-					case WaitForEndOfFrame _:
-						c.wait = Coroutine.Wait.EndOfFrame;
-						return;
-					case WaitForFixedUpdate _:
-						c.wait = Coroutine.Wait.Fixed;
 						return;
 					case Coroutine other:
 						if (!other.done) {
@@ -159,12 +146,6 @@ namespace UnityEngine {
 					_ => false
 				};
 				if (due) Step(c);
-			}
-		}
-
-		internal static void Resume(Coroutine.Wait wait) {
-			foreach (Coroutine c in running.FindAll(c => !c.done && c.wait == wait)) {
-				if (!c.done && c.wait == wait) Step(c);
 			}
 		}
 

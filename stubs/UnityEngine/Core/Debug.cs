@@ -38,9 +38,5 @@ namespace UnityEngine {
 			if (stackTrace.Length > 0) Console.Out.WriteLine(stackTrace);
 			Application.RaiseLog(text, stackTrace, type);
 		}
-
-		internal static void Reset() {
-			developerConsoleVisible = false;
-		}
 	}
 }

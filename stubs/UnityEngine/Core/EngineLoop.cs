@@ -12,7 +12,7 @@ namespace UnityEngine {
 		}
 
 		public static string CurrentScene {
-			get { return SceneManager.GetActiveScene().name; }
+			get { return SceneManager.current >= 0 ? SceneManager.scenes[SceneManager.current].Key : ""; }
 		}
 
 		public static int CurrentSceneIndex {
@@ -44,7 +44,6 @@ namespace UnityEngine {
 				Time.fixedPending -= Time.FixedStep;
 				Time.inFixedStep = true;
 				Lifecycle.RunPass(Lifecycle.Msg.FixedUpdate);
-				Coroutines.Resume(Coroutine.Wait.Fixed);
 				Time.inFixedStep = false;
 			}
 			Lifecycle.RunPass(Lifecycle.Msg.Update);
@@ -53,7 +52,6 @@ namespace UnityEngine {
 			Lifecycle.RunPass(Lifecycle.Msg.LateUpdate);
 			Lifecycle.RunPass(Lifecycle.Msg.OnGUI, GUI.ResetGlobalState);
 			GUI.EndFrame();
-			Coroutines.Resume(Coroutine.Wait.EndOfFrame);
 			Lifecycle.FlushDestroys();
 			Lifecycle.Compact();
 			Coroutines.Compact();
@@ -111,10 +109,8 @@ namespace UnityEngine {
 			Resources.Reset();
 			PlayerPrefs.Reset();
 			Screen.Reset();
-			Cursor.Reset();
 			QualitySettings.Reset();
 			Application.Reset();
-			Debug.Reset();
 			FrameTime = 1f / 60f;
 		}
 	}

@@ -2,44 +2,28 @@
 using System.Collections.Generic;
 
 namespace UnityEngine {
+	// Nothing is drawn, so a style holds nothing.
 	public class GUIStyle {
-		public string name { get; set; } = "";
-
 		public static implicit operator GUIStyle(string str) {
-			return GUI.skin ? GUI.skin.GetStyle(str) : new GUIStyle { name = str };
+			return new GUIStyle();
 		}
 	}
 
 	public class GUISkin : ScriptableObject {
-		readonly Dictionary<string, GUIStyle> styles = new Dictionary<string, GUIStyle>();
-
 		public GUIStyle GetStyle(string styleName) {
-			if (!styles.TryGetValue(styleName, out GUIStyle style)) {
-				style = new GUIStyle { name = styleName };
-				styles[styleName] = style;
-			}
-			return style;
+			return new GUIStyle();
 		}
 	}
 
 	public class GUIContent {
-		public string text { get; set; }
-		public Texture image { get; set; }
+		internal readonly string text;
 
 		public GUIContent(string text, Texture image) {
 			this.text = text;
-			this.image = image;
 		}
 	}
 
 	public sealed class GUILayoutOption {
-		internal readonly string kind;
-		internal readonly float value;
-
-		internal GUILayoutOption(string kind, float value) {
-			this.kind = kind;
-			this.value = value;
-		}
 	}
 
 	public static class GUI {
@@ -50,13 +34,9 @@ namespace UnityEngine {
 
 		public static Color color { get; set; }
 		public static Color backgroundColor { get; set; }
-		public static bool enabled { get; set; }
+		public static bool enabled { get; set; } = true;
 		public static GUISkin skin { get; set; }
 		public static Matrix4x4 matrix { get; set; }
-
-		static GUI() {
-			ResetGlobalState();
-		}
 
 		public static void DrawTexture(Rect position, Texture image) {
 		}
@@ -68,12 +48,9 @@ namespace UnityEngine {
 			if (!string.IsNullOrEmpty(text)) drawing.Add(("box", text));
 		}
 
+		// Each OnGUI call starts enabled, as in the engine.
 		internal static void ResetGlobalState() {
-			color = Color.white;
-			backgroundColor = Color.white;
 			enabled = true;
-			skin = null;
-			matrix = Matrix4x4.identity;
 		}
 
 		internal static void EndFrame() {
@@ -157,11 +134,11 @@ namespace UnityEngine {
 		}
 
 		public static GUILayoutOption Width(float width) {
-			return new GUILayoutOption("width", width);
+			return new GUILayoutOption();
 		}
 
 		public static GUILayoutOption Height(float height) {
-			return new GUILayoutOption("height", height);
+			return new GUILayoutOption();
 		}
 	}
 }

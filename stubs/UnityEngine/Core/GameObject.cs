@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's GameObject (headless): active state, tag and layer, components, messages by method name.
+// Stand-in for the Unity engine's GameObject (headless): active state, tag, components, messages by method name.
 using System;
 using System.Collections.Generic;
 
@@ -11,24 +11,13 @@ namespace UnityEngine {
 		internal bool dontDestroy;
 		string m_Tag = "Untagged";
 
-		public GameObject() : this("New Game Object") {
-		}
-
 		public GameObject(string name) : this(typeof(Transform), name) {
 		}
 
-		public GameObject(string name, params Type[] components) : this(typeof(Transform), name) {
-			foreach (Type type in components) AddComponent(type);
-		}
-
-		GameObject(Type transformType, string name) {
+		internal GameObject(Type transformType, string name) {
 			m_Name = name;
 			t = (Transform)Create(transformType);
 			Lifecycle.objects.Add(this);
-		}
-
-		internal static GameObject CreateWithTransform(Type transformType, string name) {
-			return new GameObject(transformType, name);
 		}
 
 		public GameObject gameObject {
@@ -43,8 +32,6 @@ namespace UnityEngine {
 			get { return m_Tag; }
 			set { m_Tag = value; }
 		}
-
-		public int layer { get; set; }
 
 		public bool activeSelf {
 			get { return activeSelfFlag; }
@@ -110,9 +97,7 @@ namespace UnityEngine {
 			}
 			if (requirements) {
 				foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true)) {
-					foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 }) {
-						if (needed != null && GetComponent(needed) == null) Add(needed, true);
-					}
+					if (GetComponent(req.m_Type0) == null) Add(req.m_Type0, true);
 				}
 			}
 			Component c = Create(type);
@@ -129,7 +114,6 @@ namespace UnityEngine {
 			} finally {
 				Lifecycle.constructingOwner = previous;
 			}
-			c.go = this;
 			components.Add(c);
 			return c;
 		}
@@ -157,15 +141,11 @@ namespace UnityEngine {
 		}
 
 		public T GetComponentInChildren<T>() {
-			return GetComponentInChildren<T>(false);
-		}
-
-		public T GetComponentInChildren<T>(bool includeInactive) {
-			if (!includeInactive && !activeInHierarchy) return default;
+			if (!activeInHierarchy) return default;
 			T found = GetComponent<T>();
 			if (found is not null) return found;
 			foreach (Transform child in t.children) {
-				found = child.go.GetComponentInChildren<T>(includeInactive);
+				found = child.go.GetComponentInChildren<T>();
 				if (found is not null) return found;
 			}
 			return default;
@@ -188,12 +168,8 @@ namespace UnityEngine {
 		}
 
 		public T GetComponentInParent<T>() {
-			return GetComponentInParent<T>(false);
-		}
-
-		public T GetComponentInParent<T>(bool includeInactive) {
 			for (Transform p = t; p is not null; p = p.parentT) {
-				if (!includeInactive && !p.go.activeInHierarchy) continue;
+				if (!p.go.activeInHierarchy) continue;
 				T found = p.go.GetComponent<T>();
 				if (found is not null) return found;
 			}
@@ -201,50 +177,14 @@ namespace UnityEngine {
 		}
 
 		public void SendMessage(string methodName) {
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value) {
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+			SendMessage(methodName, SendMessageOptions.RequireReceiver);
 		}
 
 		public void SendMessage(string methodName, SendMessageOptions options) {
-			SendMessage(methodName, null, options);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options) {
-			bool received = activeInHierarchy && Lifecycle.Deliver(this, methodName, value);
+			bool received = activeInHierarchy && Lifecycle.Deliver(this, methodName);
 			if (!received && options == SendMessageOptions.RequireReceiver) {
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 			}
-		}
-
-		public void BroadcastMessage(string methodName) {
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter) {
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options) {
-			BroadcastMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) {
-			bool received = Broadcast(methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver) {
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		bool Broadcast(string methodName, object parameter) {
-			if (!activeInHierarchy) return false;
-			bool received = Lifecycle.Deliver(this, methodName, parameter);
-			foreach (Transform child in t.children.ToArray()) {
-				if (child.go.Broadcast(methodName, parameter)) received = true;
-			}
-			return received;
 		}
 	}
 }

@@ -3,19 +3,6 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum TouchPhase {
-		Began = 0,
-		Moved = 1,
-		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
-	}
-
-	public struct Touch {
-		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
-	}
-
 	public static class Input {
 		static readonly HashSet<KeyCode> fedHeld = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> fedDown = new HashSet<KeyCode>();
@@ -35,14 +22,6 @@ namespace UnityEngine {
 
 		public static Vector3 mousePosition {
 			get { return pointer; }
-		}
-
-		public static int touchCount {
-			get { return 0; }
-		}
-
-		public static Touch GetTouch(int index) {
-			throw new ArgumentException("Index out of bounds.");
 		}
 
 		public static bool GetKey(KeyCode key) {
@@ -69,27 +48,17 @@ namespace UnityEngine {
 			return GetKeyUp(KeyCode.Mouse0 + button);
 		}
 
-		static KeyCode[] ButtonKeys(string buttonName) {
-			switch (buttonName) {
-				case "Cancel": return new[] { KeyCode.Escape };
-				case "Submit": return new[] { KeyCode.Return };
-				case "Fire1": return new[] { KeyCode.LeftControl, KeyCode.Mouse0 };
-				default: return new KeyCode[0];
-			}
+		// The default input manager's buttons the game asks for: only "Fire1" (left control or the left mouse button) is mapped.
+		static bool Button(HashSet<KeyCode> keys, string buttonName) {
+			return buttonName == "Fire1" && (keys.Contains(KeyCode.LeftControl) || keys.Contains(KeyCode.Mouse0));
 		}
 
 		public static bool GetButtonDown(string buttonName) {
-			foreach (KeyCode key in ButtonKeys(buttonName)) {
-				if (down.Contains(key)) return true;
-			}
-			return false;
+			return Button(down, buttonName);
 		}
 
 		public static bool GetButtonUp(string buttonName) {
-			foreach (KeyCode key in ButtonKeys(buttonName)) {
-				if (up.Contains(key)) return true;
-			}
-			return false;
+			return Button(up, buttonName);
 		}
 
 		public static float GetAxis(string axisName) {

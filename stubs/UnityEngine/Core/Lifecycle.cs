@@ -39,22 +39,22 @@ namespace UnityEngine {
 			return null;
 		}
 
-		internal static MethodInfo FindMessage(Type type, string name, object value) {
-			MethodInfo none = null, one = null;
+		// A message by name, sent without a value: a method without parameters, else one whose single parameter takes null.
+		internal static MethodInfo FindMessage(Type type, string name) {
+			MethodInfo one = null;
 			for (; type != null && type != typeof(Object); type = type.BaseType) {
 				foreach (MethodInfo method in type.GetMethods(Declared)) {
 					if (method.Name != name) continue;
 					ParameterInfo[] ps = method.GetParameters();
-					if (ps.Length == 0 && none == null) none = method;
-					if (ps.Length == 1 && one == null && Accepts(ps[0].ParameterType, value)) one = method;
+					if (ps.Length == 0) return method;
+					if (ps.Length == 1 && one == null && (!ps[0].ParameterType.IsValueType || Nullable.GetUnderlyingType(ps[0].ParameterType) != null)) one = method;
 				}
 			}
-			return value != null ? one ?? none : none ?? one;
+			return one;
 		}
 
-		static bool Accepts(Type parameter, object value) {
-			if (value == null) return !parameter.IsValueType || Nullable.GetUnderlyingType(parameter) != null;
-			return parameter.IsInstanceOfType(value);
+		internal static object SendTo(object target, MethodInfo method) {
+			return Invoke(target, method, method.GetParameters().Length == 0 ? null : new object[1]);
 		}
 
 		internal static object Invoke(object target, MethodInfo method, object[] args) {
@@ -156,15 +156,15 @@ namespace UnityEngine {
 			return objects.FindAll(g => !g.destroyed && g.t.parentT is null && !g.asset);
 		}
 
-		internal static bool Deliver(GameObject go, string name, object value) {
+		internal static bool Deliver(GameObject go, string name) {
 			bool received = false;
 			foreach (Component c in go.components.ToArray()) {
 				if (!(c is MonoBehaviour b) || b.destroyed) continue;
-				MethodInfo method = FindMessage(b.GetType(), name, value);
+				MethodInfo method = FindMessage(b.GetType(), name);
 				if (method == null) continue;
 				received = true;
 				// A message that returns an enumerator starts it as a coroutine, as the engine does.
-				if (Invoke(b, method, method.GetParameters().Length == 0 ? null : new[] { value }) is IEnumerator routine) b.StartCoroutine(routine);
+				if (SendTo(b, method) is IEnumerator routine) b.StartCoroutine(routine);
 			}
 			return received;
 		}

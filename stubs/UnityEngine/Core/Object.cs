@@ -4,14 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public enum HideFlags {
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
 		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
 		HideAndDontSave = 61
 	}
 
@@ -31,10 +24,6 @@ namespace UnityEngine {
 				if (this is Component c && c.go is not null) c.go.m_Name = value;
 				else m_Name = value;
 			}
-		}
-
-		public int GetInstanceID() {
-			return instanceId;
 		}
 
 		internal void Init() {
@@ -81,14 +70,6 @@ namespace UnityEngine {
 			return name + " (" + GetType().FullName + ")";
 		}
 
-		public static Object Instantiate(Object original) {
-			return Cloner.Clone(original, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent) {
-			return Cloner.Clone(original, parent);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object {
 			return (T)Cloner.Clone(original, null);
 		}
@@ -129,10 +110,6 @@ namespace UnityEngine {
 			var result = (Object[])Array.CreateInstance(type, found.Count);
 			found.CopyTo(result);
 			return result;
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object {
-			return (T[])FindObjectsOfType(typeof(T));
 		}
 	}
 }

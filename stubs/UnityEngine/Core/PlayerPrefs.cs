@@ -48,10 +48,6 @@ namespace UnityEngine {
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true }));
 		}
 
-		public static int GetInt(string key) {
-			return GetInt(key, 0);
-		}
-
 		public static int GetInt(string key, int defaultValue) {
 			return TryGet(key, "i:", out string v) ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
 		}

@@ -144,12 +144,7 @@ namespace UnityEngine {
 				Type type = target.GetType();
 				foreach (JsonProperty p in element.EnumerateObject()) {
 					FieldInfo field = Array.Find(Cloner.SerializedFields(type), f => f.Name == p.Name);
-					if (field != null) {
-						field.SetValue(target, Value(p.Value, field.FieldType));
-						continue;
-					}
-					PropertyInfo property = type.IsValueType ? type.GetProperty(p.Name, BindingFlags.Instance | BindingFlags.Public) : null;
-					if (property != null && property.CanWrite) property.SetValue(target, Value(p.Value, property.PropertyType));
+					if (field != null) field.SetValue(target, Value(p.Value, field.FieldType));
 				}
 			}
 
@@ -158,7 +153,7 @@ namespace UnityEngine {
 				if (type == typeof(string)) return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
 				if (type == typeof(bool)) return e.GetBoolean();
 				if (type.IsEnum) return e.ValueKind == JsonValueKind.String ? Enum.Parse(type, e.GetString(), true) : Enum.ToObject(type, e.GetInt64());
-				if (type.IsPrimitive || type == typeof(decimal)) return Convert.ChangeType(e.GetDouble(), type, CultureInfo.InvariantCulture);
+				if (type.IsPrimitive) return Convert.ChangeType(e.GetDouble(), type, CultureInfo.InvariantCulture);
 				if (typeof(Object).IsAssignableFrom(type)) {
 					if (e.ValueKind == JsonValueKind.String) return Load(e.GetString(), type);
 					if (e.ValueKind == JsonValueKind.Object && typeof(ScriptableObject).IsAssignableFrom(type)) return NewScriptable(type, e);

@@ -3,11 +3,6 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement {
-	public struct Scene {
-		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
-	}
-
 	public static class SceneManager {
 		internal static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 		static readonly List<AsyncOperation> loading = new List<AsyncOperation>();
@@ -15,12 +10,8 @@ namespace UnityEngine.SceneManagement {
 		internal static int current = -1;
 
 		public static void LoadScene(string sceneName) {
-			int index = IndexOf(sceneName);
-			if (index < 0) {
-				Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
-				return;
-			}
-			pending = index;
+			int index = Known(sceneName);
+			if (index >= 0) pending = index;
 		}
 
 		public static void LoadScene(int sceneBuildIndex) {
@@ -32,22 +23,21 @@ namespace UnityEngine.SceneManagement {
 		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneName) {
-			int index = IndexOf(sceneName);
-			if (index < 0) {
-				Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
-				return null;
-			}
+			int index = Known(sceneName);
+			if (index < 0) return null;
 			var operation = new AsyncOperation { sceneIndex = index };
 			loading.Add(operation);
 			return operation;
 		}
 
-		public static Scene GetActiveScene() {
-			return new Scene { buildIndex = current, name = current >= 0 ? scenes[current].Key : "" };
-		}
-
 		internal static int IndexOf(string sceneName) {
 			return scenes.FindIndex(s => s.Key == sceneName);
+		}
+
+		static int Known(string sceneName) {
+			int index = IndexOf(sceneName);
+			if (index < 0) Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
+			return index;
 		}
 
 		internal static void Step() {

@@ -8,7 +8,6 @@ namespace UnityEngine {
 
 	public sealed class SleepTimeout {
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public static class Screen {
@@ -55,23 +54,17 @@ namespace UnityEngine {
 		internal static void Reset() {
 			current = new Resolution { width = 1280, height = 720, refreshRate = 60 };
 			fullScreen = false;
-			sleepTimeout = SleepTimeout.SystemSetting;
 		}
 	}
 
 	public enum CursorMode {
-		Auto = 0,
-		ForceSoftware = 1
+		Auto = 0
 	}
 
 	public static class Cursor {
 		public static bool visible { get; set; } = true;
 
 		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) {
-		}
-
-		internal static void Reset() {
-			visible = true;
 		}
 	}
 }

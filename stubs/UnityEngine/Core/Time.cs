@@ -7,7 +7,6 @@ namespace UnityEngine {
 		internal static double fixedPending;
 		internal static bool inFixedStep;
 		static float delta;
-		static float unscaledDelta;
 		static int frames;
 
 		public static float time {
@@ -20,10 +19,6 @@ namespace UnityEngine {
 
 		public static float unscaledTime {
 			get { return (float)unscaledNow; }
-		}
-
-		public static float unscaledDeltaTime {
-			get { return unscaledDelta; }
 		}
 
 		public static float realtimeSinceStartup {
@@ -41,7 +36,6 @@ namespace UnityEngine {
 		internal static void BeginFrame(float frameTime) {
 			float dt = captureFramerate > 0 ? 1f / captureFramerate : frameTime;
 			frames++;
-			unscaledDelta = dt;
 			unscaledNow += dt;
 			delta = dt * timeScale;
 			now += delta;
@@ -50,7 +44,7 @@ namespace UnityEngine {
 
 		internal static void Reset() {
 			now = unscaledNow = fixedPending = 0;
-			delta = unscaledDelta = 0f;
+			delta = 0f;
 			frames = 0;
 			inFixedStep = false;
 			timeScale = 1f;

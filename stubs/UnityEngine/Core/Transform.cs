@@ -57,20 +57,15 @@ namespace UnityEngine {
 		public Quaternion rotation {
 			get {
 				Quaternion r = localRot;
-				for (Transform p = parentT; p is not null; p = p.parentT) r = Mul(p.localRot, r);
+				for (Transform p = parentT; p is not null; p = p.parentT) r = p.localRot * r;
 				return r;
 			}
-			set { localRot = parentT is null ? value : Mul(Inverse(parentT.rotation), value); }
+			set { localRot = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
 
 		public Vector3 eulerAngles {
 			get { return rotation.eulerAngles; }
 			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles {
-			get { return localRot.eulerAngles; }
-			set { localRot = Quaternion.Euler(value); }
 		}
 
 		public Vector3 lossyScale {
@@ -79,18 +74,6 @@ namespace UnityEngine {
 				for (Transform p = parentT; p is not null; p = p.parentT) s = Vector3.Scale(p.localScl, s);
 				return s;
 			}
-		}
-
-		public Vector3 right {
-			get { return Rotate(rotation, new Vector3(1f, 0f, 0f)); }
-		}
-
-		public Vector3 up {
-			get { return Rotate(rotation, new Vector3(0f, 1f, 0f)); }
-		}
-
-		public Vector3 forward {
-			get { return Rotate(rotation, new Vector3(0f, 0f, 1f)); }
 		}
 
 		public Matrix4x4 localToWorldMatrix {
@@ -110,23 +93,13 @@ namespace UnityEngine {
 		}
 
 		static Matrix4x4 InverseTRS(Transform t) {
-			Vector3 s = new Vector3(Reciprocal(t.localScl.x), Reciprocal(t.localScl.y), Reciprocal(t.localScl.z));
-			return Matrix4x4.TRS(Vector3.zero, Quaternion.identity, s)
-				* Matrix4x4.TRS(Vector3.zero, Inverse(t.localRot), Vector3.one)
+			return Matrix4x4.TRS(Vector3.zero, Quaternion.identity, t.Unscale(Vector3.one))
+				* Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(t.localRot), Vector3.one)
 				* Matrix4x4.TRS(-t.localPos, Quaternion.identity, Vector3.one);
 		}
 
 		public Transform parent {
 			get { return parentT; }
-			set { SetParent(value, true); }
-		}
-
-		public Transform root {
-			get {
-				Transform r = this;
-				while (r.parentT is not null) r = r.parentT;
-				return r;
-			}
 		}
 
 		public int childCount {
@@ -190,55 +163,27 @@ namespace UnityEngine {
 		}
 
 		public void LookAt(Transform target) {
-			LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp) {
-			LookAt(target.position, worldUp);
-		}
-
-		public void LookAt(Vector3 worldPosition) {
-			LookAt(worldPosition, Vector3.up);
-		}
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
-			Vector3 direction = worldPosition - position;
+			Vector3 direction = target.position - position;
 			if (direction.sqrMagnitude == 0f) return;
-			rotation = Quaternion.LookRotation(direction, worldUp);
+			rotation = Quaternion.LookRotation(direction, Vector3.up);
 		}
 
 		public Vector3 TransformPoint(Vector3 position) {
-			for (Transform t = this; t is not null; t = t.parentT) position = t.localPos + Rotate(t.localRot, Vector3.Scale(t.localScl, position));
+			for (Transform t = this; t is not null; t = t.parentT) position = t.localPos + t.localRot * Vector3.Scale(t.localScl, position);
 			return position;
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 position) {
-			foreach (Transform t in Chain()) position = t.Unscale(Rotate(Inverse(t.localRot), position - t.localPos));
-			return position;
-		}
-
-		public Vector3 TransformVector(Vector3 vector) {
-			for (Transform t = this; t is not null; t = t.parentT) vector = Rotate(t.localRot, Vector3.Scale(t.localScl, vector));
-			return vector;
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector) {
-			foreach (Transform t in Chain()) vector = t.Unscale(Rotate(Inverse(t.localRot), vector));
-			return vector;
+			if (parentT is not null) position = parentT.InverseTransformPoint(position);
+			return Unscale(Quaternion.Inverse(localRot) * (position - localPos));
 		}
 
 		public Vector3 TransformDirection(Vector3 direction) {
-			return Rotate(rotation, direction);
+			return rotation * direction;
 		}
 
 		public Vector3 InverseTransformDirection(Vector3 direction) {
-			return Rotate(Inverse(rotation), direction);
-		}
-
-		List<Transform> Chain() {
-			var chain = new List<Transform>();
-			for (Transform t = this; t is not null; t = t.parentT) chain.Insert(0, t);
-			return chain;
+			return Quaternion.Inverse(rotation) * direction;
 		}
 
 		Vector3 Unscale(Vector3 v) {
@@ -247,40 +192,6 @@ namespace UnityEngine {
 
 		static float Divide(float a, float b) {
 			return b == 0f ? 0f : a / b;
-		}
-
-		static float Reciprocal(float s) {
-			return Divide(1f, s);
-		}
-
-		static Quaternion Mul(Quaternion a, Quaternion b) {
-			Quaternion r = default;
-			r.w = a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z;
-			r.x = a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y;
-			r.y = a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z;
-			r.z = a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x;
-			return r;
-		}
-
-		static Quaternion Inverse(Quaternion q) {
-			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-			Quaternion r = default;
-			if (n == 0f) return r;
-			r.x = -q.x / n;
-			r.y = -q.y / n;
-			r.z = -q.z / n;
-			r.w = q.w / n;
-			return r;
-		}
-
-		static Vector3 Rotate(Quaternion q, Vector3 v) {
-			float tx = 2f * (q.y * v.z - q.z * v.y);
-			float ty = 2f * (q.z * v.x - q.x * v.z);
-			float tz = 2f * (q.x * v.y - q.y * v.x);
-			return new Vector3(
-				v.x + q.w * tx + (q.y * tz - q.z * ty),
-				v.y + q.w * ty + (q.z * tx - q.x * tz),
-				v.z + q.w * tz + (q.x * ty - q.y * tx));
 		}
 	}
 }

@@ -7,40 +7,16 @@ namespace UnityEngine.EventSystems
 {
 	public class EventSystem : UIBehaviour
 	{
-		static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
-
-		// The first enabled event system that still exists.
-		public static EventSystem current
-		{
-			get
-			{
-				s_EventSystems.RemoveAll(e => e == null);
-				return s_EventSystems.Count > 0 ? s_EventSystems[0] : null;
-			}
-		}
-
-		protected override void OnEnable()
-		{
-			base.OnEnable();
-			s_EventSystems.Add(this);
-		}
-
-		protected override void OnDisable()
-		{
-			s_EventSystems.Remove(this);
-			base.OnDisable();
-		}
-
 		// Every enabled canvas acts as if it had a graphic raycaster: the graphics under the point, topmost first.
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
 		{
 			raycastResults.Clear();
 			PlaceCanvases();
-			var hits = new List<KeyValuePair<RaycastResult, List<int>>>();
+			var hits = new List<KeyValuePair<GameObject, List<int>>>();
 			foreach (Object found in Object.FindObjectsOfType(typeof(Graphic)))
 			{
 				var graphic = (Graphic)found;
-				if (!graphic.raycastTarget || !graphic.IsActive())
+				if (!graphic.IsActive())
 					continue;
 				Canvas canvas = graphic.canvas;
 				if (canvas == null || !canvas.enabled)
@@ -51,24 +27,12 @@ namespace UnityEngine.EventSystems
 					|| !graphic.rectTransform.rect.Contains(local)
 					|| !graphic.Raycast(eventData.position, eventCamera))
 					continue;
-				var result = new RaycastResult();
-				result.gameObject = graphic.gameObject;
-				result.screenPosition = eventData.position;
-				result.sortingOrder = canvas.sortingOrder;
-				hits.Add(new KeyValuePair<RaycastResult, List<int>>(result, HierarchyPath(graphic.transform)));
+				hits.Add(new KeyValuePair<GameObject, List<int>>(graphic.gameObject, HierarchyPath(graphic.transform)));
 			}
-			// Higher sorting order first, then what is drawn later (further down the hierarchy) first.
-			hits.Sort((a, b) => {
-				if (a.Key.sortingOrder != b.Key.sortingOrder)
-					return b.Key.sortingOrder.CompareTo(a.Key.sortingOrder);
-				return ComparePaths(b.Value, a.Value);
-			});
-			for (int i = 0; i < hits.Count; i++)
-			{
-				RaycastResult result = hits[i].Key;
-				result.depth = hits.Count - 1 - i;
-				raycastResults.Add(result);
-			}
+			// What is drawn later (further down the hierarchy) first.
+			hits.Sort((a, b) => ComparePaths(b.Value, a.Value));
+			foreach (KeyValuePair<GameObject, List<int>> hit in hits)
+				raycastResults.Add(new RaycastResult { gameObject = hit.Key });
 		}
 
 		// A press and release on the target at its screen position: enter, down, up, click and exit each go to the
@@ -78,26 +42,17 @@ namespace UnityEngine.EventSystems
 			if (target == null || !target.activeInHierarchy || !Reachable(target))
 				return false;
 			PlaceCanvases();
-			Vector2 position = ScreenPosition(target);
-			var data = new PointerEventData(current);
-			data.position = position;
-			data.pressPosition = position;
-			data.button = PointerEventData.InputButton.Left;
-			data.clickCount = 1;
-			var hit = new RaycastResult();
-			hit.gameObject = target;
-			hit.screenPosition = position;
-			data.pointerCurrentRaycast = hit;
-
-			data.pointerEnter = ExecuteHierarchy<IPointerEnterHandler>(target, h => h.OnPointerEnter(data));
-			data.pointerPress = ExecuteHierarchy<IPointerDownHandler>(target, h => h.OnPointerDown(data));
-			GameObject up = ExecuteHierarchy<IPointerUpHandler>(target, h => h.OnPointerUp(data));
-			GameObject click = ExecuteHierarchy<IPointerClickHandler>(target, h => h.OnPointerClick(data));
-			GameObject exit = ExecuteHierarchy<IPointerExitHandler>(target, h => h.OnPointerExit(data));
-			return data.pointerEnter != null || data.pointerPress != null || up != null || click != null || exit != null;
+			var data = new PointerEventData(null);
+			data.position = ScreenPosition(target);
+			bool handled = ExecuteHierarchy<IPointerEnterHandler>(target, h => h.OnPointerEnter(data));
+			handled |= ExecuteHierarchy<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+			handled |= ExecuteHierarchy<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+			handled |= ExecuteHierarchy<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+			handled |= ExecuteHierarchy<IPointerExitHandler>(target, h => h.OnPointerExit(data));
+			return handled;
 		}
 
-		// Text typed into the field (focusing it as a touch would), one character at a time, then submitted.
+		// Text typed into the field (focusing it as a touch would), then submitted.
 		public static bool Type(InputField field, string text)
 		{
 			if (field == null || !field.IsActive())
@@ -105,12 +60,7 @@ namespace UnityEngine.EventSystems
 			field.ActivateInputField();
 			if (!field.isFocused)
 				return false;
-			string typed = string.Empty;
-			foreach (char c in text)
-			{
-				typed += c;
-				field.text = typed;
-			}
+			field.text = text;
 			field.DeactivateInputField();
 			return true;
 		}
@@ -139,24 +89,16 @@ namespace UnityEngine.EventSystems
 			return camera != null ? (Vector2)camera.WorldToScreenPoint(world) : (Vector2)world;
 		}
 
-		// A touch cannot reach what is not drawn (its canvas disabled) or sits under a group that blocks raycasts.
+		// A touch cannot reach what is not drawn (its canvas disabled).
 		static bool Reachable(GameObject target)
 		{
 			Canvas canvas = target.transform.GetComponentInParent<Canvas>();
-			if (canvas != null && !canvas.enabled)
-				return false;
-			for (Transform t = target.transform; t != null; t = t.parent)
-			{
-				CanvasGroup group = t.GetComponent<CanvasGroup>();
-				if (group != null && group.enabled && !group.blocksRaycasts)
-					return false;
-			}
-			return true;
+			return canvas == null || canvas.enabled;
 		}
 
 		// As the engine's ExecuteEvents.ExecuteHierarchy: the first object up the chain with an enabled handler gets
 		// the event on all its handlers; a handler's exception is logged and the others still run.
-		static GameObject ExecuteHierarchy<T>(GameObject target, Action<T> send) where T : class, IEventSystemHandler
+		static bool ExecuteHierarchy<T>(GameObject target, Action<T> send) where T : class, IEventSystemHandler
 		{
 			for (Transform t = target.transform; t != null; t = t.parent)
 			{
@@ -180,29 +122,17 @@ namespace UnityEngine.EventSystems
 					}
 				}
 				if (handled)
-					return t.gameObject;
+					return true;
 			}
-			return null;
+			return false;
 		}
 
 		static List<int> HierarchyPath(Transform transform)
 		{
 			var path = new List<int>();
 			for (Transform t = transform; t.parent != null; t = t.parent)
-				path.Insert(0, SiblingIndex(t));
+				path.Insert(0, t.parent.children.IndexOf(t));
 			return path;
-		}
-
-		static int SiblingIndex(Transform transform)
-		{
-			int index = 0;
-			foreach (Transform child in transform.parent)
-			{
-				if (child == transform)
-					return index;
-				index++;
-			}
-			return index;
 		}
 
 		static int ComparePaths(List<int> a, List<int> b)

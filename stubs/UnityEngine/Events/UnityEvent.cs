@@ -10,36 +10,30 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEventBase
 	{
-		// Runtime listeners are not serialized, so a cloned event starts without them (as in the engine).
-		[NonSerialized]
-		List<Delegate> _calls;
+		// Runtime listeners are not serialized (the field is readonly), so a cloned event starts without them (as in the engine).
+		readonly List<Delegate> _calls = new List<Delegate>();
 
 		protected void AddCall(Delegate call)
 		{
-			if (call == null)
-				return;
-			if (_calls == null)
-				_calls = new List<Delegate>();
-			_calls.Add(call);
+			if (call != null)
+				_calls.Add(call);
 		}
 
+		// Every registration of that target and method goes, as in the engine.
 		protected void RemoveCall(Delegate call)
 		{
-			// Every registration of that target and method goes, as in the engine.
-			if (_calls != null && call != null)
-				_calls.RemoveAll(c => c.Equals(call));
+			_calls.RemoveAll(c => c.Equals(call));
 		}
 
 		public void RemoveAllListeners()
 		{
-			if (_calls != null)
-				_calls.Clear();
+			_calls.Clear();
 		}
 
 		// A snapshot: listeners added or removed while invoking take effect on the next Invoke.
 		protected Delegate[] GetCalls()
 		{
-			return _calls == null ? new Delegate[0] : _calls.ToArray();
+			return _calls.ToArray();
 		}
 	}
 

@@ -1,17 +1,13 @@
 // Stand-in for the Unity engine's AnimationCurve, Keyframe, Gradient and its keys (headless): evaluated as the engine does.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
-	[Serializable]
 	public enum WrapMode
 	{
-		Once = 1,
 		Loop = 2,
-		PingPong = 4,
-		Default = 0,
-		ClampForever = 8,
-		Clamp = 1,
+		PingPong = 4
 	}
 
 	public struct Keyframe
@@ -43,43 +39,14 @@ namespace UnityEngine
 	{
 		[SerializeField] Keyframe[] m_Keys;
 
+		// The keys sorted by time.
 		public AnimationCurve(params Keyframe[] keys)
 		{
-			this.keys = keys;
-		}
-
-		public AnimationCurve()
-		{
-			m_Keys = new Keyframe[0];
-		}
-
-		// A copy, sorted by time.
-		public Keyframe[] keys
-		{
-			get { return (Keyframe[])m_Keys.Clone(); }
-			set
-			{
-				m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-				Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
-			}
+			m_Keys = keys.OrderBy(k => k.time).ToArray();
 		}
 
 		public WrapMode preWrapMode;
 		public WrapMode postWrapMode;
-
-		public int length { get { return m_Keys.Length; } }
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float tangent = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-		}
 
 		// Clamped before the first and after the last key; cubic Hermite between keys from their tangents.
 		public float Evaluate(float time)
@@ -164,32 +131,6 @@ namespace UnityEngine
 	{
 		[SerializeField] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
 		[SerializeField] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-
-		public GradientColorKey[] colorKeys
-		{
-			get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-			set
-			{
-				m_ColorKeys = (GradientColorKey[])value.Clone();
-				Array.Sort(m_ColorKeys, (a, b) => a.time.CompareTo(b.time));
-			}
-		}
-
-		public GradientAlphaKey[] alphaKeys
-		{
-			get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
-			set
-			{
-				m_AlphaKeys = (GradientAlphaKey[])value.Clone();
-				Array.Sort(m_AlphaKeys, (a, b) => a.time.CompareTo(b.time));
-			}
-		}
-
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-		{
-			this.colorKeys = colorKeys;
-			this.alphaKeys = alphaKeys;
-		}
 
 		// Colour and alpha blend linearly between their keys and hold beyond the ends.
 		public Color Evaluate(float time)

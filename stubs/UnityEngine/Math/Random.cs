@@ -8,26 +8,10 @@ namespace UnityEngine
 		[Serializable]
 		public struct State
 		{
-			int s0;
-			int s1;
-			int s2;
-			int s3;
-
-			internal State(uint a, uint b, uint c, uint d)
-			{
-				s0 = (int)a;
-				s1 = (int)b;
-				s2 = (int)c;
-				s3 = (int)d;
-			}
-
-			internal uint A { get { return (uint)s0; } }
-			internal uint B { get { return (uint)s1; } }
-			internal uint C { get { return (uint)s2; } }
-			internal uint D { get { return (uint)s3; } }
+			internal uint x, y, z, w;
 		}
 
-		static uint x, y, z, w;
+		static State s;
 
 		// Seeded from the clock at start-up, as a player is.
 		static Random()
@@ -37,39 +21,25 @@ namespace UnityEngine
 
 		public static void InitState(int seed)
 		{
-			x = (uint)seed;
-			y = x * 1812433253u + 1u;
-			z = y * 1812433253u + 1u;
-			w = z * 1812433253u + 1u;
+			s.x = (uint)seed;
+			s.y = s.x * 1812433253u + 1u;
+			s.z = s.y * 1812433253u + 1u;
+			s.w = s.z * 1812433253u + 1u;
 		}
 
-		public static State state
-		{
-			get { return new State(x, y, z, w); }
-			set
-			{
-				x = value.A;
-				y = value.B;
-				z = value.C;
-				w = value.D;
-			}
-		}
+		public static State state { get { return s; } set { s = value; } }
 
 		// Reading gives the first word of the current state (it moves as numbers are drawn); writing re-seeds.
-		public static int seed
-		{
-			get { return (int)x; }
-			set { InitState(value); }
-		}
+		public static int seed { get { return (int)s.x; } set { InitState(value); } }
 
 		static uint Next()
 		{
-			uint t = x ^ (x << 11);
-			x = y;
-			y = z;
-			z = w;
-			w = w ^ (w >> 19) ^ t ^ (t >> 8);
-			return w;
+			uint t = s.x ^ (s.x << 11);
+			s.x = s.y;
+			s.y = s.z;
+			s.z = s.w;
+			s.w = s.w ^ (s.w >> 19) ^ t ^ (t >> 8);
+			return s.w;
 		}
 
 		// In [0, 1], both ends included.

@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
 	[Serializable]
-	public struct Vector2 : IEquatable<Vector2>
+	public struct Vector2
 	{
 		public float x;
 		public float y;
@@ -19,21 +19,7 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 		public static Vector2 up { get { return new Vector2(0f, 1f); } }
-		public static Vector2 down { get { return new Vector2(0f, -1f); } }
-		public static Vector2 left { get { return new Vector2(-1f, 0f); } }
 		public static Vector2 right { get { return new Vector2(1f, 0f); } }
-
-		public float sqrMagnitude { get { return x * x + y * y; } }
-		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-
-		public Vector2 normalized
-		{
-			get
-			{
-				float m = magnitude;
-				return m > 1E-05f ? this / m : zero;
-			}
-		}
 
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
 		{
@@ -41,37 +27,17 @@ namespace UnityEngine
 			return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
 		}
 
-		public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) { return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
-		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
-		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
-
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-		public static bool operator ==(Vector2 lhs, Vector2 rhs) { return (lhs - rhs).sqrMagnitude < 9.99999944E-11f; }
-		public static bool operator !=(Vector2 lhs, Vector2 rhs) { return !(lhs == rhs); }
 
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-
-		public bool Equals(Vector2 other) { return x.Equals(other.x) && y.Equals(other.y); }
-		public override bool Equals(object other) { return other is Vector2 && Equals((Vector2)other); }
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
-		}
 	}
 
 	[Serializable]
 	public struct Vector3 : IEquatable<Vector3>
 	{
-		public const float kEpsilon = 1E-05f;
-
 		public float x;
 		public float y;
 		public float z;
@@ -117,7 +83,6 @@ namespace UnityEngine
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
 		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
@@ -127,18 +92,12 @@ namespace UnityEngine
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public Vector3 normalized { get { return Normalize(this); } }
 
-		public void Normalize()
-		{
-			this = Normalize(this);
-		}
-
 		public static Vector3 Normalize(Vector3 value)
 		{
 			float m = value.magnitude;
-			return m > kEpsilon ? value / m : zero;
+			return m > 1E-05f ? value / m : zero;
 		}
 
-		public static float Magnitude(Vector3 vector) { return vector.magnitude; }
 		public static float SqrMagnitude(Vector3 vector) { return vector.sqrMagnitude; }
 		public static float Dot(Vector3 lhs, Vector3 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z; }
 
@@ -152,64 +111,25 @@ namespace UnityEngine
 		public static Vector3 Min(Vector3 lhs, Vector3 rhs) { return new Vector3(Math.Min(lhs.x, rhs.x), Math.Min(lhs.y, rhs.y), Math.Min(lhs.z, rhs.z)); }
 		public static Vector3 Max(Vector3 lhs, Vector3 rhs) { return new Vector3(Math.Max(lhs.x, rhs.x), Math.Max(lhs.y, rhs.y), Math.Max(lhs.z, rhs.z)); }
 
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
+		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
 		{
+			t = Mathf.Clamp01(t);
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		}
-
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-		{
-			Vector3 d = target - current;
-			float m = d.magnitude;
-			if (m <= maxDistanceDelta || m == 0f)
-			{
-				return target;
-			}
-			return current + d / m * maxDistanceDelta;
-		}
-
-		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-		{
-			return vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector;
-		}
-
-		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-		{
-			float sqr = Dot(onNormal, onNormal);
-			return sqr < Mathf.Epsilon ? zero : onNormal * (Dot(vector, onNormal) / sqr);
 		}
 
 		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
 		{
-			return vector - Project(vector, planeNormal);
-		}
-
-		// Unsigned angle in degrees between the two directions.
-		public static float Angle(Vector3 from, Vector3 to)
-		{
-			float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (denominator < 1E-15f)
-			{
-				return 0f;
-			}
-			float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-			return (float)Math.Acos(dot) * Mathf.Rad2Deg;
+			float sqr = Dot(planeNormal, planeNormal);
+			return sqr < Mathf.Epsilon ? vector : vector - planeNormal * (Dot(vector, planeNormal) / sqr);
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-		public static bool operator ==(Vector3 lhs, Vector3 rhs) { return (lhs - rhs).sqrMagnitude < 9.99999944E-11f; }
-		public static bool operator !=(Vector3 lhs, Vector3 rhs) { return !(lhs == rhs); }
 
 		public bool Equals(Vector3 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z); }
-		public override bool Equals(object other) { return other is Vector3 && Equals((Vector3)other); }
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
 
 		public override string ToString()
 		{
@@ -218,7 +138,7 @@ namespace UnityEngine
 	}
 
 	[Serializable]
-	public struct Vector4 : IEquatable<Vector4>
+	public struct Vector4
 	{
 		public float x;
 		public float y;
@@ -231,25 +151,6 @@ namespace UnityEngine
 			this.y = y;
 			this.z = z;
 			this.w = w;
-		}
-
-		public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
-
-		public static bool operator ==(Vector4 lhs, Vector4 rhs)
-		{
-			float dx = lhs.x - rhs.x, dy = lhs.y - rhs.y, dz = lhs.z - rhs.z, dw = lhs.w - rhs.w;
-			return dx * dx + dy * dy + dz * dz + dw * dw < 9.99999944E-11f;
-		}
-
-		public static bool operator !=(Vector4 lhs, Vector4 rhs) { return !(lhs == rhs); }
-
-		public bool Equals(Vector4 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
-		public override bool Equals(object other) { return other is Vector4 && Equals((Vector4)other); }
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 		}
 	}
 }

@@ -10,35 +10,28 @@ namespace UnityEngine
 
 		[SerializeField] RuntimeAnimatorController m_Controller;
 		[SerializeField] float m_Speed = 1f;
-		readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
+		readonly Dictionary<string, bool> m_Parameters = new Dictionary<string, bool>();
 		// No state graph: the current state is the one last played (none yet: the empty name).
 		string m_State = string.Empty;
-		float m_StateStart;
 
 		public float speed { get { return m_Speed; } set { m_Speed = value; } }
 		public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
 
-		// A trigger is a bool parameter that stays set until reset (no transition consumes it headless).
+		// A trigger is a bool parameter that stays set (no transition consumes it headless).
 		public void SetTrigger(string name) { m_Parameters[name] = true; }
-		public void ResetTrigger(string name) { m_Parameters[name] = false; }
 		public void SetBool(string name, bool value) { m_Parameters[name] = value; }
-		public bool GetBool(string name) { return Get<bool>(name); }
-		public void SetFloat(string name, float value) { m_Parameters[name] = value; }
-		public float GetFloat(string name) { return Get<float>(name); }
-		public void SetInteger(string name, int value) { m_Parameters[name] = value; }
-		public int GetInteger(string name) { return Get<int>(name); }
 
-		T Get<T>(string name)
+		public bool GetBool(string name)
 		{
-			object value;
-			return m_Parameters.TryGetValue(name, out value) && value is T ? (T)value : default(T);
+			bool value;
+			m_Parameters.TryGetValue(name, out value);
+			return value;
 		}
 
 		// The state name may be short ("Idle") or the full path ("Base Layer.Idle").
 		public void Play(string stateName)
 		{
 			m_State = stateName.StartsWith(BaseLayer) ? stateName.Substring(BaseLayer.Length) : stateName;
-			m_StateStart = Time.time;
 		}
 
 		public void CrossFade(string stateName, float transitionDuration)
@@ -49,7 +42,7 @@ namespace UnityEngine
 		// Only the base layer exists. fullPathHash is the hash of "Base Layer." + the state's name.
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo(StringToHash(BaseLayer + m_State), StringToHash(m_State), (Time.time - m_StateStart) * m_Speed, 1f);
+			return new AnimatorStateInfo(StringToHash(BaseLayer + m_State));
 		}
 
 		// The engine's hash: the CRC-32 of the UTF-8 bytes.
@@ -79,37 +72,19 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		int m_FullPath;
-		int m_Name;
-		float m_NormalizedTime;
-		float m_Length;
-
-		internal AnimatorStateInfo(int fullPath, int shortName, float normalizedTime, float length)
+		internal AnimatorStateInfo(int fullPath)
 		{
-			m_FullPath = fullPath;
-			m_Name = shortName;
-			m_NormalizedTime = normalizedTime;
-			m_Length = length;
+			fullPathHash = fullPath;
 		}
 
-		public int fullPathHash { get { return m_FullPath; } }
-		public int shortNameHash { get { return m_Name; } }
-		// Whole part: loops done; the state's clip is taken as one second long.
-		public float normalizedTime { get { return m_NormalizedTime; } }
-		public float length { get { return m_Length; } }
-
-		public bool IsName(string name)
-		{
-			int hash = Animator.StringToHash(name);
-			return hash == m_FullPath || hash == m_Name;
-		}
+		public int fullPathHash { get; }
 	}
 
 	public class Animation : Behaviour
 	{
 		static readonly List<Animation> s_Playing = new List<Animation>();
 		[SerializeField] AnimationClip m_Clip;
-		float m_Started = float.NegativeInfinity;
+		float m_Started;
 		float m_Fired;
 
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
@@ -128,12 +103,6 @@ namespace UnityEngine
 				s_Playing.Add(this);
 			}
 			return true;
-		}
-
-		public void Stop()
-		{
-			m_Started = float.NegativeInfinity;
-			s_Playing.Remove(this);
 		}
 
 		// The animation update after the scripts' Update: each playing clip's events whose time has
@@ -162,8 +131,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public bool isPlaying { get { return m_Clip != null && Time.time - m_Started < m_Clip.length; } }
 	}
 
 	public class AnimationClip : Object
@@ -196,18 +163,12 @@ namespace UnityEngine
 
 	public class AnimatorOverrideController : RuntimeAnimatorController
 	{
-		[SerializeField] RuntimeAnimatorController m_Controller;
-		[SerializeField] AnimationClipPair[] m_Clips = new AnimationClipPair[0];
-
-		public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
-		public AnimationClipPair[] clips { get { return (AnimationClipPair[])m_Clips.Clone(); } set { m_Clips = value == null ? new AnimationClipPair[0] : (AnimationClipPair[])value.Clone(); } }
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		public AnimationClipPair[] clips { get; set; }
 	}
 
-	[System.Serializable]
 	public class AnimationClipPair
 	{
-		public AnimationClip originalClip;
-		public AnimationClip overrideClip;
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject
@@ -217,10 +178,6 @@ namespace UnityEngine
 		}
 
 		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-		{
-		}
-
-		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 		{
 		}
 	}

@@ -1,61 +1,29 @@
 // Stand-in for the Unity engine's Mesh, Sprite, Font, Flare, TextGenerator and TextGenerationSettings (headless): art held as data.
-using System;
+using System.Linq;
 
 namespace UnityEngine
 {
 	public class Mesh : Object
 	{
-		// Arrays are copied in and out, as the engine does, so a copy made by Instantiate never shares changes.
-		[SerializeField] Vector3[] m_Vertices = new Vector3[0];
-		[SerializeField] Vector2[] m_UV = new Vector2[0];
-		[SerializeField] Color[] m_Colors = new Color[0];
-		[SerializeField] int[] m_Triangles = new int[0];
-		[SerializeField] Bounds m_Bounds;
+		public Vector3[] vertices { get; set; } = new Vector3[0];
+		public Vector2[] uv { get; set; }
+		public Color[] colors { get; set; }
+		public int[] triangles { get; set; }
 
-		public Vector3[] vertices
+		public int vertexCount { get { return vertices.Length; } }
+
+		// The box around the vertices.
+		public Bounds bounds
 		{
-			get { return (Vector3[])m_Vertices.Clone(); }
-			set
+			get
 			{
-				m_Vertices = Copy(value);
-				RecalculateBounds();
+				Bounds b = new Bounds(vertexCount > 0 ? vertices[0] : Vector3.zero, Vector3.zero);
+				foreach (Vector3 v in vertices)
+				{
+					b.Encapsulate(v);
+				}
+				return b;
 			}
-		}
-
-		public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = Copy(value); } }
-		public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = Copy(value); } }
-
-		public int[] triangles
-		{
-			get { return (int[])m_Triangles.Clone(); }
-			set
-			{
-				m_Triangles = Copy(value);
-				RecalculateBounds();
-			}
-		}
-
-		public int vertexCount { get { return m_Vertices.Length; } }
-		public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
-
-		public void RecalculateBounds()
-		{
-			if (m_Vertices.Length == 0)
-			{
-				m_Bounds = new Bounds(Vector3.zero, Vector3.zero);
-				return;
-			}
-			Bounds b = new Bounds(m_Vertices[0], Vector3.zero);
-			for (int i = 1; i < m_Vertices.Length; i++)
-			{
-				b.Encapsulate(m_Vertices[i]);
-			}
-			m_Bounds = b;
-		}
-
-		static T[] Copy<T>(T[] value)
-		{
-			return value == null ? new T[0] : (T[])value.Clone();
 		}
 	}
 
@@ -94,7 +62,6 @@ namespace UnityEngine
 				}
 				return m_Material;
 			}
-			set { m_Material = value; }
 		}
 	}
 
@@ -104,15 +71,10 @@ namespace UnityEngine
 
 	public struct TextGenerationSettings
 	{
-		public Font font;
-		public Color color;
 		public int fontSize;
-		public float lineSpacing;
-		public bool richText;
 		public float scaleFactor;
 		public TextAnchor textAnchor;
 		public Vector2 generationExtents;
-		public Vector2 pivot;
 	}
 
 	public class TextGenerator
@@ -122,11 +84,7 @@ namespace UnityEngine
 
 		public float GetPreferredWidth(string str, TextGenerationSettings settings)
 		{
-			int longest = 0;
-			foreach (string line in (str ?? string.Empty).Split('\n'))
-			{
-				longest = Math.Max(longest, line.Length);
-			}
+			int longest = (str ?? string.Empty).Split('\n').Max(l => l.Length);
 			float size = settings.fontSize > 0 ? settings.fontSize : 14;
 			float scale = settings.scaleFactor > 0f ? settings.scaleFactor : 1f;
 			return longest * size * Advance * scale;

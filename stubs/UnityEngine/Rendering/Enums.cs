@@ -3,29 +3,16 @@ namespace UnityEngine
 {
 	public enum TextAnchor
 	{
-		UpperLeft,
-		UpperCenter,
-		UpperRight,
-		MiddleLeft,
-		MiddleCenter,
-		MiddleRight,
-		LowerLeft,
-		LowerCenter,
-		LowerRight
+		UpperLeft
 	}
 
 	public enum RenderingPath
 	{
-		UsePlayerSettings = -1,
-		VertexLit = 0,
-		Forward = 1,
-		DeferredLighting = 2,
-		DeferredShading = 3
+		UsePlayerSettings = -1
 	}
 
 	public enum CubemapFace
 	{
-		Unknown = -1,
 		PositiveX = 0,
 		NegativeX = 1,
 		PositiveY = 2,
@@ -36,7 +23,6 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
 		RGB24 = 3,
 		RGBA32 = 4,
 		ARGB32 = 5
@@ -44,21 +30,16 @@ namespace UnityEngine
 
 	public enum RenderTextureFormat
 	{
-		ARGB32 = 0,
-		Depth = 1,
-		Default = 7
+		ARGB32 = 0
 	}
 
 	public enum ScaleMode
 	{
-		StretchToFill,
-		ScaleAndCrop,
-		ScaleToFit
+		StretchToFill
 	}
 
 	public enum ParticleSystemSimulationSpace
 	{
-		Local,
-		World
+		Local
 	}
 }

@@ -11,46 +11,20 @@ namespace UnityEngine
 			public Vector3 position { get; set; }
 			public Vector3 velocity { get; set; }
 			public float startSize { get; set; }
-			public Color startColor { get; set; }
-			public float startLifetime { get; set; }
 			public float remainingLifetime { get; set; }
-			public float rotation { get; set; }
-			public Vector3 axisOfRotation { get; set; }
-			public float angularVelocity { get; set; }
-			public uint randomSeed { get; set; }
 		}
 
-		// Members left unset take the system's start values.
 		public struct EmitParams
 		{
-			float m_StartSize, m_StartLifetime;
-			Color m_StartColor;
-			bool m_SizeSet, m_LifetimeSet, m_ColorSet;
-
 			public Vector3 position { get; set; }
 			public Vector3 velocity { get; set; }
-			public float startSize { get { return m_StartSize; } set { m_StartSize = value; m_SizeSet = true; } }
-			public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; m_LifetimeSet = true; } }
-			public Color startColor { get { return m_StartColor; } set { m_StartColor = value; m_ColorSet = true; } }
+			public float startSize { get; set; }
+			public float startLifetime { get; set; }
+			public Color startColor { get; set; }
 			public float rotation { get; set; }
 			public Vector3 axisOfRotation { get; set; }
 			public uint randomSeed { get; set; }
 			public float angularVelocity { get; set; }
-
-			internal Particle Make(ParticleSystem system)
-			{
-				Particle p = new Particle();
-				p.position = position;
-				p.velocity = velocity;
-				p.startSize = m_SizeSet ? m_StartSize : system.startSize;
-				p.startLifetime = p.remainingLifetime = m_LifetimeSet ? m_StartLifetime : system.startLifetime;
-				p.startColor = m_ColorSet ? m_StartColor : system.startColor;
-				p.rotation = rotation;
-				p.axisOfRotation = axisOfRotation;
-				p.randomSeed = randomSeed;
-				p.angularVelocity = angularVelocity;
-				return p;
-			}
 		}
 
 		// A view of its system, as in the engine: a copy still changes the system.
@@ -66,36 +40,17 @@ namespace UnityEngine
 			public bool enabled { get { return m_System.m_EmissionEnabled; } set { m_System.m_EmissionEnabled = value; } }
 		}
 
-		[SerializeField] float m_StartLifetime = 5f;
-		[SerializeField] float m_StartSize = 1f;
 		[SerializeField] Color m_StartColor = Color.white;
-		[SerializeField] int m_MaxParticles = 1000;
-		[SerializeField] ParticleSystemSimulationSpace m_SimulationSpace = ParticleSystemSimulationSpace.Local;
 		[SerializeField] bool m_EmissionEnabled = true;
-		[SerializeField] bool m_Playing = true;
-		// Replaced, never changed in place, so a copy made by Instantiate keeps its own particles.
-		Particle[] m_Particles = new Particle[0];
+		readonly List<Particle> m_Particles = new List<Particle>();
 		bool m_Paused;
 		float m_Clock = float.NaN;
 
-		public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; } }
-		public float startSize { get { return m_StartSize; } set { m_StartSize = value; } }
 		public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
-		public int maxParticles { get { return m_MaxParticles; } set { m_MaxParticles = value; } }
-		public ParticleSystemSimulationSpace simulationSpace { get { return m_SimulationSpace; } set { m_SimulationSpace = value; } }
+		// The engine's defaults; nothing here changes them.
+		public int maxParticles { get { return 1000; } }
+		public ParticleSystemSimulationSpace simulationSpace { get { return ParticleSystemSimulationSpace.Local; } }
 		public EmissionModule emission { get { return new EmissionModule(this); } }
-
-		public bool isPlaying { get { return m_Playing && !m_Paused; } }
-		public bool isPaused { get { return m_Paused; } }
-
-		public int particleCount
-		{
-			get
-			{
-				Age();
-				return m_Particles.Length;
-			}
-		}
 
 		// Brings the particles up to the game clock (scaled time); a paused system does not age.
 		void Age()
@@ -114,54 +69,45 @@ namespace UnityEngine
 			{
 				return;
 			}
-			List<Particle> alive = new List<Particle>(m_Particles.Length);
-			foreach (Particle p in m_Particles)
+			for (int i = m_Particles.Count - 1; i >= 0; i--)
 			{
-				Particle q = p;
-				q.remainingLifetime -= dt;
-				if (q.remainingLifetime > 0f)
+				Particle p = m_Particles[i];
+				p.remainingLifetime -= dt;
+				p.position += p.velocity * dt;
+				if (p.remainingLifetime > 0f)
 				{
-					q.position += q.velocity * dt;
-					q.rotation += q.angularVelocity * dt;
-					alive.Add(q);
+					m_Particles[i] = p;
+				}
+				else
+				{
+					m_Particles.RemoveAt(i);
 				}
 			}
-			m_Particles = alive.ToArray();
-		}
-
-		public void Emit(int count)
-		{
-			Emit(new EmitParams(), count);
 		}
 
 		// Adds count particles, up to maxParticles alive.
 		public void Emit(EmitParams emitParams, int count)
 		{
 			Age();
-			int n = Math.Max(0, Math.Min(count, m_MaxParticles - m_Particles.Length));
-			Particle[] particles = new Particle[m_Particles.Length + n];
-			Array.Copy(m_Particles, particles, m_Particles.Length);
-			for (int i = 0; i < n; i++)
+			for (int i = 0; i < count && m_Particles.Count < maxParticles; i++)
 			{
-				particles[m_Particles.Length + i] = emitParams.Make(this);
+				m_Particles.Add(new Particle { position = emitParams.position, velocity = emitParams.velocity, startSize = emitParams.startSize, remainingLifetime = emitParams.startLifetime });
 			}
-			m_Particles = particles;
 		}
 
 		public int GetParticles(Particle[] particles)
 		{
 			Age();
-			int n = Math.Min(particles.Length, m_Particles.Length);
-			Array.Copy(m_Particles, particles, n);
+			int n = Math.Min(particles.Length, m_Particles.Count);
+			m_Particles.CopyTo(0, particles, 0, n);
 			return n;
 		}
 
 		public void SetParticles(Particle[] particles, int size)
 		{
 			Age();
-			Particle[] kept = new Particle[Math.Max(0, Math.Min(Math.Min(size, particles.Length), m_MaxParticles))];
-			Array.Copy(particles, kept, kept.Length);
-			m_Particles = kept;
+			m_Particles.Clear();
+			m_Particles.AddRange(new ArraySegment<Particle>(particles, 0, Math.Max(0, Math.Min(Math.Min(size, particles.Length), maxParticles))));
 		}
 
 		ParticleSystem[] Systems(bool withChildren)
@@ -169,48 +115,12 @@ namespace UnityEngine
 			return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new ParticleSystem[] { this };
 		}
 
-		public void Play()
-		{
-			Play(true);
-		}
-
-		public void Play(bool withChildren)
-		{
-			foreach (ParticleSystem s in Systems(withChildren))
-			{
-				s.Age();
-				s.m_Playing = true;
-				s.m_Paused = false;
-			}
-		}
-
-		// Emission stops; the particles alive live out their lifetimes.
-		public void Stop()
-		{
-			Stop(true);
-		}
-
-		public void Stop(bool withChildren)
-		{
-			foreach (ParticleSystem s in Systems(withChildren))
-			{
-				s.Age();
-				s.m_Playing = false;
-				s.m_Paused = false;
-			}
-		}
-
-		public void Clear()
-		{
-			Clear(true);
-		}
-
 		public void Clear(bool withChildren)
 		{
 			foreach (ParticleSystem s in Systems(withChildren))
 			{
 				s.Age();
-				s.m_Particles = new Particle[0];
+				s.m_Particles.Clear();
 			}
 		}
 
@@ -222,7 +132,7 @@ namespace UnityEngine
 				s.Age();
 				if (restart)
 				{
-					s.m_Particles = new Particle[0];
+					s.m_Particles.Clear();
 				}
 				s.Advance(t);
 				s.m_Paused = true;
@@ -235,41 +145,25 @@ namespace UnityEngine
 		public Vector3 position { get; set; }
 		public Vector3 velocity { get; set; }
 		public float energy { get; set; }
-		public float startEnergy { get; set; }
 		public float size { get; set; }
 		public Color color { get; set; }
-		public float rotation { get; set; }
-		public float angularVelocity { get; set; }
 	}
 
 	public class ParticleEmitter : Component
 	{
-		[SerializeField] bool m_Emit = true;
-		[SerializeField] Vector3 m_WorldVelocity;
-		[SerializeField] Vector3 m_LocalVelocity;
-		[SerializeField] Vector3 m_RndVelocity;
-		[SerializeField] float m_MinSize = 0.1f;
-		[SerializeField] float m_MaxSize = 0.1f;
-		[SerializeField] float m_MinEnergy = 3f;
-		[SerializeField] float m_MaxEnergy = 3f;
-		[SerializeField] float m_AngularVelocity;
-		[SerializeField] float m_RndAngularVelocity;
-		[SerializeField] bool m_RndRotation;
-		// Replaced, never changed in place.
-		Particle[] m_Particles = new Particle[0];
+		readonly List<Particle> m_Particles = new List<Particle>();
 		float m_Clock = float.NaN;
 
-		public bool emit { get { return m_Emit; } set { m_Emit = value; } }
-		public Vector3 worldVelocity { get { return m_WorldVelocity; } set { m_WorldVelocity = value; } }
-		public Vector3 localVelocity { get { return m_LocalVelocity; } set { m_LocalVelocity = value; } }
-		public Vector3 rndVelocity { get { return m_RndVelocity; } set { m_RndVelocity = value; } }
-		public float minSize { get { return m_MinSize; } set { m_MinSize = value; } }
-		public float maxSize { get { return m_MaxSize; } set { m_MaxSize = value; } }
-		public float minEnergy { get { return m_MinEnergy; } set { m_MinEnergy = value; } }
-		public float maxEnergy { get { return m_MaxEnergy; } set { m_MaxEnergy = value; } }
-		public float angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
-		public float rndAngularVelocity { get { return m_RndAngularVelocity; } set { m_RndAngularVelocity = value; } }
-		public bool rndRotation { get { return m_RndRotation; } set { m_RndRotation = value; } }
+		// The engine's defaults; nothing here changes them.
+		public Vector3 worldVelocity { get; }
+		public Vector3 rndVelocity { get; }
+		public float minSize { get; } = 0.1f;
+		public float maxSize { get; } = 0.1f;
+		public float minEnergy { get; } = 3f;
+		public float maxEnergy { get; } = 3f;
+		public float angularVelocity { get; }
+		public float rndAngularVelocity { get; }
+		public bool rndRotation { get; }
 
 		// The particles alive on the game clock: energy runs down in seconds, position follows velocity.
 		public Particle[] particles
@@ -277,37 +171,20 @@ namespace UnityEngine
 			get
 			{
 				Age();
-				return (Particle[])m_Particles.Clone();
+				return m_Particles.ToArray();
 			}
 			set
 			{
 				Age();
-				m_Particles = value == null ? new Particle[0] : (Particle[])value.Clone();
+				m_Particles.Clear();
+				m_Particles.AddRange(value);
 			}
 		}
-
-		public int particleCount { get { return particles.Length; } }
 
 		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color, float rotation, float angularVelocity)
 		{
 			Age();
-			Particle p = new Particle();
-			p.position = pos;
-			p.velocity = velocity;
-			p.size = size;
-			p.energy = p.startEnergy = energy;
-			p.color = color;
-			p.rotation = rotation;
-			p.angularVelocity = angularVelocity;
-			Particle[] all = new Particle[m_Particles.Length + 1];
-			Array.Copy(m_Particles, all, m_Particles.Length);
-			all[m_Particles.Length] = p;
-			m_Particles = all;
-		}
-
-		public void ClearParticles()
-		{
-			m_Particles = new Particle[0];
+			m_Particles.Add(new Particle { position = pos, velocity = velocity, size = size, energy = energy, color = color });
 		}
 
 		void Age()
@@ -319,19 +196,20 @@ namespace UnityEngine
 			{
 				return;
 			}
-			List<Particle> alive = new List<Particle>(m_Particles.Length);
-			foreach (Particle p in m_Particles)
+			for (int i = m_Particles.Count - 1; i >= 0; i--)
 			{
-				Particle q = p;
-				q.energy -= dt;
-				if (q.energy > 0f)
+				Particle p = m_Particles[i];
+				p.energy -= dt;
+				p.position += p.velocity * dt;
+				if (p.energy > 0f)
 				{
-					q.position += q.velocity * dt;
-					q.rotation += q.angularVelocity * dt;
-					alive.Add(q);
+					m_Particles[i] = p;
+				}
+				else
+				{
+					m_Particles.RemoveAt(i);
 				}
 			}
-			m_Particles = alive.ToArray();
 		}
 	}
 

@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine's Renderer, MeshRenderer, SkinnedMeshRenderer, LineRenderer, MeshFilter and TextMesh (headless): values held, nothing drawn.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -7,7 +9,7 @@ namespace UnityEngine
 	{
 		[SerializeField] bool m_Enabled = true;
 		[SerializeField] Material[] m_Materials = new Material[0];
-		MaterialPropertyBlock m_PropertyBlock;
+		Dictionary<string, object> m_PropertyBlock = new Dictionary<string, object>();
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
@@ -19,10 +21,6 @@ namespace UnityEngine
 				if (m_Materials.Length == 0)
 				{
 					m_Materials = new Material[1];
-				}
-				else
-				{
-					m_Materials = (Material[])m_Materials.Clone();
 				}
 				m_Materials[0] = value;
 			}
@@ -82,7 +80,6 @@ namespace UnityEngine
 			Material copy = new Material(m);
 			copy.name = m.name + " (Instance)";
 			copy.instanceOwner = this;
-			m_Materials = (Material[])m_Materials.Clone();
 			m_Materials[index] = copy;
 			return copy;
 		}
@@ -117,27 +114,12 @@ namespace UnityEngine
 
 		public void GetPropertyBlock(MaterialPropertyBlock dest)
 		{
-			dest.Clear();
-			if (m_PropertyBlock != null)
-			{
-				foreach (var pair in m_PropertyBlock.values)
-				{
-					dest.values[pair.Key] = pair.Value;
-				}
-			}
+			dest.values = new Dictionary<string, object>(m_PropertyBlock);
 		}
 
 		public void SetPropertyBlock(MaterialPropertyBlock properties)
 		{
-			m_PropertyBlock = null;
-			if (properties != null)
-			{
-				m_PropertyBlock = new MaterialPropertyBlock();
-				foreach (var pair in properties.values)
-				{
-					m_PropertyBlock.values[pair.Key] = pair.Value;
-				}
-			}
+			m_PropertyBlock = new Dictionary<string, object>(properties.values);
 		}
 	}
 
@@ -147,64 +129,28 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		[SerializeField] Mesh m_Mesh;
-
-		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 	}
 
 	public class LineRenderer : Renderer
 	{
 		[SerializeField] Vector3[] m_Positions = new Vector3[0];
 
-		public int positionCount { get { return m_Positions.Length; } }
-
 		public void SetVertexCount(int count)
 		{
-			Vector3[] positions = new Vector3[count];
-			Array.Copy(m_Positions, positions, Math.Min(count, m_Positions.Length));
-			m_Positions = positions;
+			Array.Resize(ref m_Positions, count);
 		}
 
 		public void SetPosition(int index, Vector3 position)
 		{
-			Vector3[] positions = (Vector3[])m_Positions.Clone();
-			positions[index] = position;
-			m_Positions = positions;
-		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return m_Positions[index];
+			m_Positions[index] = position;
 		}
 	}
 
 	public class MeshFilter : Component
 	{
 		[SerializeField] Mesh m_Mesh;
-		Mesh m_Instance;
 
 		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
-
-		// The first read gives this filter its own copy of the shared mesh.
-		public Mesh mesh
-		{
-			get
-			{
-				if (m_Mesh != null && m_Mesh != m_Instance)
-				{
-					Mesh copy = new Mesh();
-					copy.vertices = m_Mesh.vertices;
-					copy.uv = m_Mesh.uv;
-					copy.colors = m_Mesh.colors;
-					copy.triangles = m_Mesh.triangles;
-					copy.bounds = m_Mesh.bounds;
-					copy.name = m_Mesh.name + " Instance";
-					m_Mesh = m_Instance = copy;
-				}
-				return m_Mesh;
-			}
-			set { m_Mesh = m_Instance = value; }
-		}
 	}
 
 	[RequireComponent(typeof(MeshRenderer))]
@@ -214,34 +160,23 @@ namespace UnityEngine
 		[SerializeField] Font m_Font;
 		[SerializeField] int m_FontSize;
 		[SerializeField] float m_CharacterSize = 1f;
-		[SerializeField] float m_LineSpacing = 1f;
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] TextAnchor m_Anchor = TextAnchor.UpperLeft;
 
 		public string text { get { return m_Text; } set { m_Text = value; } }
 		public Font font { get { return m_Font; } set { m_Font = value; } }
 		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 		public float characterSize { get { return m_CharacterSize; } set { m_CharacterSize = value; } }
-		public float lineSpacing { get { return m_LineSpacing; } set { m_LineSpacing = value; } }
 		public Color color { get { return m_Color; } set { m_Color = value; } }
-		public TextAnchor anchor { get { return m_Anchor; } set { m_Anchor = value; } }
 
 		// The text block in local space: a line is a tenth of the font size (14 when unset) times characterSize
-		// high, a character half that wide; placed around the origin by the anchor.
+		// high, a character half that wide; anchored at its upper left corner.
 		internal Bounds LocalBounds()
 		{
 			string[] lines = (m_Text ?? string.Empty).Split('\n');
-			int longest = 0;
-			foreach (string line in lines)
-			{
-				longest = Math.Max(longest, line.Length);
-			}
 			float em = (m_FontSize > 0 ? m_FontSize : 14) * 0.1f * m_CharacterSize;
-			float w = longest * em * TextGenerator.Advance;
-			float h = lines.Length * em * m_LineSpacing;
-			int column = (int)m_Anchor % 3, row = (int)m_Anchor / 3;
-			Vector3 center = new Vector3(w * (0.5f - column * 0.5f), h * (row * 0.5f - 0.5f), 0f);
-			return new Bounds(center, new Vector3(w, h, 0f));
+			float w = lines.Max(l => l.Length) * em * TextGenerator.Advance;
+			float h = lines.Length * em;
+			return new Bounds(new Vector3(w * 0.5f, h * -0.5f, 0f), new Vector3(w, h, 0f));
 		}
 	}
 }

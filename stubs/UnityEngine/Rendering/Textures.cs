@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Texture, Texture2D, RenderTexture and Cubemap (headless): real pixel arrays, nothing uploaded.
 using System;
+using System.Buffers.Binary;
 using System.IO;
 using System.IO.Compression;
 
@@ -11,8 +12,8 @@ namespace UnityEngine
 		[SerializeField] protected int m_Width = 1;
 		[SerializeField] protected int m_Height = 1;
 
-		public virtual int width { get { return m_Width; } }
-		public virtual int height { get { return m_Height; } }
+		public int width { get { return m_Width; } }
+		public int height { get { return m_Height; } }
 
 		// 8 bits a channel: clamped to [0, 1] and rounded to 1/255; a format without alpha reads back opaque.
 		internal static Color[] Store(Color[] colors, int count, TextureFormat format)
@@ -58,8 +59,6 @@ namespace UnityEngine
 			m_Format = format;
 			m_Pixels = new Color[width * height];
 		}
-
-		public TextureFormat format { get { return m_Format; } }
 
 		public Color[] GetPixels()
 		{
@@ -123,8 +122,8 @@ namespace UnityEngine
 				z.Write(raw, 0, raw.Length);
 			}
 			byte[] header = new byte[13];
-			WriteBigEndian(header, 0, (uint)m_Width);
-			WriteBigEndian(header, 4, (uint)m_Height);
+			BinaryPrimitives.WriteUInt32BigEndian(header, (uint)m_Width);
+			BinaryPrimitives.WriteUInt32BigEndian(header.AsSpan(4), (uint)m_Height);
 			header[8] = 8;
 			header[9] = 6;
 			MemoryStream png = new MemoryStream();
@@ -135,24 +134,16 @@ namespace UnityEngine
 			return png.ToArray();
 		}
 
-		static void WriteBigEndian(byte[] b, int at, uint v)
-		{
-			b[at] = (byte)(v >> 24);
-			b[at + 1] = (byte)(v >> 16);
-			b[at + 2] = (byte)(v >> 8);
-			b[at + 3] = (byte)v;
-		}
-
 		static void WriteChunk(Stream s, string type, byte[] data)
 		{
 			byte[] chunk = new byte[data.Length + 12];
-			WriteBigEndian(chunk, 0, (uint)data.Length);
+			BinaryPrimitives.WriteUInt32BigEndian(chunk, (uint)data.Length);
 			for (int i = 0; i < 4; i++)
 			{
 				chunk[4 + i] = (byte)type[i];
 			}
 			Array.Copy(data, 0, chunk, 8, data.Length);
-			WriteBigEndian(chunk, data.Length + 8, Crc32.Compute(chunk, 4, data.Length + 4));
+			BinaryPrimitives.WriteUInt32BigEndian(chunk.AsSpan(data.Length + 8), Crc32.Compute(chunk, 4, data.Length + 4));
 			s.Write(chunk, 0, chunk.Length);
 		}
 	}
@@ -161,24 +152,13 @@ namespace UnityEngine
 	{
 		public static RenderTexture active { get; set; }
 
-		[SerializeField] int m_Depth;
-		[SerializeField] RenderTextureFormat m_Format;
 		Color[] m_Pixels;
-
-		public RenderTexture() : this(1, 1, 0, RenderTextureFormat.Default)
-		{
-		}
 
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
 			m_Width = width;
 			m_Height = height;
-			m_Depth = depth;
-			m_Format = format;
 		}
-
-		public int depth { get { return m_Depth; } }
-		public RenderTextureFormat format { get { return m_Format; } }
 
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
 		{
@@ -192,12 +172,8 @@ namespace UnityEngine
 		// What a camera leaves here: it clears to its background and draws nothing.
 		internal void Clear(Color color)
 		{
-			Color[] pixels = new Color[m_Width * m_Height];
-			for (int i = 0; i < pixels.Length; i++)
-			{
-				pixels[i] = color;
-			}
-			m_Pixels = pixels;
+			m_Pixels = new Color[m_Width * m_Height];
+			Array.Fill(m_Pixels, color);
 		}
 
 		internal Color GetPixel(int x, int y)
@@ -211,10 +187,6 @@ namespace UnityEngine
 		[SerializeField] TextureFormat m_Format;
 		Color[][] m_Faces;
 
-		public Cubemap() : this(1, TextureFormat.RGBA32, false)
-		{
-		}
-
 		public Cubemap(int size, TextureFormat format, bool mipmap)
 		{
 			m_Width = size;
@@ -226,8 +198,6 @@ namespace UnityEngine
 				m_Faces[i] = new Color[size * size];
 			}
 		}
-
-		public TextureFormat format { get { return m_Format; } }
 
 		public Color[] GetPixels(CubemapFace face)
 		{

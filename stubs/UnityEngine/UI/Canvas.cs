@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Canvas, CanvasGroup and raycast filter (headless): a root canvas in a screen-space mode is placed over the screen; the groups gate raycasts and interaction.
+// Stand-in for the Unity engine's Canvas, CanvasGroup and raycast filter (headless): a root canvas in a screen-space mode is placed over the screen; the groups gate interaction.
 namespace UnityEngine
 {
 	public enum RenderMode
@@ -19,13 +19,11 @@ namespace UnityEngine
 		[SerializeField] RenderMode m_RenderMode;
 		[SerializeField] Camera m_Camera;
 		[SerializeField] float m_PlaneDistance = 100f;
-		[SerializeField] int m_SortingOrder;
 		[SerializeField] float m_ScaleFactor = 1f;
 
 		public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; PlaceOnScreen(); } }
 		public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; PlaceOnScreen(); } }
-		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-		public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = value; PlaceOnScreen(); } }
+		public float scaleFactor { get { return m_ScaleFactor; } }
 
 		// As the engine drives a root canvas (no canvas above it, whatever else it sits under) in a screen-space
 		// mode: its rect covers the screen in pixels (overlay, or a camera mode without a camera), or the camera's
@@ -58,19 +56,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class CanvasGroup : Behaviour, ICanvasRaycastFilter
+	public class CanvasGroup : Behaviour
 	{
 		[SerializeField] float m_Alpha = 1f;
 		[SerializeField] bool m_Interactable = true;
-		[SerializeField] bool m_BlocksRaycasts = true;
 
 		public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp(value, 0f, 1f); } }
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-		public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
-
-		public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
-		{
-			return blocksRaycasts;
-		}
 	}
 }

@@ -7,10 +7,8 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] bool m_RaycastTarget = true;
 
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 
 		public RectTransform rectTransform
 		{
@@ -28,21 +26,15 @@ namespace UnityEngine.UI
 		{
 		}
 
-		// As the engine: every raycast filter from here up to the root (enabled canvas groups included) must accept the point.
+		// As the engine: every raycast filter from here up to the root must accept the point.
 		public virtual bool Raycast(Vector2 sp, Camera eventCamera)
 		{
 			if (!IsActive())
 				return false;
 			for (Transform t = transform; t != null; t = t.parent)
 			{
-				foreach (Component component in t.GetComponents<Component>())
+				foreach (ICanvasRaycastFilter filter in t.GetComponents<ICanvasRaycastFilter>())
 				{
-					var filter = component as ICanvasRaycastFilter;
-					if (filter == null)
-						continue;
-					var group = component as CanvasGroup;
-					if (group != null && !group.enabled)
-						continue;
 					if (!filter.IsRaycastLocationValid(sp, eventCamera))
 						return false;
 				}
@@ -58,8 +50,6 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		[SerializeField] protected string m_Text = string.Empty;
-		[SerializeField] Font m_Font;
-		[SerializeField] int m_FontSize = 14;
 		[SerializeField] TextAnchor m_Alignment = TextAnchor.UpperLeft;
 
 		TextGenerator m_LayoutGenerator;
@@ -70,8 +60,6 @@ namespace UnityEngine.UI
 			set { m_Text = value ?? string.Empty; }
 		}
 
-		public Font font { get { return m_Font; } set { m_Font = value; } }
-		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
 
 		// Layout units per screen pixel: the canvas's scale factor.
@@ -93,8 +81,6 @@ namespace UnityEngine.UI
 		{
 			var settings = new TextGenerationSettings();
 			settings.generationExtents = extents;
-			settings.font = m_Font;
-			settings.fontSize = m_FontSize;
 			settings.textAnchor = m_Alignment;
 			settings.scaleFactor = pixelsPerUnit;
 			return settings;
@@ -115,8 +101,5 @@ namespace UnityEngine.UI
 
 	public class RawImage : MaskableGraphic
 	{
-		[SerializeField] Texture m_Texture;
-
-		public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public Vector3 position;
 		public Color color;
-		public Vector2 uv0;
 		public Vector2 uv1;
 	}
 }
@@ -30,18 +29,6 @@ namespace UnityEngine.UI
 		{
 			m_Vertices.Clear();
 			m_Indices.Clear();
-		}
-
-		public void AddVert(UIVertex v)
-		{
-			m_Vertices.Add(v);
-		}
-
-		public void AddTriangle(int idx0, int idx1, int idx2)
-		{
-			m_Indices.Add(idx0);
-			m_Indices.Add(idx1);
-			m_Indices.Add(idx2);
 		}
 
 		public void PopulateUIVertex(ref UIVertex vertex, int i)
@@ -85,7 +72,6 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
 		[SerializeField] Vector2 m_EffectDistance = new Vector2(1f, -1f);
-		[SerializeField] bool m_UseGraphicAlpha = true;
 
 		public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; } }
 		public Vector2 effectDistance { get { return m_EffectDistance; } set { m_EffectDistance = value; } }
@@ -103,8 +89,7 @@ namespace UnityEngine.UI
 				position.y += y;
 				vertex.position = position;
 				Color newColor = color;
-				if (m_UseGraphicAlpha)
-					newColor.a = newColor.a * verts[i].color.a;
+				newColor.a *= verts[i].color.a;
 				vertex.color = newColor;
 				verts[i] = vertex;
 			}

@@ -7,10 +7,8 @@ namespace UnityEngine.UI
 	public class ScrollRect : UIBehaviour
 	{
 		[SerializeField] RectTransform m_Content;
-		[SerializeField] RectTransform m_Viewport;
 
 		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-		public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
 
 		// 0 with the content's left edge at the view's left edge, 1 with its right edge at the view's right edge.
 		public float horizontalNormalizedPosition
@@ -41,14 +39,10 @@ namespace UnityEngine.UI
 			}
 		}
 
-		RectTransform ViewRect()
-		{
-			return m_Viewport != null ? m_Viewport : (RectTransform)transform;
-		}
-
+		// The scroll rect's own rect is the view.
 		Bounds ViewBounds()
 		{
-			Rect rect = ViewRect().rect;
+			Rect rect = ((RectTransform)transform).rect;
 			return new Bounds(rect.center, rect.size);
 		}
 
@@ -57,7 +51,7 @@ namespace UnityEngine.UI
 		{
 			if (m_Content == null)
 				return new Bounds(Vector3.zero, Vector3.zero);
-			RectTransform viewRect = ViewRect();
+			var viewRect = (RectTransform)transform;
 			Rect rect = m_Content.rect;
 			var bounds = new Bounds(viewRect.InverseTransformPoint(m_Content.TransformPoint(new Vector3(rect.xMin, rect.yMin, 0f))), Vector3.zero);
 			bounds.Encapsulate(viewRect.InverseTransformPoint(m_Content.TransformPoint(new Vector3(rect.xMin, rect.yMax, 0f))));

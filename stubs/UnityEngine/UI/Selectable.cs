@@ -42,7 +42,7 @@ namespace UnityEngine.UI
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+			if (!IsActive() || !IsInteractable())
 				return;
 			m_OnClick.Invoke();
 		}
@@ -73,7 +73,7 @@ namespace UnityEngine.UI
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+			if (!IsActive() || !IsInteractable())
 				return;
 			isOn = !isOn;
 		}
@@ -88,18 +88,16 @@ namespace UnityEngine.UI
 
 		[SerializeField] float m_MinValue;
 		[SerializeField] float m_MaxValue = 1f;
-		[SerializeField] bool m_WholeNumbers;
 		[SerializeField] float m_Value;
 		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
 		// A new limit re-clamps the value (which reports a change, as setting it does).
 		public float minValue { get { return m_MinValue; } set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value); } } }
 		public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value); } } }
 
 		public virtual float value
 		{
-			get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+			get { return m_Value; }
 			set { Set(value); }
 		}
 
@@ -112,7 +110,7 @@ namespace UnityEngine.UI
 			var rect = transform as RectTransform;
 			Canvas canvas = GetComponentInParent<Canvas>();
 			Vector2 local;
-			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable() || rect == null || rect.rect.width <= 0f
+			if (!IsActive() || !IsInteractable() || rect == null || rect.rect.width <= 0f
 				|| !RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, eventData.position, canvas != null ? EventSystem.EventCamera(canvas) : null, out local))
 				return;
 			value = Mathf.Lerp(m_MinValue, m_MaxValue, Mathf.Clamp01((local.x - rect.rect.xMin) / rect.rect.width));
@@ -121,8 +119,6 @@ namespace UnityEngine.UI
 		void Set(float input)
 		{
 			float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-			if (m_WholeNumbers)
-				newValue = Mathf.Round(newValue);
 			if (m_Value == newValue)
 				return;
 			m_Value = newValue;
@@ -137,16 +133,12 @@ namespace UnityEngine.UI
 		{
 			[SerializeField] string m_Text;
 
-			public OptionData()
-			{
-			}
-
 			public OptionData(string text)
 			{
 				m_Text = text;
 			}
 
-			public string text { get { return m_Text; } set { m_Text = value; } }
+			public string text { get { return m_Text; } }
 		}
 
 		[Serializable]
@@ -154,13 +146,11 @@ namespace UnityEngine.UI
 		{
 		}
 
-		[SerializeField] Text m_CaptionText;
 		[SerializeField] List<OptionData> m_Options = new List<OptionData>();
 		[SerializeField] int m_Value;
 		[SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-		public Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
-		public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
+		public List<OptionData> options { get { return m_Options; } set { m_Options = value; } }
 		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
 		// Clamped to the options; ignored while there are none or when it does not change.
@@ -172,18 +162,17 @@ namespace UnityEngine.UI
 				if (value == m_Value || m_Options.Count == 0)
 					return;
 				m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
-				RefreshShownValue();
 				m_OnValueChanged.Invoke(m_Value);
 			}
 		}
 
 		GameObject m_List;
 
-		// A click opens the list: a toggle an option, named as the engine names its items ("Item 0: text");
+		// A click opens the list: a toggle per option, named as the engine names its items ("Item 0: text");
 		// choosing one sets the value and closes the list.
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+			if (!IsActive() || !IsInteractable())
 				return;
 			Show();
 		}
@@ -210,15 +199,6 @@ namespace UnityEngine.UI
 				Destroy(m_List);
 			m_List = null;
 		}
-
-		// The caption shows the chosen option's text.
-		public void RefreshShownValue()
-		{
-			if (m_CaptionText == null)
-				return;
-			OptionData data = m_Options.Count > 0 ? m_Options[Mathf.Clamp(m_Value, 0, m_Options.Count - 1)] : null;
-			m_CaptionText.text = data != null && data.text != null ? data.text : string.Empty;
-		}
 	}
 
 	public class InputField : Selectable, IPointerDownHandler
@@ -228,46 +208,18 @@ namespace UnityEngine.UI
 		{
 		}
 
-		[Serializable]
-		public class OnChangeEvent : UnityEvent<string>
-		{
-		}
-
 		// Like the event system's single selection: focusing a field ends the edit of the one focused before.
 		static InputField s_Focused;
 
 		[SerializeField] string m_Text = string.Empty;
-		[SerializeField] int m_CharacterLimit;
 		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
-		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
 		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
-		// Cut to the character limit (0: none); a change is reported.
 		public string text
 		{
 			get { return m_Text; }
-			set
-			{
-				string newText = value ?? string.Empty;
-				if (m_CharacterLimit > 0 && newText.Length > m_CharacterLimit)
-					newText = newText.Substring(0, m_CharacterLimit);
-				if (m_Text == newText)
-					return;
-				m_Text = newText;
-				m_OnValueChanged.Invoke(m_Text);
-			}
-		}
-
-		public int characterLimit
-		{
-			get { return m_CharacterLimit; }
-			set
-			{
-				m_CharacterLimit = Mathf.Max(0, value);
-				text = m_Text;
-			}
+			set { m_Text = value ?? string.Empty; }
 		}
 
 		public bool isFocused
@@ -296,8 +248,7 @@ namespace UnityEngine.UI
 		// A press on the field focuses it.
 		public virtual void OnPointerDown(PointerEventData eventData)
 		{
-			if (eventData.button == PointerEventData.InputButton.Left)
-				ActivateInputField();
+			ActivateInputField();
 		}
 
 		protected override void OnDisable()
