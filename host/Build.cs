@@ -44,6 +44,14 @@ public static class Build
 		return go;
 	}
 
+	// An image showing a sprite of that name, as a scene's art would.
+	public static GameObject Picture(string name, Transform parent, string sprite)
+	{
+		Image image = Add<Image>(name, parent);
+		image.sprite = new Sprite { name = sprite };
+		return image.gameObject;
+	}
+
 	public static T Add<T>(string name, Transform parent) where T : Component
 	{
 		return Object(name, parent, typeof(T)).GetComponent<T>();

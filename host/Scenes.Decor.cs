@@ -57,7 +57,9 @@ public static partial class Scenes
 		Object.DestroyImmediate(select.buttons.prototype.gameObject);
 		LevelSelectButton level = Build.Object("prototype", select.levelPanel.transform, typeof(Button), typeof(LevelSelectButton)).GetComponent<LevelSelectButton>();
 		level.levelNumbers.Add(Build.Add<Text>("number", level.transform));
-		level.stars.AddRange(Enumerable.Range(0, 3).Select(i => Build.Object("star" + i, level.starBase.transform, typeof(Image))));
+		level.stars.AddRange(Enumerable.Range(0, 3).Select(i => Build.Picture("star" + i, level.starBase.transform, "star")));
+		Build.Picture("padlock", level.locked.transform, "lock");
+		Build.Picture("crown", level.crown.transform, "crown");
 		level.selected.AddComponent<PulseWidget>().speed = 4f;
 		select.buttons.prototype = level;
 	}

@@ -74,7 +74,7 @@ public static partial class Scenes
 		gc.statePlay = new GameController.PlayState { arenaCameraPosition = orbit.transform, cameraSpeed = 0.15f, isInGame = true };
 		gc.statePurchaseInteraction = new GameController.PurchaseInteractionState { mainScene = scenery.gameObject };
 		gc.statePlay.buttons = new GameController.PlayState.PlayButtons { flowers = Many<CollectableButton>("flower", 6, null) };
-		gc.stateDebrief.stars = Enumerable.Range(0, 4).Select(i => Build.Add<Image>("star" + i, null)).Select(i => { i.sprite = new Sprite { name = i.name == "star3" ? "crown" : "star" }; return i.gameObject; }).ToList();
+		gc.stateDebrief.stars = Enumerable.Range(0, 4).Select(i => Build.Picture("star" + i, null, i == 3 ? "crown" : "star")).ToList();
 		gc.stateLevelSelect = new GameController.LevelSelectState { buttons = new GameController.LevelSelectButtons { buttonLevelsPosition = Enumerable.Range(0, 15).Select(i => new GameObject("slot" + i).transform).ToList() } };
 		gc.stateCustomize.buttons = new GameController.CustomizeButtons { paintButtons = Many<PaintButton>("paint", gc.colors.Length, (p, i) => p.colorIndex = i).ToArray() };
 		Build.Fill(gc, canvas.transform);
