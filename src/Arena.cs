@@ -449,7 +449,7 @@ public class Arena : MonoBehaviour
 		// Every call takes a new licence number; an older coroutine that sees a newer number exits
 		// before building anything.
 		int license = ++createLevelLicense;
-		_replay.Clear();
+		_replay = new List<int>();
 		UnityEngine.Debug.Log("Create Level");
 
 		if(license != createLevelLicense)
@@ -1183,10 +1183,10 @@ public class Arena : MonoBehaviour
 		}
 		else {
 			yield return new WaitForSeconds(0.125f);
-			Replaying = true;
 			yield return new WaitForSeconds(1.0f);
 		}
 		_queue = new List<int>(_replay.ToArray());
+		Replaying = true;
 
 		GameController.InputLock();
 		ReplaySpeedup = false;

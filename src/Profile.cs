@@ -83,8 +83,7 @@ public class Profile : ProfileData
 		{
 			List<int> dataList = new List<int>(LoadIntData(dataString));
 
-			// A list with fewer than two entries sets level to -1 and leaves moves unassigned, so
-			// a replay built from such a string has null moves.
+			// A list with fewer than two entries sets level to -1 and leaves moves empty.
 			if(dataList.Count > 1)
 			{
 				level = dataList[0];
@@ -93,7 +92,7 @@ public class Profile : ProfileData
 			}
 			else
 			{
-				dataList = null;
+				moves = new List<int>();
 				level = -1;
 			}
 		}

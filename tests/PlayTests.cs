@@ -112,18 +112,27 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void SavedMovesAreOfferedAfterARestartAndReplayedOrDiscarded()
+	public void SavedMovesAreOfferedAfterARestartReplayedOnceKeptAcrossLevelsOrDiscarded()
 	{
 		Play();
-		Harness.Run("tap 16", "wait 0.6", "tap 8", "wait 0.6", "quit");
+		Harness.Win(0);
+		Harness.Run("click buttonNext", "wait 2", "click stateUnlock/menu/buttons/buttonBack", "wait 3", "tap 9", "wait 0.6", "quit");
 		Harness.ToMainMenu(keepPrefs: true);
 		Assert.Contains("Carry on from where you left off?", Harness.Run("click stateMainMenu/menu/buttons/buttonStart", "wait 3", "show"));
-		Assert.Contains("steps: 2", Harness.Run("click acceptButton", "wait 5", "show"));
+		Assert.Contains("steps: 1", Harness.Run("click acceptButton", "wait 5", "show"));
+		Harness.Run("key Escape", "wait 1", "click buttonLevelSelect", "wait 2", "click slot0/prototype(Clone)", "wait 4", "quit");
+
+		Harness.ToMainMenu(keepPrefs: true);
+		string started = Harness.Run("click stateMainMenu/menu/buttons/buttonStart", "wait 4", "show");
+		Assert.DoesNotContain("Exception", started);
+		Assert.Contains("board: 0 Rabbit", started);
+		Harness.Run("key Escape", "wait 1", "click buttonLevelSelect", "wait 2", "click slot1/prototype(Clone)", "wait 3", "click acceptButton", "wait 5", "quit");
+		Assert.Equal(1, Arena.Instance.Moves);
 
 		Harness.ToMainMenu(keepPrefs: true);
 		Harness.Run("click stateMainMenu/menu/buttons/buttonStart", "wait 3", "click cancelButton", "wait 2");
 		Assert.Equal(0, Arena.Instance.Moves);
-		Assert.False(Profile.HasReplayLevel(0));
+		Assert.False(Profile.HasReplayLevel(1));
 	}
 
 	[Fact]
