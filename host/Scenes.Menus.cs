@@ -120,6 +120,11 @@ public static partial class Scenes
 		animator.basketCamera = basket.basketCamera;
 		animator.cameraAnimator = basket.basketCamera.gameObject.AddComponent<Animator>();
 		Build.Fill(animator, basket.animator.transform);
+		// The open clip: the close-up, then the fade back to the menus.
+		var open = new AnimationClip { length = 3f };
+		open.AddEvent(new AnimationEvent { time = 1f, functionName = "GoCloseUp" });
+		open.AddEvent(new AnimationEvent { time = 3f, functionName = "FadeOut" });
+		basket.animator.SetClip("Open", open);
 	}
 
 	static void Labels(params object[] buttonsAndIds)

@@ -91,14 +91,9 @@ public class MenusTests
 
 		Assert.Contains(State("MainMenuState > StoreState > PurchaseInteractionState"), Harness.Run("click buttonBasket", "wait 3", "show"));
 		GameObject basket = GameController.Instance.statePurchaseInteraction.scene;
-		var animator = basket.GetComponentInChildren<BasketAnimator>();
 		Assert.False(Arena.Instance.mat.gameObject.activeInHierarchy);
-		Harness.Run("click statePurchaseInteraction/menu/buttons/button", "wait 1");
-		Assert.True(animator.GetComponent<Animator>().GetBool("Open"));
-
-		// The basket's open clip ends on this event; the stand-in plays no clips, so it is sent here.
-		animator.FadeOut();
-		Assert.Contains(State("MainMenuState"), Harness.Run("wait 3", "show"));
+		Assert.Contains("sfxLevelEnd", Harness.Run("click statePurchaseInteraction/menu/buttons/button", "wait 1.5", "show"));
+		Assert.Contains(State("MainMenuState"), Harness.Run("wait 5", "show"));
 		Assert.False(basket.activeSelf);
 		Assert.True(Arena.Instance.mat.gameObject.activeInHierarchy);
 	}

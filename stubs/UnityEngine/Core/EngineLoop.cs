@@ -48,7 +48,7 @@ namespace UnityEngine {
 			}
 			Lifecycle.RunPass(Lifecycle.Msg.Update);
 			Coroutines.ResumeAfterUpdate();
-			Animation.Step();
+			ClipPlayback.Step();
 			Lifecycle.RunPass(Lifecycle.Msg.LateUpdate);
 			Lifecycle.RunPass(Lifecycle.Msg.OnGUI, GUI.ResetGlobalState);
 			GUI.EndFrame();

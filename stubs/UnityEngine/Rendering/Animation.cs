@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Animator, AnimatorStateInfo, Animation, animator controllers, clips, animation events and StateMachineBehaviour (headless): parameters and current state kept, nothing animated; a playing clip's events are sent.
+// Stand-in for the Unity engine's Animator, AnimatorStateInfo, Animation, animator controllers, clips, animation events and StateMachineBehaviour (headless): parameters and current state kept, nothing animated; a playing clip's events are sent (an Animator's clips start from their bool parameters).
 using System.Collections.Generic;
 using System.Text;
 
@@ -11,6 +11,8 @@ namespace UnityEngine
 		[SerializeField] RuntimeAnimatorController m_Controller;
 		[SerializeField] float m_Speed = 1f;
 		readonly Dictionary<string, bool> m_Parameters = new Dictionary<string, bool>();
+		// The controller's clips by the bool parameter that starts them.
+		readonly Dictionary<string, AnimationClip> m_Clips = new Dictionary<string, AnimationClip>();
 		// No state graph: the current state is the one last played (none yet: the empty name).
 		string m_State = string.Empty;
 
@@ -19,7 +21,18 @@ namespace UnityEngine
 
 		// A trigger is a bool parameter that stays set (no transition consumes it headless).
 		public void SetTrigger(string name) { m_Parameters[name] = true; }
-		public void SetBool(string name, bool value) { m_Parameters[name] = value; }
+		public void SetClip(string parameter, AnimationClip clip) { m_Clips[parameter] = clip; }
+
+		// Setting a parameter true plays the clip bound to it; the current state stays.
+		public void SetBool(string name, bool value)
+		{
+			AnimationClip clip;
+			if (value && !GetBool(name) && m_Clips.TryGetValue(name, out clip))
+			{
+				ClipPlayback.Play(this, clip);
+			}
+			m_Parameters[name] = value;
+		}
 
 		public bool GetBool(string name)
 		{
@@ -82,10 +95,7 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		static readonly List<Animation> s_Playing = new List<Animation>();
 		[SerializeField] AnimationClip m_Clip;
-		float m_Started;
-		float m_Fired;
 
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
 
@@ -96,22 +106,34 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			m_Started = Time.time;
-			m_Fired = -1f;
-			if (!s_Playing.Contains(this))
-			{
-				s_Playing.Add(this);
-			}
+			ClipPlayback.Play(this, m_Clip);
 			return true;
+		}
+	}
+
+	// A clip playing on an Animation or an Animator.
+	internal sealed class ClipPlayback
+	{
+		static readonly List<ClipPlayback> s_Playing = new List<ClipPlayback>();
+		Behaviour m_Player;
+		AnimationClip m_Clip;
+		float m_Started;
+		float m_Fired = -1f;
+
+		// Starts the clip again from its beginning.
+		internal static void Play(Behaviour player, AnimationClip clip)
+		{
+			s_Playing.RemoveAll(p => p.m_Player == player);
+			s_Playing.Add(new ClipPlayback { m_Player = player, m_Clip = clip, m_Started = Time.time });
 		}
 
 		// The animation update after the scripts' Update: each playing clip's events whose time has
 		// come are sent to the scripts of its object, as SendMessage does.
 		internal static void Step()
 		{
-			foreach (Animation a in s_Playing.ToArray())
+			foreach (ClipPlayback a in s_Playing.ToArray())
 			{
-				if (a == null || !a.isActiveAndEnabled)
+				if (a.m_Player == null || !a.m_Player.isActiveAndEnabled)
 				{
 					s_Playing.Remove(a);
 					continue;
@@ -121,7 +143,7 @@ namespace UnityEngine
 				{
 					if (e.time > a.m_Fired && e.time <= now)
 					{
-						a.gameObject.SendMessage(e.functionName);
+						a.m_Player.gameObject.SendMessage(e.functionName);
 					}
 				}
 				a.m_Fired = now;
