@@ -82,6 +82,8 @@ public static partial class Scenes
 		Parent(gc.stateDebrief.menu, gc.stateDebrief.stars.Select(s => s.transform));
 		Parent(gc.stateLevelSelect.levelButtonBase, gc.stateLevelSelect.buttons.buttonLevelsPosition);
 		Parent(gc.statePlay.menu, gc.statePlay.buttons.flowers.Select(f => f.transform));
+		Parent(gc.statePlay.buttons.crown, new[] { gc.statePlay.buttons.crownPar.transform });
+		Parent(gc.stateConfirmation.buttons.option3Button.gameObject, new[] { gc.stateConfirmation.buttons.option3Label.transform });
 		Parent(gc.stateCustomize.colorsAnchor.gameObject, gc.stateCustomize.buttons.paintButtons.Select(p => p.transform));
 		foreach (CollectableButton slot in gc.statePlay.buttons.flowers.Concat(new[] { gc.statePlay.buttons.berry }))
 		{

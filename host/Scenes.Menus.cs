@@ -23,6 +23,10 @@ public static partial class Scenes
 		Build.Object("version", gc.stateOptions.menu.transform, typeof(Text), typeof(VersionText));
 		Label(gc.stateRestoringPurchases.menu.transform, "RESTORING_PURCHASES", "message");
 		Label(gc.stateNotify.menu.transform, "TAP_TO_CONTINUE", "hint");
+		var watch = gc.stateWatchVideo.buttons;
+		Labels(watch.cancelButton, "CANCEL", watch.premiumButton, "STORE_PREMIUM");
+		Object.DestroyImmediate(watch.watchVideoMessage.gameObject);
+		watch.watchVideoMessage = Label(watch.cancelButton.transform.parent, "OUT_OF_LIVES", "watchVideoMessage");
 
 		// The languages found, one flag a language, in a column.
 		Labels(gc.stateLanguage.buttons.buttonBack, "BACK");

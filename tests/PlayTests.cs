@@ -40,7 +40,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void EscapePausesStartResumesAndTheHelpSignTakesTheCameraToItAndBack()
+	public void EscapePausesStartResumesTheHelpSignTakesTheCameraToItAndBackAndTheCameraRecentresAndResets()
 	{
 		Play();
 		Assert.Contains("state: PlayState > MainMenuState\n", Harness.Run("key Escape", "wait 1", "show"));
@@ -54,6 +54,9 @@ public class PlayTests
 		Assert.Contains("state: PlayState\n", Harness.Run("tap 10", "wait 1", "show"));
 		Assert.True(Vector3.Distance(play, Camera.main.transform.position) < 0.1f);
 		Assert.False(HexTile.helpTile.content.activeSelf);
+
+		Assert.Contains("looking at (3.5, 0.0, 0.0)", Harness.Run("tap 2", "key Mouse1", "wait 2", "show"));
+		Assert.Contains("looking at (2.0, 0.0, 1.5)", Harness.Run("key C", "wait 2", "show"));
 	}
 
 	[Fact]
@@ -143,6 +146,7 @@ public class PlayTests
 		string dialog = Harness.Run("show");
 		Assert.Contains("state: PlayState > WatchVideoState", dialog);
 		Assert.DoesNotContain("watchVideoButton", dialog);
+		Assert.Contains("watchVideoMessage: You are out of lives.", dialog);
 		Assert.Contains("Store: purchase premium: not paid", Harness.Run("click premiumButton", "wait 2"));
 		Assert.False(GameController.HasPremium);
 		Assert.Contains("state: MainMenuState\n", Harness.Run("show"));

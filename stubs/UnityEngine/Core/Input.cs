@@ -48,9 +48,13 @@ namespace UnityEngine {
 			return GetKeyUp(KeyCode.Mouse0 + button);
 		}
 
-		// The default input manager's buttons the game asks for: only "Fire1" (left control or the left mouse button) is mapped.
+		// The input manager's buttons the game asks for: "Fire1" (left control or the left mouse button) and the build's "Reset Camera" (C).
 		static bool Button(HashSet<KeyCode> keys, string buttonName) {
-			return buttonName == "Fire1" && (keys.Contains(KeyCode.LeftControl) || keys.Contains(KeyCode.Mouse0));
+			switch (buttonName) {
+				case "Fire1": return keys.Contains(KeyCode.LeftControl) || keys.Contains(KeyCode.Mouse0);
+				case "Reset Camera": return keys.Contains(KeyCode.C);
+				default: return false;
+			}
 		}
 
 		public static bool GetButtonDown(string buttonName) {

@@ -8,6 +8,7 @@ namespace UnityEngine {
 		Space = 32,
 		BackQuote = 96,
 		A = 97,
+		C = 99,
 		D = 100,
 		P = 112,
 		R = 114,
@@ -23,6 +24,7 @@ namespace UnityEngine {
 		LeftArrow = 276,
 		F1 = 282,
 		LeftControl = 306,
-		Mouse0 = 323
+		Mouse0 = 323,
+		Mouse1 = 324
 	}
 }
