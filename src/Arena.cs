@@ -239,7 +239,7 @@ public class Arena : MonoBehaviour
 	{
 		get
 		{
-			bool safe = false;
+			bool safe = _girl != null;
 			if (_girl != null)
 			{
 				var adjacent = ListPool<HexTile>.Get();
@@ -452,15 +452,15 @@ public class Arena : MonoBehaviour
 		_replay = new List<int>();
 		UnityEngine.Debug.Log("Create Level");
 
-		if(license != createLevelLicense)
-		{
-			yield break;
-		}
-
 		ProfileController<Profiles, Profile>.CurrentProfile.lastLevel = CurrentLevel;
 		
 		Input.ResetInputAxes();
 		yield return new WaitForSeconds(0.1f);		
+
+		if(license != createLevelLicense)
+		{
+			yield break;
+		}
 		
 		if (GameController.Instance.watchingAd || GameController.Instance.showingOutOfLives)
 		{
@@ -1454,14 +1454,13 @@ public class Arena : MonoBehaviour
 		state.collectedFlowers = _collectedFlowers;
 		state.moves = _moves;
 		
-		// MovedTurn is not stored here, so UndoPop restores lastMove as 0 for states pushed by
-		// this method; GetBoardState stores it.
 		for (int i = 0; i < _tiles.Count; i++)
 		{
 			state.tiles[i] = new UndoState.TileState();
 			state.tiles[i].position = _tiles[i].transform.position;
 			state.tiles[i].rotation = _tiles[i].graphic.transform.rotation;
 			state.tiles[i].state = _tiles[i].state;
+			state.tiles[i].lastMove = _tiles[i].MovedTurn;
 		}
 		
 		_undo = bbArrayUtility<UndoState>.Appended(_undo, state);

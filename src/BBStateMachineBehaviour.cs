@@ -18,6 +18,7 @@ public class BBStateMachineBehaviour : MonoBehaviour
 	public Action<BBState> onStateExit;
 	
 	private bool inTransition = false;
+	private int transitions = 0;
 
 	#endregion
 
@@ -204,17 +205,19 @@ public class BBStateMachineBehaviour : MonoBehaviour
 
 	/// <summary>
 	/// The new state is entered straight away, but its per-frame callbacks wait until the delay has
-	/// passed. The super state keeps running throughout.
+	/// passed. The super state keeps running throughout. A later transition started meanwhile
+	/// keeps the wait going until its own delay has passed.
 	/// </summary>
 	private IEnumerator TransitionCoroutine(BBState newState, float delay)
 	{
+		int transition = ++transitions;
 		inTransition = true;
 
 		state = newState;
 
 		yield return new WaitForSeconds(delay);
 
-        inTransition = false;
+        if (transition == transitions) inTransition = false;
 	}
 
 	/// <summary>

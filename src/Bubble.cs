@@ -67,7 +67,7 @@ public class Bubble : MonoBehaviour {
 	public static void CloseAll() {
         // Close removes nothing from the list straight away; bubbles leave it when OnDisable runs
         // after recycling.
-        if (bubbles != null) bubbles.ForEach(b => b.Close());
+        if (bubbles != null) new List<Bubble>(bubbles).ForEach(b => b.Close());
     }
 
 	/// <summary>
@@ -209,7 +209,7 @@ public class Bubble : MonoBehaviour {
 	void Update () {
 		// A click outside any UI Selectable closes the bubble, even when the click lands on the
 		// bubble itself.
-		if (clickToClose && UserInput.Down() && !BubbleController.Instance.RaycastUI(UserInput.Position())) Close();
+		if (clickToClose && UserInput.Down() && BubbleController.Instance != null && !BubbleController.Instance.RaycastUI(UserInput.Position())) Close();
 		// Follows the world point each frame, since the game camera may move.
 		if (BubbleController.Instance != null) transform.localPosition = BubbleController.Instance.GetCameraPosition(worldPosition);
 	}

@@ -1515,7 +1515,7 @@ public class GameController : BBStateMachineBehaviour
 
 			Vector3 destination = Vector3.zero;
 			ParticleSystem psys = tm.GetComponentInChildren<ParticleSystem>();
-			ParticleSystem.EmissionModule emission = psys.emission;
+			ParticleSystem.EmissionModule emission = psys != null ? psys.emission : default(ParticleSystem.EmissionModule);
 
 			if (psys != null)
 			{
@@ -2398,6 +2398,9 @@ public class GameController : BBStateMachineBehaviour
 
 		void WatchVideo()
 		{
+			// Removed first, so pressing again or opening the dialog again keeps one handler each.
+			SpilGames.Unity.Spil.Instance.OnAdStarted -= AdOpened;
+			SpilGames.Unity.Spil.Instance.OnAdFinished -= AdFinished;
 			SpilGames.Unity.Spil.Instance.OnAdStarted += AdOpened;
 			SpilGames.Unity.Spil.Instance.OnAdFinished += AdFinished;
 			SpilGames.Unity.Spil.Instance.PlayVideo();

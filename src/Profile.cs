@@ -206,13 +206,18 @@ public class Profile : ProfileData
 		unlockedSprites = new List<int>();
 		unlockedLevels = new List<int>();
 
+		if(!unlockedThemes.Contains(0))
+			unlockedThemes.Insert(0,0);
 		if(!unlockedSprites.Contains(0))
+			unlockedSprites.Insert(0,0);
+		if(!unlockedLevels.Contains(0))
 			unlockedLevels.Insert(0,0);
 			
 		newThemes = new List<int>();
 		newSpriteWings = new List<int>();
 		newSpriteFlares = new List<int>();
 		newSpriteTrails = new List<int>();
+		newLevels = new List<int>();
 
 		_lastLevel = 0;
 		replays = new List<Replay>();
@@ -296,6 +301,7 @@ public class Profile : ProfileData
 		newSpriteWings = LoadIntData(obj, "newSpriteWings");
 		newSpriteFlares = LoadIntData(obj, "newSpriteFlares");
 		newSpriteTrails = LoadIntData(obj, "newSpriteTrails");
+		newLevels = LoadIntData(obj, "newLevels");
 		_lastLevel = LoadInt(obj, "lastLevel");
 
 		List<string> replayStrings = LoadStringData(obj, "replay");
@@ -357,6 +363,7 @@ public class Profile : ProfileData
 		obj.Add("newSpriteWings", SaveData(newSpriteWings));
 		obj.Add("newSpriteFlares", SaveData(newSpriteFlares));
 		obj.Add("newSpriteTrails", SaveData(newSpriteTrails));
+		obj.Add("newLevels", SaveData(newLevels));
 		// The getters used here have no side effects. Only the setters save.
 		obj.Add("lastLevel", lastLevel);
 		obj.Add("replay", SaveData(ConvertReplays(replays)));
@@ -776,7 +783,7 @@ public class Profile : ProfileData
 		
 		return 
 			GlobalObject<Profiles>.Instance.levels[level].berries == berry.MetricGet(lvl,-1) && 
-			GlobalObject<Profiles>.Instance.levels[level].ocdPar <= moves.MetricGet(lvl,-1) &&
+			GlobalObject<Profiles>.Instance.levels[level].ocdPar >= moves.MetricGet(lvl,-1) &&
 			stars.MetricGet(lvl,-1) == 3;
 	}
 
@@ -806,8 +813,9 @@ public class Profile : ProfileData
 	public void UsePlayerLife()
 	{
 		int currentTime = CurrentTime;
-		// Takes the first slot whose time has passed and sets it to refill three hours from now.
-		int index = playerLives.FindIndex(i => i < currentTime);
+		// Takes the first available slot (its time at or before now) and sets it to refill three
+		// hours from now.
+		int index = playerLives.FindIndex(i => i <= currentTime);
 		if(index >= 0)
 		{
 			playerLives[index] = LifeReplenishTime;

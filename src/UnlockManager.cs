@@ -212,7 +212,8 @@ public class UnlockManager : ScriptableObject {
                 }
             }
         }
-        return false;
+        // An unlock earned by stars or date, or unlocked from the start, counts as well.
+        return GetUnlocked(unlockType).Exists(u => u.index == index);
     }
 
 

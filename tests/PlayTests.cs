@@ -21,6 +21,11 @@ public class PlayTests
 		Assert.Contains("buttons/par: 6", shown);
 		Assert.Contains("board: 0 Rabbit, 1 Rabbit, 2 Cottage, 8 Wolf", shown);
 		Assert.Equal(4, Profile.GetPlayerLivesCount());
+
+		// Two builds asked for at once (the cheat keys) build the later level only, for one life.
+		Harness.Run("key BackQuote", "type backstage", "key BackQuote", "key KeypadPlus", "key KeypadPlus", "wait 3");
+		Assert.Equal(2, Arena.Instance.CurrentLevel);
+		Assert.Equal(3, Profile.GetPlayerLivesCount());
 	}
 
 	[Fact]
@@ -87,6 +92,23 @@ public class PlayTests
 
 		Assert.Contains("state: UnlockState", Harness.Run("click buttonNext", "wait 2", "show"));
 		Assert.Contains("levelName: 2 - Morning Dew", Harness.Run("click stateUnlock/menu/buttons/buttonBack", "wait 3", "show"));
+
+		// The wings earned by these stars are unlocked in the dock.
+		string wings = Harness.Run("key Escape", "wait 1", "click buttonCustomize", "wait 1", "click customize/check01", "wait 1", "show");
+		Assert.Contains("content/Unlock_WingButterfly [ ]", wings);
+		Assert.DoesNotContain("Unlock_WingButterfly/locked", wings);
+	}
+
+	[Fact]
+	public void OnceEveryLevelIsCompleteACrownNeedsAWinWithinTheCrownPar()
+	{
+		Play();
+		Harness.Run("key BackQuote", "type backstage", "type stars", "key BackQuote", "tap 16", "wait 0.6", "tap 17", "wait 0.6");
+		Harness.Win(0);
+		string select = Harness.Run("click buttonNext", "wait 3", "key Escape", "wait 1", "key Escape", "wait 1", "click buttonLevelSelect", "wait 2", "show");
+		Assert.Equal(6, Profile.moves.MetricGet("00", 0));
+		Assert.Contains("slot0/prototype(Clone)/starBase/star2 [image star]", select);
+		Assert.DoesNotContain("slot0/prototype(Clone)/crown", select);
 	}
 
 	[Fact]
