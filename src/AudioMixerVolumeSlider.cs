@@ -8,10 +8,10 @@ public class AudioMixerVolumeSlider : MonoBehaviour
 	[SerializeField] private Slider _slider;
 
 	[SerializeField] private float _default;
-	[SerializeField] private float _maxRange;
+	[SerializeField] private float _maxRange = 1f;
 
 	[SerializeField] private AudioMixer _audioMixer;
-	[SerializeField] private float _minRange = -80f;
+	[SerializeField] private float _minRange = 0f;
 
 	[SerializeField]
 	private string _parameter = string.Empty;
@@ -48,7 +48,7 @@ public class AudioMixerVolumeSlider : MonoBehaviour
 	{
 		if (_slider == null) _slider = GetComponent<Slider>();
 
-		// The bottom of the range defaults to -80, and the slider value is passed through the same
+		// The range defaults to 0 to 1: the slider value is a linear volume, passed through the same
 		// linear-to-dB conversion.
 		_slider.minValue = _minRange;
 		_slider.maxValue = _maxRange;

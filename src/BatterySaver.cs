@@ -66,9 +66,10 @@ public class BatterySaver : MonoBehaviour
 					break;
 			}
 
-			// Scales from the first listed resolution in fullscreen, e.g. 1920x1080 at stage 2
-			// gives 1440x810; stage 0 keeps full size.
-			Screen.SetResolution(Mathf.FloorToInt(resolutions[0].width * scale), Mathf.FloorToInt(resolutions[0].height * scale), true);
+			// Scales from the last listed, largest resolution in the current window mode, e.g.
+			// 1920x1080 at stage 2 gives 1440x810; stage 0 keeps full size.
+			var native = resolutions[resolutions.Length - 1];
+			Screen.SetResolution(Mathf.FloorToInt(native.width * scale), Mathf.FloorToInt(native.height * scale), Screen.fullScreen);
 		}
 	}
 }

@@ -43,22 +43,19 @@ public class ButtonSounds : MonoBehaviour, IPointerUpHandler, IPointerDownHandle
 		}
 	}
 
-	/// <summary>
-	/// This plays the field named pressSound on pointer up; the down handler plays releaseSound.
-	/// </summary>
 	public void OnPointerUp( PointerEventData eventData )
 	{
-		if( !string.IsNullOrEmpty( pressSound ) )
+		if( !string.IsNullOrEmpty( releaseSound ) )
 		{
-			SoundFactory.Prefetch( pressSound ).Play();
+			SoundFactory.Prefetch( releaseSound ).Play();
 		}
 	}
 
 	public void OnPointerDown( PointerEventData eventData )
 	{
-		if( !string.IsNullOrEmpty( releaseSound ) )
+		if( !string.IsNullOrEmpty( pressSound ) )
 		{
-			SoundFactory.Prefetch( releaseSound ).Play();
+			SoundFactory.Prefetch( pressSound ).Play();
 		}
 	}
 }

@@ -186,9 +186,8 @@ public class DevConsole : MonoBehaviour {
         if (consoleCommands == null) {
             consoleCommands = new Dictionary<string, ConsoleCommandSet>();
         }
-        // The key is checked before lowercasing and trimming, so a name differing only in case or
-        // spacing goes to Add and throws on a duplicate.
-        if (consoleCommands.ContainsKey(commandName)) {
+        // The key is checked lowercased and trimmed, as it is stored.
+        if (consoleCommands.ContainsKey(commandName.ToLower().Trim())) {
             consoleCommands[commandName.ToLower().Trim()] = new ConsoleCommandSet(command, flags);
         } else {
             consoleCommands.Add(commandName.ToLower().Trim(), new ConsoleCommandSet(command, flags));
@@ -261,6 +260,11 @@ public class DevConsole : MonoBehaviour {
         if (showConsole && Input.GetKeyUp(KeyCode.Escape)) {
             showConsole = false;
         }
+    }
+
+    // Log forwarding ends with the console.
+    void OnDestroy() {
+        Application.logMessageReceived -= HandleLogMessageReceived;
     }
 
     private void Focus() {

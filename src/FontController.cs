@@ -11,7 +11,7 @@ public class FontController : MonoBehaviour {
 			if( instance == null && Application.isPlaying ){
 				instance = (FontController) FindObjectOfType( typeof( FontController ) );
 				// Falls back to a prefab named FontController under a Resources folder.
-				if( instance == null ) instance = (FontController) Resources.Load( "FontController" );
+				if( instance == null ) instance = Resources.Load<FontController>( "FontController" );
 			}
 			return instance;
 		}
@@ -28,7 +28,7 @@ public class FontController : MonoBehaviour {
 	public static void GetFont( string fontName, string materialName, TextMesh textMesh ){
 		if( Instance == null ) return;
 		// First collection whose font name matches wins, so duplicate names shadow later entries.
-		FontCollection font = Instance.fonts.Find( f => f.font.name == fontName );
+		FontCollection font = Instance.fonts.Find( f => f.font != null && f.font.name == fontName );
 		if( font == null || font.font == null ) return;
 		
 		textMesh.font = font.font;

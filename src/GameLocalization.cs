@@ -3,6 +3,7 @@ using System.Xml;
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.UI;
 
 /// <summary>
@@ -96,8 +97,9 @@ public class GameLocalization : ScriptableObject
 							else if( reader.Name == "string" )
 							{
 								// Convert.ToSingle on a missing size attribute gives 0, but a
-								// malformed value throws.
-								stringNode = new LanguageString( string.Empty, Convert.ToSingle( reader.GetAttribute( "size" ) ) );
+								// malformed value throws. Sizes are written with a decimal point
+								// whatever the system's culture.
+								stringNode = new LanguageString( string.Empty, Convert.ToSingle( reader.GetAttribute( "size" ), CultureInfo.InvariantCulture ) );
 								stringNodeName = reader.GetAttribute( "id" );
 							}
 							break;
@@ -234,15 +236,8 @@ public class GameLocalization : ScriptableObject
                     stringId = st.Key;
                 }
             }
-            // German output is padded like TextFromId.
-            if( currentLocale.languageCode == "de-DE" )
-            {
-                return ThirtyPercent( stringId );
-            }
-            else
-            {
-                return stringId;
-            }
+            // The id is returned as it is keyed; only texts are padded for German.
+            return stringId;
         }
         return string.Empty;
     }
@@ -312,8 +307,7 @@ public class GameLocalization : ScriptableObject
             var files = Directory.GetFiles( Application.dataPath + "/languages/", "*.xml", SearchOption.AllDirectories );
             for( int i = 0; i < files.Length; i++ )
             {
-                // These StreamReaders are never closed.
-                locales.Add( LoadLanguageInfo( new StreamReader( files[i] ).ReadToEnd() ) );
+                locales.Add( LoadLanguageInfo( File.ReadAllText( files[i] ) ) );
             }
         }
 
@@ -424,8 +418,9 @@ public class GameLocalization : ScriptableObject
 
     public static float ToFloat( string floatString, float fallback )
     {
-        // Only a missing value falls back; bad text throws from float.Parse.
-        return floatString == null ? fallback : float.Parse( floatString );
+        // Only a missing value falls back; bad text throws from float.Parse. The value is written
+        // with a decimal point whatever the system's culture.
+        return floatString == null ? fallback : float.Parse( floatString, CultureInfo.InvariantCulture );
     }
 
     public Locale LoadLanguageFile( string xmlText )

@@ -79,9 +79,9 @@ public class GridLayout : MonoBehaviour
 
         for( int i = 0; i < _objects.Count; i++ )
         {
-            // One of columns or rows over 0 enables wrapping, but the order picked divides by rows
-            // or columns, so a zero there throws.
-            if( _columns > 0 || _rows > 0 )
+            // Wrapping needs the count the order divides by: rows when columns come first, else
+            // columns.
+            if( _columnsFirst ? _rows > 0 : _columns > 0 )
             {
                 if( _columnsFirst )
                 {

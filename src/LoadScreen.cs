@@ -4,6 +4,7 @@ using UnityEngine.Serialization;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 public class LoadScreen : MonoBehaviour
 {
@@ -87,7 +88,7 @@ public class LoadScreen : MonoBehaviour
         }
 
         titles.RemoveAll(t => string.IsNullOrEmpty(t));
-        titles.Sort((x, y) => Random.Range(-1, 1));
+        titles = titles.OrderBy(t => Random.value).ToList();
 
         if(_fadeIn)
         {
@@ -126,7 +127,7 @@ public class LoadScreen : MonoBehaviour
             if(GameController.HasAnyPurchase && UserInput.Down ()) //skip splash here
             {
                 _splashScreens.SetTrigger("Skip");
-                yield return 0.5f;
+                yield return new WaitForSeconds(0.5f);
                 break;
             }
             yield return null;
@@ -153,7 +154,7 @@ public class LoadScreen : MonoBehaviour
             yield return null;
         }
 
-        while(_target < 0.9f)
+        while(_target < 1f)
         {
             if(!_holdLoad)
                 _target = Mathf.MoveTowards(_target, 1, Time.deltaTime / _loadTime);

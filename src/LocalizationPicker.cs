@@ -68,6 +68,9 @@ public class LocalizationPicker : MonoBehaviour
                 break;
             }
         }
+        // A saved language that is not listed starts the picker on the first one listed.
+        if(_current < 0)
+            Current = 0;
 
         UpdateLabel();
     }

@@ -50,7 +50,7 @@ public class MusicManager : MonoBehaviour
 
     private void OnEnable()
     {
-        volume = PlayerPrefs.GetFloat("MusicVolume");
+        volume = PlayerPrefs.GetFloat("MusicVolume", 1f);
         if(_instance == null)
         {
             _instance = this;

@@ -15,8 +15,7 @@ public class PlatformExclusive : MonoBehaviour
         public GameObject gameObject;
 
         /// <summary>
-        /// Validate reads only showOnAndroid and showOnMobile, and neither is checked against the
-        /// running platform.
+        /// Validate does not read this list; the flags below choose the platforms.
         /// </summary>
         public List<RuntimePlatform> visiblePlatforms;
 
@@ -32,19 +31,35 @@ public class PlatformExclusive : MonoBehaviour
         public void Validate()
         {
             bool shouldShow = false;
+            RuntimePlatform platform = Application.platform;
 
-            if (showOnAndroid)
+            if (showOnStandalone && (platform == RuntimePlatform.WindowsPlayer || platform == RuntimePlatform.OSXPlayer || platform == RuntimePlatform.LinuxPlayer))
             {
                 shouldShow = true;
             }
 
-            if (showOnMobile)
+            if (showOnIOS && platform == RuntimePlatform.IPhonePlayer)
             {
                 shouldShow = true;
             }
 
-            // The object is deactivated unless one of those two flags is set; a null gameObject
-            // throws.
+            if (showOnAndroid && platform == RuntimePlatform.Android)
+            {
+                shouldShow = true;
+            }
+
+            if (showOnMobile && Application.isMobilePlatform)
+            {
+                shouldShow = true;
+            }
+
+            if (showInEditor && Application.isEditor)
+            {
+                shouldShow = true;
+            }
+
+            // The object is deactivated unless a flag of the running platform is set; a null
+            // gameObject throws.
             gameObject.SetActive(shouldShow);
         }
     }

@@ -96,13 +96,9 @@ public class PolygonHitTest : MonoBehaviour, ICanvasRaycastFilter
 
 	public bool IsRaycastLocationValid( Vector2 testPoint, Camera eventCamera )
 	{
-		// With no event camera the whole rect accepts hits.
-		if ( eventCamera == null )
-			return true;
-
 		Vector2 point = transform.InverseTransformPoint( testPoint );
         // This overwrites the point computed above with the screen point mapped into the rect's
-        // local space.
+        // local space; a null event camera, as on a screen-space overlay canvas, maps it directly.
         RectTransformUtility.ScreenPointToLocalPointInRectangle( GetComponent<RectTransform>(), testPoint, eventCamera, out point );
 
 		// Points are rescaled on every test, so the polygon follows rect resizes. For a 200x100

@@ -43,9 +43,9 @@ public class RadioButton : MonoBehaviour {
 				while( checkButtons.Count > _optionCount )
 				{
 					if ( Application.isPlaying )
-						Destroy( checkButtons[checkButtons.Count-1] );
+						Destroy( checkButtons[checkButtons.Count-1].gameObject );
 					else
-						DestroyImmediate( checkButtons[checkButtons.Count-1] );
+						DestroyImmediate( checkButtons[checkButtons.Count-1].gameObject );
 					checkButtons.RemoveAt( checkButtons.Count - 1 );
 				}
 
@@ -71,8 +71,7 @@ public class RadioButton : MonoBehaviour {
 
 				checkButtonPrototype.gameObject.SetActive( false );
 
-				// AssignButtons adds click listeners to every entry, not only new ones, so
-				// existing entries gain another each time the count changes.
+				// AssignButtons adds a click listener only to entries that have none yet.
 				AssignButtons();
 			}
 
@@ -138,7 +137,7 @@ public class RadioButton : MonoBehaviour {
 	void Start()
 	{
 		selection = initialSelection;
-		// Also adds click listeners; entries already wired during OnEnable now fire twice.
+		// Adds a click listener to each entry OnEnable has not wired.
 		AssignButtons();
 	}
 
@@ -150,10 +149,14 @@ public class RadioButton : MonoBehaviour {
 		}
 	}
 
+	// The buttons that already have their click listener.
+	List<UnityEngine.UI.Button> _wired = new List<UnityEngine.UI.Button>();
+
 	void AssignButton( int index )
 	{
-		if ( checkButtons[ index ].button != null )
+		if ( checkButtons[ index ].button != null && !_wired.Contains( checkButtons[ index ].button ) )
 		{
+			_wired.Add( checkButtons[ index ].button );
 			checkButtons[ index ].button.onClick.AddListener( delegate() {
 				CheckedButton( index );
 			});

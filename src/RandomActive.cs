@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class RandomActive : MonoBehaviour
@@ -40,9 +41,9 @@ public class RandomActive : MonoBehaviour
 			gameObject.SetActive(false);
 		}
 		List<GameObject> list = new List<GameObject>(gameObjects.ToArray());
-		// Shuffles a copy by using a random comparer, so the first num entries of the copy are a
-		// random subset.
-		list.Sort((GameObject x, GameObject y) => Random.Range(-1, 2));
+		// Shuffles a copy by a random key for each entry, so the first num entries of the copy are a
+		// random subset, each entry as likely as another.
+		list = list.OrderBy((GameObject x) => Random.value).ToList();
 		// Picks a count in the inclusive range minActive..maxActive; Random.Range on ints excludes
 		// its upper bound, hence the +1. A count above the list size throws.
 		int num = Random.Range(minActive, maxActive + 1);

@@ -27,9 +27,13 @@ public class ResolutionPicker : MonoBehaviour
 		{
 			resolutions = new List<Resolution>(Screen.resolutions);
 		}
-		// If no entry matches the current mode exactly, FindIndex returns -1, which wraps to the
-		// last entry.
-		SetResolution(resolutions.FindIndex((Resolution r) => r.width == Screen.currentResolution.width && r.height == Screen.currentResolution.height && r.refreshRate == Screen.currentResolution.refreshRate));
+		// If no entry matches the current mode exactly, FindIndex returns -1: the mode is kept and
+		// shown, and the right arrow goes to the first entry.
+		currentResolution = resolutions.FindIndex((Resolution r) => r.width == Screen.currentResolution.width && r.height == Screen.currentResolution.height && r.refreshRate == Screen.currentResolution.refreshRate);
+		if (currentResolution >= 0)
+			SetResolution(currentResolution);
+		else
+			label.text = $"{Screen.currentResolution.width}x{Screen.currentResolution.height} @{Screen.currentResolution.refreshRate}hz";
 		// Listeners are added on each enable and removed on disable, so they are never added
 		// twice.
 		leftButton.onClick.AddListener(PreviousResolution);

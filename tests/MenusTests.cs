@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -127,11 +129,11 @@ public class MenusTests
 	{
 		Harness.ToMainMenu();
 		Harness.Run("click buttonOptions", "wait 1");
-		Assert.True(Screen.fullScreen);
+		Assert.False(Screen.fullScreen);
 		Harness.Run("click widescreen", "click fullscreen");
 		Assert.Equal(1920f / 1080f, Camera.main.aspect, 3);
 		Assert.Equal(1, PlayerPrefs.GetInt("widescreen", 0));
-		Assert.False(Screen.fullScreen);
+		Assert.True(Screen.fullScreen);
 
 		string picked = Harness.Run("click qualityPicker/leftButton", "show", "click qualityPicker/rightButton", "click qualityPicker/rightButton", "show");
 		Assert.Contains("qualityPicker/label: Beautiful", picked);
@@ -146,16 +148,22 @@ public class MenusTests
 		Assert.True(touch.enabled);
 
 		Harness.Run("click resolutionPicker/rightButton");
-		Assert.Equal(1280, Screen.width);
-		Harness.Run("click resolutionDropList", "click Item 4: 1920x1080@60hz");
-		Assert.Equal(1080, Screen.height);
+		Assert.Equal(1024, Screen.width);
+		Harness.Run("click resolutionDropList", "click Item 1: 1280x720@60hz");
+		Assert.Equal(720, Screen.height);
 
+		// The battery stages scale the largest listed mode and keep the window mode.
 		Harness.Run("click stage", "click Item 3: 3");
 		Assert.Equal(30, Application.targetFrameRate);
-		Assert.Equal(512, Screen.width);
+		Assert.Equal(960, Screen.width);
+		Assert.True(Screen.fullScreen);
 		Harness.Run("click stage", "click Item 0: 0");
 		Assert.Equal(0, Application.targetFrameRate);
-		Assert.Equal(1024, Screen.width);
+		Assert.Equal(1920, Screen.width);
+		// A scaled mode is not in the list; opening the options again keeps it.
+		Harness.Run("click stage", "click Item 2: 2");
+		Assert.Contains("resolutionPicker/label: 1440x810 @60hz", Harness.Run("key Escape", "wait 1", "click buttonOptions", "wait 1", "show"));
+		Assert.Equal(1440, Screen.width);
 	}
 
 	// The saved language wins at start; a code with no file falls back to en-GB; an unknown id shows
@@ -169,6 +177,25 @@ public class MenusTests
 		Assert.Equal("en-GB", PlayerPrefs.GetString("Language", ""));
 		Assert.Equal("Play", GameLocalization.GetString("MENU_START"));
 		Assert.Equal("~_!NO_SUCH_ID!_~", GameLocalization.GetString("NO_SUCH_ID"));
+
+		// A loose language file beside the game, its sizes written with a decimal point, loads as
+		// written on a system whose decimal separator is a comma.
+		string folder = Path.Combine(Application.dataPath, "languages");
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		Directory.CreateDirectory(folder);
+		try
+		{
+			File.WriteAllText(Path.Combine(folder, "xx-XX.xml"), "<language code=\"xx-XX\" fullname=\"Test\" fontSize=\"1.5\"><string id=\"MENU_START\" size=\"0.8\">Go</string></language>");
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			GameLocalization.Instance.LoadLanguage("xx-XX");
+			Assert.Equal(1.5f, GameLocalization.Instance.currentLocale.fontSize);
+			Assert.Equal(0.8f, GameLocalization.Instance.currentLocale.languageDefinition["MENU_START"].fontSize);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+			Directory.Delete(folder, true);
+		}
 	}
 
 	// Nothing is owned until the store has a receipt; a restored world dims its buy button (a click on

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class OtherScenesTests
@@ -177,9 +178,29 @@ public class OtherScenesTests
 		Assert.Equal(1, runs);
 		Assert.Equal(new[] { 0 }, ProfileController<Profiles, Profile>.CurrentProfile.unlockedLevels);
 
-		Harness.Run("type backstage", "key BackQuote");
+		// The log forwarded into a console ends with its scene.
+		Text output = Commands.Find("DevConsole/canvas/output").GetComponent<Text>();
+		Harness.Run("type backstage", "type log", "key BackQuote");
 		Assert.True(DevConsole.cheats);
 		Harness.Run("click buttonVersion", "wait 2", "key Escape", "wait 3");
 		Assert.False(DevConsole.cheats);
+		Debug.Log("after the console's scene");
+		Assert.DoesNotContain("after the console's scene", output.text);
+	}
+
+	// Each season shows a few of the mushrooms, each as likely as the others to be among them: the
+	// last of the six in about 58 of 100 seasons (3.5 shown on average).
+	[Fact]
+	public void EachSeasonShowsAnEvenlyRandomFewOfTheMushrooms()
+	{
+		Harness.ToMainMenu();
+		RandomActive mushrooms = Object.FindObjectOfType<RandomActive>();
+		int lastShown = 0;
+		for (int season = 0; season < 100; season++)
+		{
+			Arena.Instance.SetSeason(season % 2);
+			if (mushrooms.gameObjects[5].activeSelf) lastShown++;
+		}
+		Assert.InRange(lastShown, 35, 80);
 	}
 }

@@ -5,6 +5,11 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine {
 	public enum RuntimePlatform {
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		IPhonePlayer = 8,
+		Android = 11,
+		LinuxPlayer = 13
 	}
 
 	public enum LogType {
@@ -28,6 +33,11 @@ namespace UnityEngine {
 
 		public static bool isEditor {
 			get { return false; }
+		}
+
+		// The desktop player of the system the host runs on.
+		public static RuntimePlatform platform {
+			get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; }
 		}
 
 		public static bool isMobilePlatform {
