@@ -94,7 +94,7 @@ public class AmbientProbe : MonoBehaviour
 			
 			// Example: h = 90, s = 1, v = 1 gives hh = 1.5, i = 1, ff = 0.5, q = 0.5, which is
 			// (0.5, 1, 0).
-			float hh = (h % 360f) / 60f;
+			float hh = Mathf.Repeat(h, 360f) / 60f;
 			int i = Mathf.FloorToInt(hh);
 			float ff = hh - i;
 			
@@ -301,12 +301,8 @@ public class AmbientProbe : MonoBehaviour
 	
 	void OnDisable()
 	{
-		// A probe only switched off stays in probes, where the enabled checks in the lookups skip
-		// it; one destroyed (a scene unloading) or on an inactive object leaves the list.
-		if(gameObject.activeSelf && !enabled){
-			return;
-		} 
-
+		// A probe switched off, destroyed or on an inactive object leaves the list; OnEnable adds it
+		// again.
 		if(superGlobalProbe == this) 
 			superGlobalProbe = null;
 		
@@ -386,6 +382,7 @@ public class AmbientProbe : MonoBehaviour
 	
 	public void UpdateMap()
 	{
+		Cubemap previous = _ambientCubemap;
 		// An assigned cubemap is copied instead of rendered, and its width overrides mapSize.
 		if(cubemap != null)
 		{
@@ -399,6 +396,8 @@ public class AmbientProbe : MonoBehaviour
 		{
 			if(_ambientCubemap == null || _ambientCubemap.width != mapSize)
 			{
+				if(_ambientCubemap != null)
+					Object.Destroy(_ambientCubemap);
 				_ambientCubemap = new Cubemap(mapSize, TextureFormat.ARGB32, false);
 				_ambientCubemap.name = "Generated CubeMap";
 			}
@@ -423,6 +422,12 @@ public class AmbientProbe : MonoBehaviour
 		}
 		
 		ProcessCubeMap();
+		
+		// Receivers of a replaced map take the new one outright.
+		if(_ambientCubemap != previous && receivers != null)
+			foreach(AmbientReceiver receiver in receivers)
+				if(receiver != null)
+					receiver.gameObject.SendMessage("UpdateMap");
 		
 		if(type == AmbientProbeType.Global)
 		{

@@ -12,7 +12,8 @@ public class ChristmasBaubles : MonoBehaviour
 	public float brightness = 1f;
 
 
-	private int currentSet;
+	// No set is lit before the first phase of Lights, which lights set 0.
+	private int currentSet = -1;
 	private int baubleCount;
 
 	[System.Serializable]
@@ -32,9 +33,9 @@ public class ChristmasBaubles : MonoBehaviour
 
 	private void SetSeasonMessage(MessageSetSeason message)
 	{
-		// This stops only a coroutine started by name, while Lights is started with an
-		// IEnumerator, so a running Lights loop continues.
-		StopCoroutine("Start");
+		// Lights is started with an IEnumerator, so it cannot be stopped by name; it is this
+		// behaviour's only coroutine.
+		StopAllCoroutines();
 		StartLights();
 	}
 
@@ -52,8 +53,7 @@ public class ChristmasBaubles : MonoBehaviour
 
 	private IEnumerator Lights() {
 		while (true) {
-			// Only moves the index forward; UpdateBaubles colours every set the same whatever
-			// currentSet is.
+			// Each phase lights the next set; UpdateBaubles colours it.
 			currentSet = (currentSet + 1)%baubles.Length;
 			UpdateBaubles();
 			yield return new WaitForSeconds(phaseDuration);
@@ -73,8 +73,9 @@ public class ChristmasBaubles : MonoBehaviour
 			foreach (var t in b.points) {
 				particles[index] = new Particle();
 				particles[index].position = t.position;
-				// Each colour is drawn at half brightness, blended halfway toward black.
-				particles[index].color = Color.Lerp (b.color, Color.black, 0.5f);
+				// The current set shines at brightness; the others are drawn at half brightness,
+				// blended halfway toward black.
+				particles[index].color = Color.Lerp (b.color, Color.black, currentSet >= 0 && b == baubles[currentSet] ? 1f - brightness : 0.5f);
 				particles[index].energy = 1f;
 				particles[index].size = baubleSize;
                 index++;

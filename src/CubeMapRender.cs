@@ -85,6 +85,7 @@ public class CubeMapRender : MonoBehaviour
 		// are copied.
 		RenderTexture tempRT = RenderTexture.GetTemporary(size, size, 32, RenderTextureFormat.ARGB32);
 		_cam.targetTexture = tempRT;
+		Quaternion rotation = _cam.transform.rotation;
 		// capture
 		_cam.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
 		_cam.Render();
@@ -118,7 +119,7 @@ public class CubeMapRender : MonoBehaviour
 		CopyTexture(tempRT, ref bottom);
 
 		// Restores the rotation because the camera shares this object's transform.
-		_cam.transform.rotation = Quaternion.identity;
+		_cam.transform.rotation = rotation;
 		_cam.targetTexture = null;
 		RenderTexture.ReleaseTemporary(tempRT);
 

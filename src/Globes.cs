@@ -53,9 +53,8 @@ public class Globes : MonoBehaviour
 
     void Start()
     {
-        // Sorts by descending x; Mathf.Sign returns 1 at zero, so equal x is never reported as
-        // equal.
-        renderers.Sort( ( x, y ) => (int)Mathf.Sign( y.transform.position.x - x.transform.position.x ) );
+        // Sorts by descending x.
+        renderers.Sort( ( x, y ) => y.transform.position.x.CompareTo( x.transform.position.x ) );
         for( int i = 0; i < randomSteps; i++ )
         {
             var index = UnityEngine.Random.Range( 0, renderers.Count );

@@ -52,9 +52,11 @@ public class MeshPaint : MonoBehaviour
 
     public void SmoothNormals()
     {
+        // Each normal is averaged with its neighbours' normals as they were before this pass.
+        Vector3[] normals = System.Array.ConvertAll(points, p => p.normal);
         for(int i = 1; i < points.Length - 1; i++)
         {
-            points[i].normal = Vector3.Normalize(points[i-1].normal + points[i].normal + points[i+1].normal);
+            points[i].normal = Vector3.Normalize(normals[i-1] + normals[i] + normals[i+1]);
         }
     }
 

@@ -234,7 +234,7 @@ public class ParticleSource : MonoBehaviour
     /// <summary>
     /// Maximum cone angle, just below 90 degrees
     /// </summary>
-    public static readonly float nintyMax = 90 - Mathf.Epsilon;
+    public static readonly float nintyMax = 89.9f;
 
     /// <summary>
     /// Chosen by the shape setter; while null, Spawn emits nothing.
@@ -297,7 +297,7 @@ public class ParticleSource : MonoBehaviour
 
             if (_emissionEnabled)
             {
-                _startTime = Time.time;
+                _startTime = 0;
             }
         }
     }
@@ -324,8 +324,8 @@ public class ParticleSource : MonoBehaviour
             {
                 // Scaled by the largest world axis only, so with non-uniform scale this is an
                 // overestimate.
-                case ParticleSourceShape.Sphere: return 3.0f / 2.0f * Mathf.PI * radius * radius * Mathf.Max(s.x, s.y, s.z);
-                case ParticleSourceShape.Hemisphere: return 3.0f / 4.0f * Mathf.PI * radius * radius * Mathf.Max(s.x, s.y, s.z);
+                case ParticleSourceShape.Sphere: return 4.0f / 3.0f * Mathf.PI * radius * radius * radius * Mathf.Max(s.x, s.y, s.z);
+                case ParticleSourceShape.Hemisphere: return 2.0f / 3.0f * Mathf.PI * radius * radius * radius * Mathf.Max(s.x, s.y, s.z);
                 case ParticleSourceShape.Cone: {
                         float a = radius * 2.0f;
                         // b is the far diameter of the cone; the angle is clamped just below 90 so
@@ -402,8 +402,8 @@ public class ParticleSource : MonoBehaviour
         // motion; the distance emission and inheritVelocity rely on that sign.
         _deltaPosition = _lastPosition - localPosition;
 
-        // A deltaTime of zero would divide by zero and make the velocity infinite or NaN.
-        _velocity     = _deltaPosition / deltaTime;
+        // A deltaTime of zero (time scale zero) leaves no velocity rather than an infinite or NaN one.
+        _velocity     = deltaTime > 0 ? _deltaPosition / deltaTime : Vector3.zero;
         _lastPosition = localPosition;
     }
 
@@ -413,7 +413,7 @@ public class ParticleSource : MonoBehaviour
 
         if (emissionEnabled)
         {
-            _startTime = Time.time;
+            _startTime = 0;
         }
     }
 
@@ -438,7 +438,7 @@ public class ParticleSource : MonoBehaviour
 
     void Update()
     {
-        UpdateSystem(Time.deltaTime);
+        UpdateSystem(useUnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
 
         if (!Application.isPlaying && system != null)
         {
@@ -469,9 +469,9 @@ public class ParticleSource : MonoBehaviour
 
         else
         {
-            // A non-looping source is pinned to the end of the cycle (_time = 1) and emits for
-            // this one update, then disables itself.
-            _startTime = duration;
+            // A non-looping source stops at the end of the cycle (_time = 1): it emits for that
+            // update, then disables itself.
+            _startTime = Mathf.Min(_startTime, duration);
         }
 
         // 0.0f to 1.0f value
@@ -547,15 +547,15 @@ public class ParticleSource : MonoBehaviour
                 // the segment. These do not use the seeded stream.
                 while (t <= 1.0f)
                 {
-                    Spawn(_localPosition - _deltaPosition * t);
+                    Spawn(_localPosition + _deltaPosition * t);
 
                     t += s;
                 }
             }
         }
 
-        // Looping false
-        if (!looping)
+        // Looping false, at the end of its duration
+        if (!looping && _startTime >= duration)
         {
             emissionEnabled = false;
         }

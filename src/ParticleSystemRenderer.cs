@@ -38,15 +38,15 @@ public class ParticleSystemRenderer : MonoBehaviour
 
         for (int i = 0; i < maxParticles; i++)
         {
-            // Both triangles share vertices 2 and 3, which form the quad diagonal; their UVs are
-            // up and one.
+            // Both triangles share vertices 0 and 3, which form the quad diagonal; their UVs are
+            // zero and one.
             triangles[i * 6] = i * 4;
             triangles[i * 6 + 1] = i * 4 + 2;
             triangles[i * 6 + 2] = i * 4 + 3;
 
-            triangles[i * 6 + 3] = i * 4 + 1;
-            triangles[i * 6 + 4] = i * 4 + 2;
-            triangles[i * 6 + 5] = i * 4 + 3;
+            triangles[i * 6 + 3] = i * 4;
+            triangles[i * 6 + 4] = i * 4 + 3;
+            triangles[i * 6 + 5] = i * 4 + 1;
 
             // Create UVs
             uvs[i * 4] = Vector2.zero;
@@ -55,8 +55,9 @@ public class ParticleSystemRenderer : MonoBehaviour
             uvs[i * 4 + 3] = Vector2.one;
         }
 
-        _mesh.triangles = triangles;
+        // The vertices go first, so the triangles' indices find them.
         _mesh.vertices = vertices;
+        _mesh.triangles = triangles;
         _mesh.uv = uvs;
 
         if (_filter != null)

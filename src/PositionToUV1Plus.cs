@@ -27,8 +27,8 @@ public class PositionToUV1Plus : BaseMeshEffect
 			// UV1 holds the scaled local position plus an offset in units of the rect size, so an
 			// offset of 0.5 on a 100-wide rect adds 50.
 			vertex.uv1 = new Vector2( 
-				scale.x * vertex.position.x + offset.x * rectTransform.sizeDelta.x, 
-				scale.y * vertex.position.y + offset.y * rectTransform.sizeDelta.y );
+				scale.x * vertex.position.x + offset.x * rectTransform.rect.width, 
+				scale.y * vertex.position.y + offset.y * rectTransform.rect.height );
 			vh.SetUIVertex( vertex, index );
 		}
 		UnityEngine.Random.seed = seed;

@@ -30,11 +30,11 @@ public class RecordToSequence : MonoBehaviour
 
 	private void Start()
 	{
-		Time.captureFramerate = frameRate;
+		Time.captureFramerate = record ? frameRate : 0;
 		lastFrame = 0;
-		// Starting with the opposite value makes the first Update with record set count as the
-		// start of a recording.
-		_wasRecording = !record;
+		// Not recording yet, so the first Update with record set counts as the start of a
+		// recording.
+		_wasRecording = false;
 	}
 
 	private void OnEnable()
@@ -54,6 +54,7 @@ public class RecordToSequence : MonoBehaviour
 				_suffix = DateTime.Now.ToString("yyyyMMdd-HHmm");
 				Time.captureFramerate = frameRate;
 				lastFrame = 0;
+				soundCues = string.Empty;
 				// A ScreenSpaceCamera canvas is switched to WorldSpace for the capture, and the
 				// flag records that it was changed.
 				_correctCanvas = false;
@@ -86,7 +87,7 @@ public class RecordToSequence : MonoBehaviour
 			System.IO.File.WriteAllText($"C:/tmp/record-{_suffix}-audio.txt", soundCues);
 			if (_correctCanvas)
 			{
-				canvas.renderMode = RenderMode.WorldSpace;
+				canvas.renderMode = RenderMode.ScreenSpaceCamera;
 			}
 		}
 		if (screenshot)
@@ -107,7 +108,7 @@ public class RecordToSequence : MonoBehaviour
 			screenshot = false;
 			if (flag)
 			{
-				canvas.renderMode = RenderMode.WorldSpace;
+				canvas.renderMode = RenderMode.ScreenSpaceCamera;
 			}
 		}
 	}

@@ -41,8 +41,9 @@ namespace UnityEngine.UI
 
 			for (int index = 0; index < _steps; index++)
 			{
-				// Each pass shadows every vertex present so far, so the vertex count doubles per
-				// step: 8 steps produce 256 times the original.
+				// Each pass moves the vertices still in place (the mesh at first, then the copy the
+				// pass before appended) and appends an unmoved copy, so every copy is offset from
+				// the original at its own angle: 8 steps give 9 times the original vertices.
 				ApplyShadow(output, effectColor, start, output.Count, _distance * Mathf.Cos( ofs ) + effectDistance.x, _distance * Mathf.Sin( ofs ) + effectDistance.y);
 
 				start = end;

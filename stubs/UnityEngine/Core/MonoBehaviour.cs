@@ -27,6 +27,10 @@ namespace UnityEngine {
 			Coroutines.Stop(this, c => c.methodName == methodName);
 		}
 
+		public void StopAllCoroutines() {
+			Coroutines.Stop(this, _ => true);
+		}
+
 		public static void print(object message) {
 			Debug.Log(message);
 		}

@@ -7,6 +7,7 @@ namespace UnityEngine {
 		internal static double fixedPending;
 		internal static bool inFixedStep;
 		static float delta;
+		static float unscaledDelta;
 		static int frames;
 
 		public static float time {
@@ -15,6 +16,10 @@ namespace UnityEngine {
 
 		public static float deltaTime {
 			get { return inFixedStep ? FixedStep : delta; }
+		}
+
+		public static float unscaledDeltaTime {
+			get { return unscaledDelta; }
 		}
 
 		public static float unscaledTime {
@@ -37,6 +42,7 @@ namespace UnityEngine {
 			float dt = captureFramerate > 0 ? 1f / captureFramerate : frameTime;
 			frames++;
 			unscaledNow += dt;
+			unscaledDelta = dt;
 			delta = dt * timeScale;
 			now += delta;
 			fixedPending += delta;
@@ -44,7 +50,7 @@ namespace UnityEngine {
 
 		internal static void Reset() {
 			now = unscaledNow = fixedPending = 0;
-			delta = 0f;
+			delta = unscaledDelta = 0f;
 			frames = 0;
 			inFixedStep = false;
 			timeScale = 1f;
