@@ -145,7 +145,7 @@ public class GameController : BBStateMachineBehaviour
 	{
 		public Transform menuTransform;
 		public const float fadeWaitTime = 0.5f;
-		public const float panTimeTime = 0.2f;
+		public const float panTime = 0.2f;
 
 		public override GameStateName Name
 		{
@@ -1669,13 +1669,13 @@ public class GameController : BBStateMachineBehaviour
 
 		public override void Enter()
 		{
-			Messenger.AddListener<MessageShowHelpTile>(HandleShow2);
+			Messenger.AddListener<MessageShowHelpTile>(HandleShowHelpTile);
 			Show();
 		}
 
 		public override void Exit()
 		{
-			Messenger.RemoveListener<MessageShowHelpTile>(HandleShow2);
+			Messenger.RemoveListener<MessageShowHelpTile>(HandleShowHelpTile);
 			Debug.Log("EXIT HELP");
 
 			Vector3 currentPosition = controller.mainCamera.transform.position;
@@ -1702,7 +1702,7 @@ public class GameController : BBStateMachineBehaviour
 			}
 		}
 
-		void HandleShow2(MessageShowHelpTile message)
+		void HandleShowHelpTile(MessageShowHelpTile message)
 		{
 			// A second help message for the same tile, or one with no tile, closes the view.
 			if (help == message.tile || message.tile == null)
@@ -3187,7 +3187,7 @@ public class GameController : BBStateMachineBehaviour
 		if (unlockQueue == null || unlockQueue.Count == 0)
 		{
 			Arena.NextLevelResult result = Arena.Instance.LevelNext();
-			if (result != default(Arena.NextLevelResult))
+			if (result != Arena.NextLevelResult.GameOver)
 			{
 				if (result == Arena.NextLevelResult.NotEnoughStars)
 				{
@@ -3207,7 +3207,7 @@ public class GameController : BBStateMachineBehaviour
 			}
 			else
 			{
-				// A null result leaves the state machine with no state.
+				// GameOver leaves the state machine with no state.
 				SetState(null);
 			}
 		}
@@ -3343,8 +3343,6 @@ public class GameController : BBStateMachineBehaviour
 		get;
 		private set;
 	}
-
-    public static object StringBuilder { get; private set; }
 
     public void OnShowOutOfLives()
 	{
