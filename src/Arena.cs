@@ -42,7 +42,7 @@ public class Arena : MonoBehaviour
 		public UndoState()
 		{
 			// Sized for the largest board, 8x8; tiles are stored by their index in _tiles.
-			tiles = new TileState[8 * 8];
+			tiles = new TileState[LevelData.GridSize * LevelData.GridSize];
 		}
 	}
 
@@ -285,7 +285,7 @@ public class Arena : MonoBehaviour
 		Replaying = false;
 		_fadeOpacity = 0.0f;
 
-		_hexGrid = new Vector3[8 * 8];
+		_hexGrid = new Vector3[LevelData.GridSize * LevelData.GridSize];
 		for(int i = 0; i < _hexGrid.Length; ++i)
 		{
 			_hexGrid[i] = LevelData.GetTilePosition(i);
@@ -493,7 +493,7 @@ public class Arena : MonoBehaviour
 
 		if (CurrentLevelData.helpManager != null)
 		{
-			_manager = Instantiate(CurrentLevelData.helpManager) as HelpManager;
+			_manager = Instantiate(CurrentLevelData.helpManager);
 		}
 		_tiles = new List<HexTile>(Columns * Rows);
 
@@ -603,18 +603,18 @@ public class Arena : MonoBehaviour
 
     public static void PingCollectables(bool flower, bool berry, bool delay)
     {
-        List<HexTile> flowers = Instance.Tiles.FindAll(t =>
+        List<HexTile> collectables = Instance.Tiles.FindAll(t =>
             t.state == string.Empty && flower && t is HexCollectable ||
             berry && t is HexCollectableObstacle
         );
         if (delay) {
-            for (int i = 0; i < flowers.Count; ++i) {
-				flowers[i].AttentionNudge(1.1f + i * 0.2f);
+            for (int i = 0; i < collectables.Count; ++i) {
+				collectables[i].AttentionNudge(1.1f + i * 0.2f);
             }
         }
         else {
-            for (int i = 0; i < flowers.Count; ++i) {
-                flowers[i].AttentionNudge(0);
+            for (int i = 0; i < collectables.Count; ++i) {
+                collectables[i].AttentionNudge(0);
             }
         }
     }
@@ -1742,7 +1742,7 @@ public class Arena : MonoBehaviour
 	{
 		if (cursor == null)
 		{
-			cursor = (GameObject)ObjectFactory.Prefetch("Cursor").Spawn();
+			cursor = ObjectFactory.Prefetch("Cursor").Spawn();
 		}
 
 		var mag = direction.magnitude;

@@ -38,11 +38,11 @@ public class GinjahTile : MonoBehaviour
         }
     }
 
-    void OnClick( BBGestureType type, BBGesture.BBGestureTouch gesture )
+    void OnClick( BBGestureType type, BBGesture.BBGestureTouch touch )
     {
         if( type == BBGestureType.Down )
         {
-            Ray r = gameCamera.ScreenPointToRay( gesture.downPosition );
+            Ray r = gameCamera.ScreenPointToRay( touch.downPosition );
             RaycastHit hit;
             // Tests only this tile's collider, within 50 units.
             if( tileCollider.Raycast( r, out hit, 50f ) )

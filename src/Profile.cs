@@ -618,13 +618,13 @@ public class Profile : ProfileData
 		return newLevels.Count > 0;
 	}
 
-	void ShowNewLevel(int spriteIndex)
+	void ShowNewLevel(int levelIndex)
 	{
 		if(newLevels == null)
 			newLevels = new List<int>();
 
-		if(!newLevels.Contains(spriteIndex))
-			newLevels.Add(spriteIndex);
+		if(!newLevels.Contains(levelIndex))
+			newLevels.Add(levelIndex);
 
 		ProfileController<Profiles, Profile>.SaveCurrentProfile();
 	}
