@@ -456,22 +456,22 @@ public class AmbientProbe : MonoBehaviour
 	{
 		if(_ambientCubemap == null) { return; }
 		int i;
-		Color[] b 	= _ambientCubemap.GetPixels(CubemapFace.PositiveZ);
-		Color[] t 	= _ambientCubemap.GetPixels(CubemapFace.NegativeZ);
-		Color[] bn 	= _ambientCubemap.GetPixels(CubemapFace.PositiveX);
-		Color[] tp 	= _ambientCubemap.GetPixels(CubemapFace.NegativeX);
-		Color[] l 	= _ambientCubemap.GetPixels(CubemapFace.PositiveY);
-		Color[] r 	= _ambientCubemap.GetPixels(CubemapFace.NegativeY);
+		Color[] positiveZ = _ambientCubemap.GetPixels(CubemapFace.PositiveZ);
+		Color[] negativeZ = _ambientCubemap.GetPixels(CubemapFace.NegativeZ);
+		Color[] positiveX = _ambientCubemap.GetPixels(CubemapFace.PositiveX);
+		Color[] negativeX = _ambientCubemap.GetPixels(CubemapFace.NegativeX);
+		Color[] positiveY = _ambientCubemap.GetPixels(CubemapFace.PositiveY);
+		Color[] negativeY = _ambientCubemap.GetPixels(CubemapFace.NegativeY);
 
 		// The HSV pass is skipped when the settings leave colours unchanged.
 		if(!Mathf.Approximately(hueShift, 0) || !Mathf.Approximately(saturationScale, 1) || !Mathf.Approximately(valueScale, 1))
 		{
-			b = Saturate(b);
-			t = Saturate(t);
-			bn = Saturate(bn);
-			tp = Saturate(tp);
-			l = Saturate(l);
-			r = Saturate(r);
+			positiveZ = Saturate(positiveZ);
+			negativeZ = Saturate(negativeZ);
+			positiveX = Saturate(positiveX);
+			negativeX = Saturate(negativeX);
+			positiveY = Saturate(positiveY);
+			negativeY = Saturate(negativeY);
 		}
 		
 		if(_ambientCube == null)
@@ -480,12 +480,12 @@ public class AmbientProbe : MonoBehaviour
 		// An 8x1 strip: six face averages taken after tinting but before blurring, plus two clear
 		// pixels.
 		Color[] colors = new Color[8]{
-			Average(b),
-			Average(t),
-			Average(bn),
-			Average(tp),
-			Average(l),
-			Average(r),
+			Average(positiveZ),
+			Average(negativeZ),
+			Average(positiveX),
+			Average(negativeX),
+			Average(positiveY),
+			Average(negativeY),
 			Color.clear,
 			Color.clear,
 		};
@@ -498,21 +498,21 @@ public class AmbientProbe : MonoBehaviour
 		{
 			if(blurIterations > i)
 			{
-				b = Blur(b);
-				t = Blur(t);
-				bn = Blur(bn);
-				tp = Blur(tp);
-				l = Blur(l);
-				r = Blur(r);
+				positiveZ = Blur(positiveZ);
+				negativeZ = Blur(negativeZ);
+				positiveX = Blur(positiveX);
+				negativeX = Blur(negativeX);
+				positiveY = Blur(positiveY);
+				negativeY = Blur(negativeY);
 			}
 		}
 
-		_ambientCubemap.SetPixels(b , CubemapFace.PositiveZ);
-		_ambientCubemap.SetPixels(t , CubemapFace.NegativeZ);
-		_ambientCubemap.SetPixels(bn, CubemapFace.PositiveX);
-		_ambientCubemap.SetPixels(tp, CubemapFace.NegativeX);
-		_ambientCubemap.SetPixels(l , CubemapFace.PositiveY);
-		_ambientCubemap.SetPixels(r , CubemapFace.NegativeY);
+		_ambientCubemap.SetPixels(positiveZ, CubemapFace.PositiveZ);
+		_ambientCubemap.SetPixels(negativeZ, CubemapFace.NegativeZ);
+		_ambientCubemap.SetPixels(positiveX, CubemapFace.PositiveX);
+		_ambientCubemap.SetPixels(negativeX, CubemapFace.NegativeX);
+		_ambientCubemap.SetPixels(positiveY, CubemapFace.PositiveY);
+		_ambientCubemap.SetPixels(negativeY, CubemapFace.NegativeY);
 		
 		_ambientCubemap.SmoothEdges(blurIterations);
 		

@@ -29,7 +29,7 @@ public class MeshColor : MonoBehaviour
         {
             if(sharedMesh == filter.sharedMesh || mesh == null)
             {
-                mesh = (Mesh)Instantiate(sharedMesh);
+                mesh = Instantiate(sharedMesh);
                 mesh.name = this.name + " " + sharedMesh.name;
                 filter.sharedMesh = mesh;
             }

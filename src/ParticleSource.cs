@@ -239,7 +239,7 @@ public class ParticleSource : MonoBehaviour
     /// <summary>
     /// Chosen by the shape setter; while null, Spawn emits nothing.
     /// </summary>
-    private ParticleSource.ShapeFunction applyShape;
+    private ShapeFunction applyShape;
 
     /// <summary>
     /// Frame number of the last localPosition refresh, so the position is computed at most once per
@@ -253,7 +253,7 @@ public class ParticleSource : MonoBehaviour
 
     private float _accumulator;
 
-    private float _startTime;
+    private float _cycleTime;
 
     private float _time = 0;
 
@@ -297,7 +297,7 @@ public class ParticleSource : MonoBehaviour
 
             if (_emissionEnabled)
             {
-                _startTime = 0;
+                _cycleTime = 0;
             }
         }
     }
@@ -413,7 +413,7 @@ public class ParticleSource : MonoBehaviour
 
         if (emissionEnabled)
         {
-            _startTime = 0;
+            _cycleTime = 0;
         }
     }
 
@@ -458,24 +458,24 @@ public class ParticleSource : MonoBehaviour
         GetLastPosition(deltaTime);
 
         // Abs cycle time
-        _startTime += deltaTime;
+        _cycleTime += deltaTime;
 
         if (looping)
         {
             // With looping the clock wraps into 0..duration. A duration of zero would give NaN
             // here and in the division below.
-            _startTime = _startTime % duration;
+            _cycleTime = _cycleTime % duration;
         }
 
         else
         {
             // A non-looping source stops at the end of the cycle (_time = 1): it emits for that
             // update, then disables itself.
-            _startTime = Mathf.Min(_startTime, duration);
+            _cycleTime = Mathf.Min(_cycleTime, duration);
         }
 
         // 0.0f to 1.0f value
-        _time = _startTime / duration;
+        _time = _cycleTime / duration;
 
         // Update time values
         emission.time = _time;
@@ -502,7 +502,7 @@ public class ParticleSource : MonoBehaviour
 
             if (_accumulator >= 1.0f)
             {
-                int r = Mathf.FloorToInt(_accumulator);
+                int spawnCount = Mathf.FloorToInt(_accumulator);
 
                 _accumulator %= 1.0f;
 
@@ -511,7 +511,7 @@ public class ParticleSource : MonoBehaviour
 
                 Random.seed = _seed;
 
-                for (int i = 0; i < r; i++)
+                for (int i = 0; i < spawnCount; i++)
                 {
                     Spawn();
                 }
@@ -555,7 +555,7 @@ public class ParticleSource : MonoBehaviour
         }
 
         // Looping false, at the end of its duration
-        if (!looping && _startTime >= duration)
+        if (!looping && _cycleTime >= duration)
         {
             emissionEnabled = false;
         }
@@ -801,20 +801,20 @@ public class ParticleSource : MonoBehaviour
 
         Random.seed = seed;
 
-        int a = 0;
+        int spawnCount = 0;
 
         if (byVolume && Volume > 0)
         {
             // With byVolume the count is truncated; otherwise it is rounded up, so 0.2 still emits
             // one particle.
-            a = (int)(count * Volume);
+            spawnCount = (int)(count * Volume);
         }
         else
         {
-            a = Mathf.CeilToInt(count);
+            spawnCount = Mathf.CeilToInt(count);
         }
 
-        for (int i = 0; i < a; i++)
+        for (int i = 0; i < spawnCount; i++)
         {
             Spawn();
         }

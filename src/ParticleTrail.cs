@@ -68,7 +68,7 @@ public class ParticleTrail : MonoBehaviour
         {
             // Particles are interpolated from the last position toward the current one; j stops
             // short of i, so the current position is reached on the next frame.
-            emitter.Emit(Vector3.Lerp(lastPosition, v, (float)fractionOfDistance * j), w + Vector3.Scale(Random.insideUnitSphere, rndVelocity),
+            emitter.Emit(Vector3.Lerp(lastPosition, v, fractionOfDistance * j), w + Vector3.Scale(Random.insideUnitSphere, rndVelocity),
                 Random.Range(minSize, maxSize), Random.Range(minEnergy, maxEnergy), Color.white, (rndRotation ? Random.value * 360 : 0), Random.Range(-rndAngularVelocity, rndAngularVelocity) + angularVelocity);
         }
 

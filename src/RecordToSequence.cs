@@ -92,21 +92,21 @@ public class RecordToSequence : MonoBehaviour
 		}
 		if (screenshot)
 		{
-			bool flag = false;
+			bool correctCanvas = false;
 			if (canvas.renderMode == RenderMode.ScreenSpaceCamera)
 			{
 				canvas.renderMode = RenderMode.WorldSpace;
-				flag = true;
+				correctCanvas = true;
 			}
 			else
 			{
-				flag = false;
+				correctCanvas = false;
 			}
 			string suffix = DateTime.Now.ToString("yyyyMMdd-HHmm");
 			// Uses lastFrame as a counter only, and does not advance it.
 			CaptureScreenshot($"C:/tmp/screenshot-{suffix}-{lastFrame:0000}.png", scale);
 			screenshot = false;
-			if (flag)
+			if (correctCanvas)
 			{
 				canvas.renderMode = RenderMode.ScreenSpaceCamera;
 			}

@@ -111,7 +111,7 @@ public class RigidbodyStorage : MonoBehaviour, ISpawnable
 		ResetRigidBodies();
 	}
 
-	private void HandleSetSeason(MessageSetSeason season)
+	private void HandleSetSeason(MessageSetSeason message)
 	{
 		ResetRigidBodies();
 	}
@@ -159,11 +159,10 @@ public class RigidbodyStorage : MonoBehaviour, ISpawnable
 	private void StoreRigidBodies()
 	{
 		// Includes inactive children, so bodies on disabled parts are still restored.
-		Rigidbody[] componentsInChildren = GetComponentsInChildren<Rigidbody>(true);
+		Rigidbody[] rigidbodies = GetComponentsInChildren<Rigidbody>(true);
 		stores = new List<Store>();
 		joints = new List<Joint>(GetComponentsInChildren<Joint>(true));
-		Rigidbody[] array = componentsInChildren;
-		foreach (Rigidbody rigidbody in array)
+		foreach (Rigidbody rigidbody in rigidbodies)
 		{
 			stores.Add(new Store(rigidbody));
 		}
