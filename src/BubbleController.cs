@@ -61,7 +61,7 @@ public class BubbleController : MonoBehaviour {
 	public Bubble ShowBubble(string text, Vector3 position, Color color, int arrowSide, float justification, Action callback) {
 		// Spawned under this controller so that GetCameraPosition's local-space result matches the
 		// bubble's parent.
-		var go = (GameObject) ObjectFactory.Prefetch("Bubble").Parent(transform).Spawn();
+		var go = ObjectFactory.Prefetch("Bubble").Parent(transform).Spawn();
 		var bubble = Bubble.Get(go);
 		bubble.Show(text, position, color, arrowSide, justification, callback);
 		return bubble;

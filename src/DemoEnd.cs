@@ -50,11 +50,11 @@ public class DemoEnd : MonoBehaviour {
 
 	void OnDrawGizmos() {
 		flipX = new Vector3(-1, 1, 1);
-		foreach (Vector3 i in origins) {
+		foreach (Vector3 origin in origins) {
 			Gizmos.color = Color.white;
-			Gizmos.DrawWireSphere(i, 0.2f);
+			Gizmos.DrawWireSphere(origin, 0.2f);
 			Gizmos.color = Color.red;
-			Gizmos.DrawWireSphere(Vector3.Scale(i, flipX), 0.2f);
+			Gizmos.DrawWireSphere(Vector3.Scale(origin, flipX), 0.2f);
 		}
 	}
 
@@ -72,61 +72,61 @@ public class DemoEnd : MonoBehaviour {
 		// The first animation always uses "Wolf", and later tiles are chosen at random.
 		string tile = nextTile;
 
-		float min = 0;
-		float max = 0;
-		float min2 = 0;
-		float max2 = 0;
+		float delayMin = 0;
+		float delayMax = 0;
+		float timeMin = 0;
+		float timeMax = 0;
 		float height = 0;
 
 		switch (tile) {
 		case "Bear":
 			height = 0.5f;
-			min = 0.3f;
-			max = 0.4f;
-			min2 = 0.4f;
-			max2 = 0.5f;
+			delayMin = 0.3f;
+			delayMax = 0.4f;
+			timeMin = 0.4f;
+			timeMax = 0.5f;
 			break;
 		case "Girl":
 			height = 0.5f;
-			min = 0.5f;
-			max = 0.6f;
-			min2 = 0.3f;
-			max2 = 0.45f;
+			delayMin = 0.5f;
+			delayMax = 0.6f;
+			timeMin = 0.3f;
+			timeMax = 0.45f;
 			break;
 		case "Rabbit":
 			height = 0.3f;
-			min = 0;
-			max = 1.4f;
-			min2 = 0.3f;
-			// For Rabbit min2 is larger than max2, so the hop time range runs backward.
-			max2 = 0.2f;
+			delayMin = 0;
+			delayMax = 1.4f;
+			timeMin = 0.3f;
+			// For Rabbit timeMin is larger than timeMax, so the hop time range runs backward.
+			timeMax = 0.2f;
 			break;
 		case "Wolf":
 			height = 0.4f;
-			min = 0.3f;
-			max = 0.5f;
-			min2 = 0.4f;
-			max2 = 0.5f;
+			delayMin = 0.3f;
+			delayMax = 0.5f;
+			timeMin = 0.4f;
+			timeMax = 0.5f;
 			break;
 		case "WoodCutter":
 			height = 0.5f;
-			min = 0.1f;
-			max = 0.2f;
-			min2 = 0.4f;
-			max2 = 0.65f;
+			delayMin = 0.1f;
+			delayMax = 0.2f;
+			timeMin = 0.4f;
+			timeMax = 0.65f;
 			break;
 		}
 
 		GameObject tileObj = ObjectRegistry.Spawn(tile);
-		Hop hop = tileObj.AddComponent<Hop>() as Hop;
+		Hop hop = tileObj.AddComponent<Hop>();
 		// origins must not be empty, or the index throws.
 		tileObj.transform.position = origins[Random.Range(0, origins.Length)];
 		hop.targetPosition = Vector3.Scale(tileObj.transform.position, flipX);
 		hop.end = this;
-		hop.hopDelayMax = max;
-		hop.hopDelayMin = min;
-		hop.hopTimeMax = max2;
-		hop.hopTimeMin = min2;
+		hop.hopDelayMax = delayMax;
+		hop.hopDelayMin = delayMin;
+		hop.hopTimeMax = timeMax;
+		hop.hopTimeMin = timeMin;
 		hop.hopHeight = height;
 
 		nextTile = tiles[Random.Range(0, tiles.Length)];

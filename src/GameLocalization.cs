@@ -323,7 +323,7 @@ public class GameLocalization : ScriptableObject
         }
         for( int i = 0; i < languages.Count; i++ )
         {
-            locale = LoadLanguageInfo( ( (TextAsset)( object )languages[i] ).text );
+            locale = LoadLanguageInfo( ( (TextAsset)languages[i] ).text );
             bool known = false;
             if( locales != null )
             {
@@ -407,13 +407,12 @@ public class GameLocalization : ScriptableObject
 		int tries = 10000000;
 
 		// Read past any byte order markers
-		while( strReader.Peek() != ( int )'<' && --tries > 0 )
+		while( strReader.Peek() != '<' && --tries > 0 )
 		{
 			strReader.Read();
 		}
 
-		XmlReader reader = XmlReader.Create( strReader );
-		return reader;
+		return XmlReader.Create( strReader );
 	}
 
     public static float ToFloat( string floatString, float fallback )
@@ -437,8 +436,7 @@ public class GameLocalization : ScriptableObject
 		Locale locale = new Locale();
 		while( reader.Read() )
 		{
-			var nodeType = reader.NodeType;
-			switch( nodeType )
+			switch( reader.NodeType )
 			{
 				default:
 					break;

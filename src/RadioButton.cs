@@ -38,7 +38,7 @@ public class RadioButton : MonoBehaviour {
 			{
 				while( checkButtons.Count < _optionCount )
 				{					
-					checkButtons.Add( CheckButton.Instantiate( checkButtonPrototype ) as CheckButton );
+					checkButtons.Add( CheckButton.Instantiate( checkButtonPrototype ) );
 				}
 				while( checkButtons.Count > _optionCount )
 				{

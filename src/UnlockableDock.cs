@@ -29,12 +29,12 @@ public class UnlockableDock : MonoBehaviour {
     }
 
     public void Validate() {
-        List<UnlockManager.Unlock> wis = UnlockManager.GetAllOfType(unlockType);
+        List<UnlockManager.Unlock> unlocksOfType = UnlockManager.GetAllOfType(unlockType);
         // List.Sort is not stable, so when two entries share an index, which one the dedupe keeps
         // is not fixed.
-        wis.Sort((x, y) => x.index.CompareTo(y.index));
+        unlocksOfType.Sort((x, y) => x.index.CompareTo(y.index));
         List<UnlockManager.Unlock> unlocked = new List<UnlockManager.Unlock>();
-        wis.ForEach(u => {
+        unlocksOfType.ForEach(u => {
             if (unlocked.FindIndex(ul => ul.index == u.index) < 0) {
                 unlocked.Add(u);
             }
