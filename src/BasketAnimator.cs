@@ -15,7 +15,7 @@ public class BasketAnimator : MonoBehaviour
 	{
 		// Sound and camera move happen only when an animator is assigned; otherwise the close-up
 		// does nothing.
-		if ((bool)cameraAnimator)
+		if (cameraAnimator)
 		{
 			SoundFactory.Prefetch("sfxLevelEnd").Play();
 			cameraAnimator.SetTrigger("MoveCamera");

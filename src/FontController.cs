@@ -28,11 +28,11 @@ public class FontController : MonoBehaviour {
 	public static void GetFont( string fontName, string materialName, TextMesh textMesh ){
 		if( Instance == null ) return;
 		// First collection whose font name matches wins, so duplicate names shadow later entries.
-		FontCollection font = Instance.fonts.Find( f => f.font != null && f.font.name == fontName );
-		if( font == null || font.font == null ) return;
+		FontCollection collection = Instance.fonts.Find( f => f.font != null && f.font.name == fontName );
+		if( collection == null || collection.font == null ) return;
 		
-		textMesh.font = font.font;
-		Material material = font.materials.Find( m => m.name == materialName );
+		textMesh.font = collection.font;
+		Material material = collection.materials.Find( m => m.name == materialName );
 		if( material != null ){
 			textMesh.GetComponent<Renderer>().sharedMaterial = material;
 		}

@@ -21,7 +21,7 @@ public class LanguagePicker : MonoBehaviour
         for (var i = 0; i < _locales.Count; i++)
         {
             // One clone per locale, under the prototype's parent, copying its local transform.
-            button = Instantiate(_prototype, _prototype.transform.parent) as LanguageButton;
+            button = Instantiate(_prototype, _prototype.transform.parent);
             button.transform.localPosition = _prototype.transform.localPosition;
             button.transform.localRotation = _prototype.transform.localRotation;
             button.transform.localScale = _prototype.transform.localScale;

@@ -9,7 +9,7 @@ public class QualityPicker : MonoBehaviour
 	public UnityEngine.UI.Text label;
 
 	List<string> _quality;
-	int _currentResolution;
+	int _currentQuality;
 
 	void OnEnable ()
 	{
@@ -28,32 +28,32 @@ public class QualityPicker : MonoBehaviour
 		SetQuality(QualitySettings.GetQualityLevel(), false);
 		
 		// These listeners are removed in OnDisable, so re-enabling does not register duplicates.
-		leftButton.onClick.AddListener(PreviousResolution);
-		rightButton.onClick.AddListener(NextResolution);
+		leftButton.onClick.AddListener(PreviousQuality);
+		rightButton.onClick.AddListener(NextQuality);
 	}
 	
 	void OnDisable()
 	{
-		leftButton.onClick.RemoveListener(PreviousResolution);
-		rightButton.onClick.RemoveListener(NextResolution);
+		leftButton.onClick.RemoveListener(PreviousQuality);
+		rightButton.onClick.RemoveListener(NextQuality);
 	}
 	
-	void NextResolution()
+	void NextQuality()
 	{
-		SetQuality(_currentResolution+1, true);
+		SetQuality(_currentQuality+1, true);
 	}
 	
-	void PreviousResolution()
+	void PreviousQuality()
 	{
-		SetQuality(_currentResolution-1, true);
+		SetQuality(_currentQuality-1, true);
 	}
 	
 	void SetQuality(int qualityLevel, bool applyExpensiveChanges)
 	{
 		// Wraps in both directions. With 6 levels, -1 becomes 5 and 6 becomes 0.
-		_currentResolution = (qualityLevel % _quality.Count + _quality.Count) % _quality.Count;
-		QualitySettings.SetQualityLevel(_currentResolution, applyExpensiveChanges);
+		_currentQuality = (qualityLevel % _quality.Count + _quality.Count) % _quality.Count;
+		QualitySettings.SetQualityLevel(_currentQuality, applyExpensiveChanges);
 		
-		label.text = string.Format("{0}",_quality[_currentResolution]);
+		label.text = string.Format("{0}",_quality[_currentQuality]);
 	}
 }

@@ -41,17 +41,17 @@ public class RandomActive : MonoBehaviour
 			gameObject.SetActive(false);
 		}
 		List<GameObject> list = new List<GameObject>(gameObjects.ToArray());
-		// Shuffles a copy by a random key for each entry, so the first num entries of the copy are a
+		// Shuffles a copy by a random key for each entry, so the first count entries of the copy are a
 		// random subset, each entry as likely as another.
 		list = list.OrderBy((GameObject x) => Random.value).ToList();
 		// Picks a count in the inclusive range minActive..maxActive; Random.Range on ints excludes
 		// its upper bound, hence the +1. A count above the list size throws.
-		int num = Random.Range(minActive, maxActive + 1);
-		if (num == 0)
+		int count = Random.Range(minActive, maxActive + 1);
+		if (count == 0)
 		{
 			return;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			list[i].SetActive(true);
 		}
